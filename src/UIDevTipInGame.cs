@@ -1,0 +1,42 @@
+/// <summary>
+/// Top-anchored window on the game camera with six collect counters, all reset to "0" on each show.
+/// </summary>
+public class UIDevTipInGame : UIWindow
+{
+    private UILabel[] m_lbls = new UILabel[6];
+
+    public override WindowCamera GetDefaultCamera()
+    {
+        return WindowCamera.GameCamera;
+    }
+
+    public override UIWindowManager.Anchor GetDefaultAnchor()
+    {
+        return UIWindowManager.Anchor.Top;
+    }
+
+    public override void OnCreate()
+    {
+        base.OnCreate();
+        // Children are named Collect1 to Collect6, stored at indexes 0 to 5.
+        for (int i = 1; i <= 6; i++)
+        {
+            var trans = GetChildComponent<UnityEngine.Transform>("Collect" + i);
+            m_lbls[i - 1] = UIToolkits.FindComponent<UILabel>(trans, "Label");
+        }
+    }
+
+    public override void OnShow()
+    {
+        base.OnShow();
+        for (int i = 0; i < 6; i++)
+        {
+            m_lbls[i].text = "0";
+        }
+    }
+
+    public override void OnUpdate()
+    {
+        base.OnUpdate();
+    }
+}
