@@ -4,10 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using DeJson;
 using LitJson;
 using GameAnalyticsSDK.Wrapper;
-using Gather.GameCenterSpace;
 
 /// <summary>
 /// Static holder for stamina hearts: count, refill clock, free-heart period and per-source

@@ -7,7 +7,6 @@ using UnityEngine;
 using System.Linq;
 using Facebook.Unity;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public class Match3Application : BaseApplication
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using System.Runtime.InteropServices;
-using Assets.Script.Match3.Infrastructure;
 using GameAnalyticsSDK.Wrapper;
 using CodeStage.AntiCheat.ObscuredTypes;
 

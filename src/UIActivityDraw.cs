@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Extensions;
 using GameAnalyticsSDK.Wrapper;
-using Normetia;
 using UnityEngine;
 
 public class UIActivityDraw : UIWindow

@@ -62,7 +62,7 @@ public class UIDevelopControl : UIWindow
                     }
                 LocalUser.Current.StageFTUEFinished = LocalUser.Current.FinishedStageCount;
                 DB.SetIntArray("StageStars", LocalUser.Current.StageStars);
-                DB.SetIntArray("StageStars", LocalUser.Current.StageStars);
+                DB.SetIntArray("StageScores", LocalUser.Current.StageScores);
                 DB.SetInt("StageAvailableCount", LocalUser.Current.StageAvailableCount);
                 DB.SetInt("FinishedStageCount", LocalUser.Current.FinishedStageCount);
                 GlobalVars.CurStageNum = LocalUser.Current.StageAvailableCount;

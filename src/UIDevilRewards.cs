@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using SoulGame;
-using GameDataEditor;
 using UnityEngine;
 using System;
 using UnityEngine.Analytics;

@@ -1,0 +1,136 @@
+using System;
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// The player's input for the host: each typed line is one command.
+/// </summary>
+public static class HostCommands
+{
+    public static string Execute(string line)
+    {
+        string[] parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        string arg = parts.Length > 1 ? parts[1].Trim() : "";
+        switch (parts.Length > 0 ? parts[0] : "")
+        {
+            case "click":
+                if (!Engine.Click(arg))
+                {
+                    return "no such object: " + arg;
+                }
+                // One frame, so objects the click showed get their Start.
+                Engine.Step();
+                return "clicked " + arg;
+            case "wait":
+                float seconds;
+                if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                {
+                    return "wait <seconds>";
+                }
+                Engine.Run(seconds);
+                return "waited " + arg + " s";
+            case "pause":
+                Engine.Pause(true);
+                Engine.Run(0.1f);
+                return "paused";
+            case "resume":
+                Engine.Pause(false);
+                // Long enough for the game's 0.5 s wake-up check.
+                Engine.Run(1);
+                return "resumed";
+            case "quit":
+                Engine.Quit();
+                return "quit";
+            case "screen":
+                return Screen();
+            case "help":
+                return "click <path> | wait <seconds> | pause | resume | quit | screen | help";
+            default:
+                return "unknown command (help lists them)";
+        }
+    }
+
+    /// <summary>
+    /// Each active window under NGUIRootUI's anchors (the HUD included) with its active objects:
+    /// path, then a label's "text", a sprite's [name] and (button).
+    /// </summary>
+    public static string Screen()
+    {
+        StringBuilder text = new StringBuilder();
+        foreach (string anchor in new[] { "TopAnchor", "CenterAnchor", "BottomAnchor" })
+        {
+            GameObject anchorObject = GameObject.Find("NGUIRootUI/" + anchor);
+            if (anchorObject == null)
+            {
+                continue;
+            }
+            foreach (Transform window in anchorObject.transform)
+            {
+                if (window.gameObject.activeSelf)
+                {
+                    text.AppendLine("== " + window.name);
+                    Describe(window, "NGUIRootUI/" + anchor + "/" + window.name, text);
+                }
+            }
+        }
+        return text.ToString().TrimEnd();
+    }
+
+    static void Describe(Transform t, string path, StringBuilder text)
+    {
+        text.Append("  " + path);
+        UILabel label = t.GetComponent<UILabel>();
+        if (label != null)
+        {
+            text.Append(" \"" + (label.text ?? "").Replace("\n", "\\n") + "\"");
+        }
+        UISprite sprite = t.GetComponent<UISprite>();
+        if (sprite != null)
+        {
+            text.Append(" [" + sprite.spriteName + "]");
+        }
+        if (t.GetComponent<UIButton>() != null)
+        {
+            text.Append(" (button)");
+        }
+        text.AppendLine();
+        foreach (Transform child in t)
+        {
+            if (child.gameObject.activeSelf)
+            {
+                Describe(child, path + "/" + child.name, text);
+            }
+        }
+    }
+}
+
+public static class Program
+{
+    public static void Main()
+    {
+        Scene.Build();
+        float lastProgress = -1;
+        while ((Match3Application.Singleton == null || !Match3Application.Singleton.LoadingFinished)
+            && Time.realtimeSinceStartup < 60 && !Engine.QuitRequested)
+        {
+            Engine.Step();
+            if (Match3Application.LoadingProgress != lastProgress)
+            {
+                lastProgress = Match3Application.LoadingProgress;
+                Console.WriteLine("Loading " + lastProgress + "%");
+            }
+        }
+        Engine.Step();
+        Console.WriteLine(HostCommands.Screen());
+
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            if (line.Trim() != "")
+            {
+                Console.WriteLine(HostCommands.Execute(line));
+            }
+        }
+    }
+}

@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The lucky-draw activity: the wheel's 12 sectors, the weighted draw (regular and payers' weights)
+/// and the fixed first coin spins, from the LuckyDraw resource.
+/// </summary>
+public class ActivityManager
+{
+    public class ActivityLuckyDrawReward
+    {
+        public GameRewards rewards;
+        public int sellPrice;
+        public bool isGoldBoard;
+        public int weight;
+        public int goldWeight;
+    }
+
+    // An element of LuckyDrawRandSec: a fixed sequence of sectors.
+    public class ActivityLuckyDrawSec
+    {
+        public int[] sec;
+    }
+
+    const string KeyActivityDate = "LuckyDrawActivityDate";
+
+    public static ActivityManager Singleton { get; private set; }
+
+    public List<ActivityLuckyDrawSec> LuckyDrawRandSec = new List<ActivityLuckyDrawSec>();
+
+    List<ActivityLuckyDrawReward> m_luckyDrawRewards = new List<ActivityLuckyDrawReward>();
+
+    public ActivityManager()
+    {
+        Singleton = this;
+        LoadLuckyDraw();
+    }
+
+    public List<ActivityLuckyDrawReward> GetLuckyDrawRewardData()
+    {
+        return m_luckyDrawRewards;
+    }
+
+    /// <summary>
+    /// A sector drawn by the regular weights.
+    /// </summary>
+    public int LuckyDrawRandCooky()
+    {
+        return RandSector(false);
+    }
+
+    /// <summary>
+    /// A sector drawn by the weights for players who have paid.
+    /// </summary>
+    public int LuckyDrawRandCookyGold()
+    {
+        return RandSector(true);
+    }
+
+    /// <summary>
+    /// On the first check of a new day, the day's count of free spins (ticket or video,
+    /// UIActivityDraw's "LukyDrawFreeTimes") starts again from 0.
+    /// </summary>
+    public void CheckLuckyDrawActivityDate()
+    {
+        string today = GlobalVars.TimeNow.ToString("yyyyMMdd");
+        if (DB.GetString(KeyActivityDate) != today)
+        {
+            DB.SetString(KeyActivityDate, today);
+            DB.SetInt("LukyDrawFreeTimes", 0);
+        }
+    }
+
+    int RandSector(bool gold)
+    {
+        int total = 0;
+        foreach (ActivityLuckyDrawReward reward in m_luckyDrawRewards)
+        {
+            total += gold ? reward.goldWeight : reward.weight;
+        }
+
+        int pick = UnityEngine.Random.Range(0, total);
+        for (int i = 0; i < m_luckyDrawRewards.Count; i++)
+        {
+            pick -= gold ? m_luckyDrawRewards[i].goldWeight : m_luckyDrawRewards[i].weight;
+            if (pick < 0)
+            {
+                return i;
+            }
+        }
+        return 0;
+    }
+
+    // LuckyDraw: "sector reward sellPrice goldBoard weight goldWeight" per sector, and
+    // "Sec a,b,c..." for the fixed first coin spins; // starts a comment line.
+    void LoadLuckyDraw()
+    {
+        TextAsset asset = Resources.Load<TextAsset>("LuckyDraw");
+        if (asset == null)
+        {
+            Debug.LogError("LuckyDraw resource missing");
+            return;
+        }
+
+        using (StringReader reader = new StringReader(asset.text))
+        {
+            string line;
+            while ((line = reader.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("//"))
+                {
+                    continue;
+                }
+
+                string[] cols = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (cols[0] == "Sec")
+                {
+                    List<int> sec = new List<int>();
+                    foreach (string s in cols[1].Split(','))
+                    {
+                        sec.Add(int.Parse(s));
+                    }
+                    LuckyDrawRandSec.Add(new ActivityLuckyDrawSec { sec = sec.ToArray() });
+                }
+                else
+                {
+                    m_luckyDrawRewards.Add(new ActivityLuckyDrawReward
+                    {
+                        rewards = CapsConfig.TranslateStrToRewards(cols[1]),
+                        sellPrice = int.Parse(cols[2]),
+                        isGoldBoard = cols[3] == "1",
+                        weight = int.Parse(cols[4]),
+                        goldWeight = int.Parse(cols[5]),
+                    });
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+public enum ArchivementState
+{
+    Doing,
+    CanGetReward,
+    Rewarded
+}

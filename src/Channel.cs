@@ -1,0 +1,5 @@
+public enum Channel
+{
+    GooglePlay,
+    AppStore
+}

@@ -1,0 +1,6 @@
+public class ChasingManager
+{
+    public ChasingManager()
+    {
+    }
+}

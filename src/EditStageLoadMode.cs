@@ -1,0 +1,5 @@
+public enum EditStageLoadMode
+{
+    Normal,
+    TestB
+}

@@ -1,0 +1,5 @@
+public enum EffectSprite
+{
+    UISingleSpriteOnUI,
+    UIBoardSpriteOnUI
+}

@@ -1,0 +1,7 @@
+public enum GameRewardType
+{
+    Item,
+    Gold,
+    PetPoint,
+    Gift
+}

@@ -1,0 +1,6 @@
+public class GameStateDefaultImpl : GameState
+{
+    public GameStateDefaultImpl()
+    {
+    }
+}

@@ -1,0 +1,5 @@
+public class HardStage
+{
+    public int StageNum;
+    public GameRewards Rewards;
+}

@@ -1,0 +1,6 @@
+public enum HudFlyEffect
+{
+    Gold,
+    Heart,
+    PetPoint
+}

@@ -1,0 +1,6 @@
+public enum KiiLoginState
+{
+    NotLogin,
+    LoginSuccess,
+    OffLine
+}

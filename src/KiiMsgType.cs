@@ -1,0 +1,5 @@
+public enum KiiMsgType
+{
+    AgreeUnLockHelp,
+    SendReduceRiddleTime
+}

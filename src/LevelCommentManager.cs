@@ -1,0 +1,6 @@
+public class LevelCommentManager
+{
+    public LevelCommentManager()
+    {
+    }
+}

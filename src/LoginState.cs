@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// The map side of the game (login screen and map).
+/// </summary>
+public class LoginState : State
+{
+    public static LoginState Instance { get; private set; }
+
+    public LoginState()
+    {
+        Instance = this;
+    }
+
+    public void PopUpStoreUI(UIStore.StoreTab tab)
+    {
+        UIStore.CurrentTab = tab;
+        PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIStore>());
+    }
+
+    public void PopChallengeListUI()
+    {
+        // This build has no challenge window.
+        Debug.Log("PopChallengeListUI: no challenge list in this build");
+    }
+}

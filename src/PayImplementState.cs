@@ -1,0 +1,6 @@
+public enum PayImplementState
+{
+    InitSuccess,
+    InitFailue,
+    Initing,
+}

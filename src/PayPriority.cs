@@ -1,0 +1,7 @@
+/// <summary>
+/// Type of PaymentManager.PaymentPriority; nothing reads it yet.
+/// </summary>
+public enum PayPriority
+{
+    Default,
+}

@@ -1,0 +1,7 @@
+public enum PayScores
+{
+    TryToBuy,
+    Buy,
+    NoHeartQuit,
+    OpenMall
+}

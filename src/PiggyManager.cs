@@ -1,0 +1,6 @@
+public class PiggyManager
+{
+    public PiggyManager()
+    {
+    }
+}

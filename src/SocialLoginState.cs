@@ -1,0 +1,7 @@
+public enum SocialLoginState
+{
+    None,
+    Failed,
+    LoginingToKii,
+    Success
+}

@@ -1,0 +1,4 @@
+// The signed-in player (SocialDatas.Instance.Me), filled by SocialLoginManager.FillUserData.
+public class SocialMe : SocialUser
+{
+}

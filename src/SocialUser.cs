@@ -1,0 +1,7 @@
+public class SocialUser
+{
+    public string Id { get; set; }
+    public string Name { get; set; }
+    // A picture URL ("http...") or a local head id.
+    public string ImgUrl { get; set; }
+}

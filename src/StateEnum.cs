@@ -1,0 +1,5 @@
+public enum StateEnum
+{
+    Login,
+    Game
+}

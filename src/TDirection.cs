@@ -1,0 +1,7 @@
+public enum TDirection
+{
+    Up,
+    Down,
+    Left,
+    Right,
+}

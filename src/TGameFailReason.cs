@@ -1,0 +1,5 @@
+public enum TGameFailReason
+{
+    None,
+    StepLimit,
+}

@@ -1,0 +1,5 @@
+public enum TGameFlow
+{
+    EGameState_Playing,
+    EGameState_Win,
+}

@@ -1,0 +1,6 @@
+public class TextTable
+{
+    public TextTable()
+    {
+    }
+}

@@ -1,0 +1,6 @@
+public class TreeManager
+{
+    public TreeManager()
+    {
+    }
+}

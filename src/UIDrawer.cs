@@ -1,0 +1,6 @@
+public class UIDrawer
+{
+    public UIDrawer()
+    {
+    }
+}

@@ -1,0 +1,17 @@
+/// <summary>
+/// A local notification that came due while the game runs, popped on the map.
+/// </summary>
+public class UINoticeAlert : UIWindow
+{
+    public override void OnCreate()
+    {
+        base.OnCreate();
+        AddChildComponentMouseClick("OKBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+    }
+
+    public void SetPushItem(NotificationManager.NotificationItem item)
+    {
+        GetChildComponent<UILabel>("Title").text = item.Title;
+        GetChildComponent<UILabel>("Text").text = item.Body;
+    }
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Asks before leaving the game from the map.
+/// </summary>
+public class UIQuitConfirm : UIWindow
+{
+    public override void OnCreate()
+    {
+        base.OnCreate();
+        AddChildComponentMouseClick("OKBtn", () => UnityEngine.Application.Quit());
+        AddChildComponentMouseClick("CancelBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+    }
+}

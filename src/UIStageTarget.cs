@@ -1,0 +1,40 @@
+/// <summary>
+/// The stage window opened from a map stage point: the stage GlobalVars.CurStageNum with its
+/// collect targets; play spends a heart and enters the stage.
+/// </summary>
+public class UIStageTarget : UIWindow
+{
+    public override void OnCreate()
+    {
+        base.OnCreate();
+        AddChildComponentMouseClick("PlayBtn", OnPlay);
+        AddChildComponentMouseClick("CloseBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+    }
+
+    public override void OnShow()
+    {
+        base.OnShow();
+        StageData stageData = StageData.CreateStageData();
+        string targets = "";
+        for (int i = 0; i < stageData.CollectColors.Length; i++)
+        {
+            targets += (i > 0 ? " " : "") + stageData.CollectColors[i] + ":" + stageData.CollectCount[i];
+        }
+        GetChildComponent<UILabel>("StageLabel").text = GlobalVars.CurStageNum.ToString();
+        GetChildComponent<UILabel>("TargetLabel").text = targets;
+    }
+
+    void OnPlay()
+    {
+        if (!HeartManager.CanUseHeart())
+        {
+            UINoMoreHearts.ClickedStageNumber = GlobalVars.CurStageNum;
+            BaseApplication.BaseSingleton.mCurGameState.PopUpSubWindow(UIWindowManager.Singleton.GetUIWindow<UINoMoreHearts>());
+            return;
+        }
+        BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow();
+        HeartManager.EnterStage();
+        GlobalVars.CurAppFlow = TAppFlow.GameMode_Normal;
+        Match3Application.Singleton.ChangeState((int)StateEnum.Game);
+    }
+}

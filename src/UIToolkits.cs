@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Hierarchy helpers for the UI: lookups by name or path include inactive objects.
+/// </summary>
+public static class UIToolkits
+{
+    /// <summary>
+    /// The first descendant of root (depth-first) with that name, or at that path below it; null
+    /// when none.
+    /// </summary>
+    public static Transform FindChild(Transform root, string name)
+    {
+        Transform found = root.Find(name);
+        for (int i = 0; found == null && i < root.childCount; i++)
+        {
+            found = FindChild(root.GetChild(i), name);
+        }
+        return found;
+    }
+
+    /// <summary>
+    /// Without a name: the first T in root's subtree (root included). With a name: T on the child
+    /// of that name or path (or on root itself when it has that name); null when missing.
+    /// </summary>
+    public static T FindComponent<T>(Transform root, string name = null) where T : Component
+    {
+        if (name == null)
+        {
+            T[] all = root.GetComponentsInChildren<T>(true);
+            return all.Length > 0 ? all[0] : null;
+        }
+        Transform child = FindChild(root, name);
+        if (child == null && root.name == name)
+        {
+            child = root;
+        }
+        return child != null ? child.GetComponent<T>() : null;
+    }
+
+    public static void FindComponents<T>(Transform root, List<T> results) where T : Component
+    {
+        results.AddRange(root.GetComponentsInChildren<T>(true));
+    }
+
+    /// <summary>
+    /// Adds callback to the named child's UIButton.onClick, adding a UIButton when it has none.
+    /// False when there is no such child.
+    /// </summary>
+    public static bool AddChildComponentMouseClick(Transform root, string name, EventDelegate.Callback callback)
+    {
+        Transform child = FindChild(root, name);
+        if (child == null && root.name == name)
+        {
+            child = root;
+        }
+        if (child == null)
+        {
+            Debug.LogWarning("AddChildComponentMouseClick: no " + name + " under " + root.name);
+            return false;
+        }
+        UIButton button = child.GetComponent<UIButton>();
+        if (button == null)
+        {
+            button = child.gameObject.AddComponent<UIButton>();
+        }
+        EventDelegate.Add(button.onClick, callback);
+        return true;
+    }
+
+    public static void SetActive(Component component, bool active)
+    {
+        if (component != null)
+        {
+            component.gameObject.SetActive(active);
+        }
+    }
+
+    /// <summary>
+    /// The stand-in has no projection: the world position (NGUI units, the screen height spanning
+    /// -1..1) is mapped to pixels around the screen centre.
+    /// </summary>
+    public static Vector3 GetUIObjectScreenPos(Transform transform, Camera camera)
+    {
+        Vector3 position = transform.position;
+        float scale = Screen.height / 2f;
+        return new Vector3(Screen.width / 2f + position.x * scale, Screen.height / 2f + position.y * scale, 0);
+    }
+}

@@ -1,0 +1,5 @@
+public enum WindowCamera
+{
+    GameCamera,
+    UICamera
+}

@@ -1,0 +1,140 @@
+// Stand-in for the Facebook SDK's FB: signs in the account a run gives it (no network).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using Facebook.MiniJSON;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+    public static class FB
+    {
+        // The account the stand-in signs in. FB.Init loads it from facebook_account.json in the
+        // current directory when that file exists, e.g.
+        // {"Id":"1001","Name":"Ann","Token":"tok","Expires":"2030-01-01T00:00:00Z","PictureUrl":"https://...",
+        //  "Friends":[{"Id":"1002","Name":"Bob"}]}
+        // Name may be null or absent; with no Token the login ends without an access token.
+        public class StandInAccount
+        {
+            public string Id;
+            public string Name;
+            public string Token;
+            public DateTime Expires;
+            public string PictureUrl;
+            public List<(string Id, string Name)> Friends = new List<(string Id, string Name)>();
+        }
+
+        public static StandInAccount Account;
+
+        // "<name>|<payload>": "ActivateApp|" and LogAppEvent's "<event>|<value>".
+        public static List<string> Events = new List<string>();
+
+        public static bool IsInitialized;
+
+        public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
+
+        public static string AppId { get { return "0"; } }
+
+        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        {
+            if (File.Exists("facebook_account.json"))
+                Account = LoadAccount(File.ReadAllText("facebook_account.json"));
+            IsInitialized = true;
+            if (onInitComplete != null)
+                onInitComplete();
+        }
+
+        public static void ActivateApp()
+        {
+            Events.Add("ActivateApp|");
+        }
+
+        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
+        {
+            Events.Add(logEvent + "|" + (valueToSum == null ? string.Empty : valueToSum.Value.ToString(CultureInfo.InvariantCulture)));
+        }
+
+        // Without an account the login is cancelled.
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+        {
+            Result result = new Result();
+            if (Account == null)
+                result.Cancelled = true;
+            else if (!string.IsNullOrEmpty(Account.Token))
+                AccessToken.CurrentAccessToken = new AccessToken(Account.Token, Account.Id, Account.Expires);
+            callback(result);
+        }
+
+        public static void LogOut()
+        {
+            AccessToken.CurrentAccessToken = null;
+        }
+
+        // Answers "me?fields=...", "me/picture..." and "me/friends..." from the account.
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
+        {
+            Result result = new Result();
+            string path = query.TrimStart('/');
+            if (!IsLoggedIn || Account == null)
+            {
+                result.Error = "not logged in";
+            }
+            else if (path.StartsWith("me?"))
+            {
+                result.RawResult = Json.Serialize(new Dictionary<string, object> { { "id", Account.Id }, { "name", Account.Name } });
+            }
+            else if (path.StartsWith("me/picture"))
+            {
+                if (string.IsNullOrEmpty(Account.PictureUrl))
+                    result.Error = "no picture";
+                else
+                    result.Texture = new Texture2D(1, 1);
+            }
+            else if (path.StartsWith("me/friends"))
+            {
+                List<object> data = new List<object>();
+                foreach ((string Id, string Name) friend in Account.Friends)
+                {
+                    Dictionary<string, object> picture = new Dictionary<string, object> { { "url", "https://graph.facebook.com/" + friend.Id + "/picture" } };
+                    data.Add(new Dictionary<string, object> { { "id", friend.Id }, { "name", friend.Name }, { "picture", new Dictionary<string, object> { { "data", picture } } } });
+                }
+                result.RawResult = Json.Serialize(new Dictionary<string, object> { { "data", data } });
+            }
+            else
+            {
+                result.Error = "the stand-in does not answer " + query;
+            }
+            callback(result);
+        }
+
+        private static StandInAccount LoadAccount(string text)
+        {
+            JObject o = JObject.Parse(text);
+            StandInAccount account = new StandInAccount
+            {
+                Id = (string)o["Id"],
+                Name = (string)o["Name"],
+                Token = (string)o["Token"],
+                PictureUrl = (string)o["PictureUrl"]
+            };
+            if (o["Expires"] != null)
+                account.Expires = (DateTime)o["Expires"];
+            if (o["Friends"] != null)
+            {
+                foreach (JToken friend in o["Friends"])
+                    account.Friends.Add(((string)friend["Id"], (string)friend["Name"]));
+            }
+            return account;
+        }
+
+        private class Result : ILoginResult, IGraphResult
+        {
+            public bool Cancelled { get; set; }
+            public string Error { get; set; }
+            public string RawResult { get; set; }
+            public Texture2D Texture { get; set; }
+        }
+    }
+}

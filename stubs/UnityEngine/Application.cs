@@ -1,0 +1,132 @@
+// Stand-in for the Unity engine's Application, Screen, SystemInfo, Time and Debug (not the real engine): values a run can set, a simulated clock, console logging.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable = 0,
+        ReachableViaCarrierDataNetwork = 1,
+        ReachableViaLocalAreaNetwork = 2
+    }
+
+    public static class Application
+    {
+        static Application()
+        {
+            Reset();
+        }
+
+        internal static void Reset()
+        {
+            platform = RuntimePlatform.LinuxPlayer;
+            runInBackground = false;
+            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
+
+        public static RuntimePlatform platform { get; set; }
+        public static bool runInBackground { get; set; }
+        public static NetworkReachability internetReachability { get; set; }
+        public static string identifier { get { return "com.example.match3"; } }
+        public static string dataPath { get { return AppContext.BaseDirectory; } }
+        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
+        public static string persistentDataPath { get { return Directory.GetCurrentDirectory(); } }
+
+        // Asks the host to stop: OnApplicationQuit is delivered (once) and PlayerPrefs saved.
+        public static void Quit()
+        {
+            Engine.Quit();
+        }
+    }
+
+    public static class Screen
+    {
+        static Screen()
+        {
+            Reset();
+        }
+
+        internal static void Reset()
+        {
+            width = 640;
+            height = 1136;
+        }
+
+        public static int width { get; set; }
+        public static int height { get; set; }
+    }
+
+    public static class SystemInfo
+    {
+        static SystemInfo()
+        {
+            Reset();
+        }
+
+        internal static void Reset()
+        {
+            systemMemorySize = 4096;
+            graphicsShaderLevel = 50;
+            deviceUniqueIdentifier = "standin-device-0001";
+        }
+
+        public static int systemMemorySize { get; set; }
+        public static int graphicsShaderLevel { get; set; }
+        public static string deviceUniqueIdentifier { get; set; }
+    }
+
+    // The simulated clock: every frame lasts exactly Engine.FrameTime.
+    public static class Time
+    {
+        public static float time { get { return (float)Engine.Clock; } }
+        public static float realtimeSinceStartup { get { return (float)Engine.Clock; } }
+        public static float deltaTime { get { return Engine.FrameTime; } }
+        public static float fixedDeltaTime { get { return Engine.FrameTime; } }
+        public static int frameCount { get { return Engine.FrameCount; } }
+    }
+
+    public static class Debug
+    {
+        // Silences Log and LogWarning; errors always print.
+        public static bool Enabled = true;
+
+        public static void Log(object message)
+        {
+            if (Enabled)
+            {
+                Console.WriteLine(message);
+            }
+        }
+
+        public static void LogWarning(object message)
+        {
+            if (Enabled)
+            {
+                Console.WriteLine("Warning: " + message);
+            }
+        }
+
+        public static void LogError(object message)
+        {
+            Console.Error.WriteLine("Error: " + message);
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Console.Error.WriteLine("Exception: " + exception);
+        }
+    }
+}

@@ -1,0 +1,208 @@
+// Stand-in for Unity IAP's UnityPurchasing and its store: answers unpaid unless a test says otherwise.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace UnityEngine.Purchasing
+{
+    public static class UnityPurchasing
+    {
+        // Calls OnInitialized at once with the builder's products: available, no receipt unless
+        // StandIn.OwnSubscription marked one owned.
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            StandIn.Listener = listener;
+            StandIn.Products = new ProductCollection { all = builder.Products.Select(StandIn.MakeProduct).ToArray() };
+            StandIn.Store store = new StandIn.Store();
+            listener.OnInitialized(store, store);
+        }
+
+        // Test hooks and the stand-in store's records.
+        public static class StandIn
+        {
+            public const string Signature = "stand-in-signature";
+
+            private enum Outcome { Declined, Succeed, Cancel }
+
+            private static Outcome s_next = Outcome.Declined;
+            private static DateTime? s_nextExpiry;
+            private static bool s_nextFreeTrial;
+            private static int s_orders;
+            private static readonly Dictionary<string, Tuple<decimal, string>> s_prices = new Dictionary<string, Tuple<decimal, string>>();
+            private static readonly Dictionary<string, Tuple<DateTime, DateTime, bool>> s_owned = new Dictionary<string, Tuple<DateTime, DateTime, bool>>();
+
+            internal static IStoreListener Listener;
+            internal static ProductCollection Products;
+
+            // The next InitiatePurchase is paid: ProcessPurchase gets a receipt. For a subscription
+            // the receipt carries the given expiry (none: it expires at purchase) and free-trial
+            // flag, and the subscription is owned from then on.
+            public static void SucceedNextPurchase(DateTime? subscriptionExpiry = null, bool freeTrial = false)
+            {
+                s_next = Outcome.Succeed;
+                s_nextExpiry = subscriptionExpiry;
+                s_nextFreeTrial = freeTrial;
+            }
+
+            // The next InitiatePurchase is cancelled by the user.
+            public static void CancelNextPurchase() { s_next = Outcome.Cancel; }
+
+            // Marks a subscription owned; its receipt shows at the next Initialize and at a restore.
+            public static void OwnSubscription(string productId, DateTime expiry, bool freeTrial)
+            {
+                s_owned[productId] = Tuple.Create(DateTime.UtcNow, expiry, freeTrial);
+            }
+
+            // The store's price for a product, e.g. SetPrice("coins1", 0.99m, "USD") → "$0.99".
+            public static void SetPrice(string productId, decimal price, string currency)
+            {
+                s_prices[productId] = Tuple.Create(price, currency);
+            }
+
+            public static void Reset()
+            {
+                s_next = Outcome.Declined;
+                s_nextExpiry = null;
+                s_nextFreeTrial = false;
+                s_prices.Clear();
+                s_owned.Clear();
+                Listener = null;
+                Products = null;
+            }
+
+            internal static Product MakeProduct(ProductDefinition definition)
+            {
+                Product product = new Product { definition = definition, availableToPurchase = true };
+                Tuple<decimal, string> price;
+                if (s_prices.TryGetValue(definition.id, out price))
+                {
+                    product.metadata.localizedPrice = price.Item1;
+                    product.metadata.isoCurrencyCode = price.Item2;
+                    string amount = price.Item1.ToString("0.00", CultureInfo.InvariantCulture);
+                    product.metadata.localizedPriceString = price.Item2 == "USD" ? "$" + amount : amount + " " + price.Item2;
+                }
+                Tuple<DateTime, DateTime, bool> owned;
+                if (s_owned.TryGetValue(definition.id, out owned))
+                    GiveReceipt(product, string.Empty, owned.Item1, owned.Item2, owned.Item3);
+                return product;
+            }
+
+            // A unified receipt as Unity IAP builds it for Google Play: Payload holds the purchase
+            // json and its signature; the json's developerPayload holds the free-trial flags, and a
+            // subscription's json has expiryTimeMillis and autoRenewing.
+            private static void GiveReceipt(Product product, string payload, DateTime purchased, DateTime? expiry, bool freeTrial)
+            {
+                s_orders++;
+                product.transactionID = "GPA.stand-in-" + s_orders;
+                JObject developerPayload = new JObject
+                {
+                    { "developerPayload", payload ?? string.Empty },
+                    { "is_free_trial", freeTrial },
+                    { "has_introductory_price_trial", false },
+                    { "is_updated", false }
+                };
+                JObject json = new JObject
+                {
+                    { "orderId", product.transactionID },
+                    { "packageName", Application.identifier },
+                    { "productId", product.definition.id },
+                    { "purchaseTime", new DateTimeOffset(purchased).ToUnixTimeMilliseconds() },
+                    { "purchaseState", 0 },
+                    { "purchaseToken", "stand-in-token-" + s_orders },
+                    { "developerPayload", developerPayload.ToString(Formatting.None) }
+                };
+                if (product.definition.type == ProductType.Subscription)
+                {
+                    json["expiryTimeMillis"] = new DateTimeOffset(expiry ?? purchased).ToUnixTimeMilliseconds();
+                    json["autoRenewing"] = true;
+                }
+                JObject wrapper = new JObject { { "json", json.ToString(Formatting.None) }, { "signature", Signature } };
+                product.receipt = new JObject
+                {
+                    { "Store", GooglePlay.Name },
+                    { "TransactionID", product.transactionID },
+                    { "Payload", wrapper.ToString(Formatting.None) }
+                }.ToString(Formatting.None);
+            }
+
+            // The app receipt RefreshAppReceipt hands out: an App Store receipt listing the owned
+            // subscriptions (Payload is a JSON list here, not Apple's binary receipt).
+            private static string AppReceipt()
+            {
+                JArray inApps = new JArray();
+                foreach (KeyValuePair<string, Tuple<DateTime, DateTime, bool>> owned in s_owned)
+                {
+                    inApps.Add(new JObject
+                    {
+                        { "productID", owned.Key },
+                        { "transactionID", "stand-in-" + owned.Key },
+                        { "originalTransactionIdentifier", "stand-in-" + owned.Key },
+                        { "purchaseDate", owned.Value.Item1 },
+                        { "subscriptionExpirationDate", owned.Value.Item2 },
+                        { "quantity", 1 }
+                    });
+                }
+                return new JObject
+                {
+                    { "Store", AppleAppStore.Name },
+                    { "TransactionID", string.Empty },
+                    { "Payload", inApps.ToString(Formatting.None) }
+                }.ToString(Formatting.None);
+            }
+
+            internal class Store : IStoreController, IExtensionProvider, IAppleExtensions, IGooglePlayStoreExtensions
+            {
+                public ProductCollection products { get { return Products; } }
+
+                public void InitiatePurchase(Product product, string payload)
+                {
+                    Outcome outcome = s_next;
+                    s_next = Outcome.Declined;
+                    if (outcome == Outcome.Succeed)
+                    {
+                        DateTime now = DateTime.UtcNow;
+                        GiveReceipt(product, payload, now, s_nextExpiry, s_nextFreeTrial);
+                        if (product.definition.type == ProductType.Subscription)
+                            s_owned[product.definition.id] = Tuple.Create(now, s_nextExpiry ?? now, s_nextFreeTrial);
+                        Listener.ProcessPurchase(new PurchaseEventArgs(product));
+                    }
+                    else
+                    {
+                        Listener.OnPurchaseFailed(product, outcome == Outcome.Cancel ? PurchaseFailureReason.UserCancelled : PurchaseFailureReason.PaymentDeclined);
+                    }
+                }
+
+                public T GetExtension<T>() where T : IStoreExtension
+                {
+                    return (T)(object)this;
+                }
+
+                public void RefreshAppReceipt(Action<string> successCallback, Action errorCallback)
+                {
+                    successCallback(AppReceipt());
+                }
+
+                // Succeeds, then hands each owned subscription to ProcessPurchase again.
+                public void RestoreTransactions(Action<bool> callback)
+                {
+                    callback(true);
+                    foreach (Product product in Products.all.Where(p => s_owned.ContainsKey(p.definition.id)).ToList())
+                    {
+                        Tuple<DateTime, DateTime, bool> owned = s_owned[product.definition.id];
+                        GiveReceipt(product, string.Empty, owned.Item1, owned.Item2, owned.Item3);
+                        Listener.ProcessPurchase(new PurchaseEventArgs(product));
+                    }
+                }
+
+                // The stand-in store has no SKU details (introductory prices).
+                public Dictionary<string, string> GetProductJSONDictionary()
+                {
+                    return null;
+                }
+            }
+        }
+    }
+}
