@@ -74,6 +74,12 @@ public static class HostCommands
                 }
             }
         }
+        GameObject map = GameObject.Find("Map");
+        if (map != null)
+        {
+            text.AppendLine("== Map");
+            Describe(map.transform, "Map", text);
+        }
         return text.ToString().TrimEnd();
     }
 
@@ -85,10 +91,15 @@ public static class HostCommands
         {
             text.Append(" \"" + (label.text ?? "").Replace("\n", "\\n") + "\"");
         }
-        UISprite sprite = t.GetComponent<UISprite>();
-        if (sprite != null)
+        // Any component that draws a sprite (NGUI's UISprite, the map's atlas sprites) has a spriteName.
+        foreach (Component component in t.gameObject.GetComponents<Component>())
         {
-            text.Append(" [" + sprite.spriteName + "]");
+            var member = component.GetType().GetMember("spriteName");
+            if (member.Length > 0)
+            {
+                object name = member[0] is System.Reflection.PropertyInfo p ? p.GetValue(component) : ((System.Reflection.FieldInfo)member[0]).GetValue(component);
+                text.Append(" [" + name + "]");
+            }
         }
         if (t.GetComponent<UIButton>() != null)
         {

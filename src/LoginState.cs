@@ -12,6 +12,15 @@ public class LoginState : State
         Instance = this;
     }
 
+    public override void Update()
+    {
+        base.Update();
+        if (MapController.Instance != null)
+        {
+            MapController.Instance.Update();
+        }
+    }
+
     public void PopUpStoreUI(UIStore.StoreTab tab)
     {
         UIStore.CurrentTab = tab;

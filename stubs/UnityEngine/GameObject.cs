@@ -100,6 +100,19 @@ namespace UnityEngine
             return default(T);
         }
 
+        public T[] GetComponents<T>()
+        {
+            var result = new List<T>();
+            foreach (Component c in components)
+            {
+                if (c is T t)
+                {
+                    result.Add(t);
+                }
+            }
+            return result.ToArray();
+        }
+
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);

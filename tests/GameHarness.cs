@@ -1,0 +1,114 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game the way the host does: a fresh scene, a save prepared by the test, CookyAppLaucher,
+/// and the player loop until LoadingRes has finished.
+/// </summary>
+public static class GameHarness
+{
+    public static void Start(Action<string> prepareSave = null)
+    {
+        Engine.Reset();
+        ResetGameStatics();
+        PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "match3-test-" + Guid.NewGuid().ToString("N") + ".json");
+        if (prepareSave != null)
+        {
+            prepareSave(PlayerPrefs.FilePath);
+        }
+        UnityEngine.Debug.Enabled = false;
+        Scene.Build();
+        for (int i = 0; i < 3000 && (Match3Application.Singleton == null || !Match3Application.Singleton.LoadingFinished); i++)
+        {
+            Engine.Step();
+        }
+        Assert.True(Match3Application.Singleton.LoadingFinished, "loading did not finish");
+    }
+
+    /// <summary>Writes a save file (PlayerPrefs' JSON) with the given keys before the start.</summary>
+    public static Action<string> Save(string json)
+    {
+        return path => File.WriteAllText(path, json);
+    }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Engine.Step();
+        }
+    }
+
+    public static void Click(string path)
+    {
+        Assert.True(Engine.Click(path), "could not click " + path);
+        Engine.Step();
+    }
+
+    // One process runs every test: each start puts the game's static fields back as a fresh process has
+    // them (plain values as first seen, lists emptied, its own singletons cleared so they are made anew).
+    static Dictionary<FieldInfo, object> s_initialValues;
+
+    static void ResetGameStatics()
+    {
+        Assembly game = typeof(Match3Application).Assembly;
+        bool first = s_initialValues == null;
+        if (first)
+        {
+            s_initialValues = new Dictionary<FieldInfo, object>();
+        }
+        foreach (Type type in game.GetTypes())
+        {
+            if (type.IsGenericTypeDefinition)
+            {
+                continue;
+            }
+            if (first)
+            {
+                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+            }
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (field.IsLiteral)
+                {
+                    continue;
+                }
+                object value = field.GetValue(null);
+                bool plain = field.FieldType.IsValueType || field.FieldType == typeof(string);
+                if (plain && !field.IsInitOnly)
+                {
+                    if (first)
+                    {
+                        s_initialValues[field] = value;
+                    }
+                    else
+                    {
+                        field.SetValue(null, s_initialValues[field]);
+                    }
+                }
+                else if (value is IList list && !list.IsFixedSize && !list.IsReadOnly)
+                {
+                    list.Clear();
+                }
+                else if (value is IDictionary dictionary && !dictionary.IsReadOnly)
+                {
+                    dictionary.Clear();
+                }
+                else if (!field.IsInitOnly && field.FieldType.Assembly == game && field.FieldType.IsClass)
+                {
+                    field.SetValue(null, null);
+                }
+            }
+        }
+        LocalUser.Current = new LocalUser();
+        SocialDatas.Instance = new SocialDatas();
+    }
+}
