@@ -181,6 +181,7 @@ public class Match3Application : BaseApplication
         }
 
         GameUserItemManager.Instance.Update();
+        PaymentManager.GetInstance().Update();
 
         if (CloudStore.Instance != null)
         {
