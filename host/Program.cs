@@ -126,6 +126,8 @@ public static class Program
             && Time.realtimeSinceStartup < 60 && !Engine.QuitRequested)
         {
             Engine.Step();
+            // At most a frame a millisecond, so work the game hands to a worker thread gets real time.
+            System.Threading.Thread.Sleep(1);
             if (Match3Application.LoadingProgress != lastProgress)
             {
                 lastProgress = Match3Application.LoadingProgress;

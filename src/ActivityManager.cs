@@ -24,8 +24,6 @@ public class ActivityManager
         public int[] sec;
     }
 
-    const string KeyActivityDate = "LuckyDrawActivityDate";
-
     public static ActivityManager Singleton { get; private set; }
 
     public List<ActivityLuckyDrawSec> LuckyDrawRandSec = new List<ActivityLuckyDrawSec>();
@@ -60,17 +58,11 @@ public class ActivityManager
     }
 
     /// <summary>
-    /// On the first check of a new day, the day's count of free spins (ticket or video,
-    /// UIActivityDraw's "LukyDrawFreeTimes") starts again from 0.
+    /// UIActivityDraw calls this when the wheel opens; nothing in the game depends on an activity
+    /// date, so there is nothing to check.
     /// </summary>
     public void CheckLuckyDrawActivityDate()
     {
-        string today = GlobalVars.TimeNow.ToString("yyyyMMdd");
-        if (DB.GetString(KeyActivityDate) != today)
-        {
-            DB.SetString(KeyActivityDate, today);
-            DB.SetInt("LukyDrawFreeTimes", 0);
-        }
     }
 
     int RandSector(bool gold)

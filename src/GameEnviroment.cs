@@ -81,6 +81,8 @@ public class GameEnviroment
 
         CurSkin = (SkinName)Enum.Parse(typeof(SkinName), Text(settings, "CurSkin", "Official"));
         EditorChannel = (Channel)Enum.Parse(typeof(Channel), Text(settings, "EditorChannel", "GooglePlay"));
+        // Read by the crash reporter's setup, which runs before the start sets it again.
+        ChannelName = GetChannelName();
         BuglyAppId = Text(settings, "BuglyAppId", "");
         AppsFlyerKey = Text(settings, "AppsFlyerKey", "");
         FacebookId = Text(settings, "FacebookId", "");

@@ -274,9 +274,9 @@ public class HeartManager
 
     public static void StartFreeHeart(int lastMinute)
     {
-        // A stored end time is extended, so a second grant stacks onto the running period instead
-        // of restarting from now.
-        if (DB.HasKey("FreeHeartEndTime"))
+        // A running period is extended, so a second grant stacks onto it instead of restarting from
+        // now; IsFreeHeart drops an end time already passed.
+        if (IsFreeHeart())
         {
             freeHeartEndTime = DateTime.Parse(DB.GetString("FreeHeartEndTime"));
             freeHeartEndTime = freeHeartEndTime.AddMinutes(lastMinute);
@@ -296,7 +296,7 @@ public class HeartManager
     /// </summary>
     public static void StartFreeHeart1(int lastHours)
     {
-        if (DB.HasKey("FreeHeartEndTime"))
+        if (IsFreeHeart())
         {
             freeHeartEndTime = DateTime.Parse(DB.GetString("FreeHeartEndTime"));
             freeHeartEndTime = freeHeartEndTime.AddHours(lastHours);

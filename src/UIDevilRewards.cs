@@ -54,7 +54,7 @@ public class UIDevilRewards : UIWindow
         m_nextLevelBtn.isEnabled = true;
         // The close button stays hidden until the ad offer appears.
         m_closeBtn.gameObject.SetActive(false);
-        m_hardStage = CapsConfig.GetHardStage(18);
+        m_hardStage = CapsConfig.GetHardStage(GlobalVars.CurStageNum);
         // The loop runs to the larger count so that unused reward slots are hidden and extra
         // configured rewards beyond the two slots are skipped.
         var maxCount = Math.Max(m_hardStage.Rewards.Items.Count, m_rewards.Count);

@@ -6,7 +6,7 @@ public class UILogin : UIWindow
     public override void OnCreate()
     {
         base.OnCreate();
-        AddChildComponentMouseClick("FacebookBtn", () => SocialLoginManager.Instance.Login(null, null, -1));
+        AddChildComponentMouseClick("FacebookBtn", () => SocialLoginManager.Instance.Login(() => EnterGame(null), null, -1));
         AddChildComponentMouseClick("PlayBtn", () => EnterGame(null));
     }
 

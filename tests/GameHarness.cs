@@ -26,9 +26,15 @@ public static class GameHarness
         }
         UnityEngine.Debug.Enabled = false;
         Scene.Build();
-        for (int i = 0; i < 3000 && (Match3Application.Singleton == null || !Match3Application.Singleton.LoadingFinished); i++)
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        while (watch.Elapsed.TotalSeconds < 60 && (Match3Application.Singleton == null || !Match3Application.Singleton.LoadingFinished))
         {
             Engine.Step();
+            // The statistics are parsed on a worker thread; give it real time rather than spinning frames.
+            if (LocalUser.Current.GameStatistics == null)
+            {
+                System.Threading.Thread.Sleep(1);
+            }
         }
         Assert.True(Match3Application.Singleton.LoadingFinished, "loading did not finish");
     }

@@ -11,7 +11,7 @@ namespace UnityEngine.Purchasing
     public static class UnityPurchasing
     {
         // Calls OnInitialized at once with the builder's products: available, no receipt unless
-        // StandIn.OwnSubscription marked one owned.
+        // StandIn.OwnSubscription marked one owned and it has not expired.
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             StandIn.Listener = listener;
@@ -50,7 +50,8 @@ namespace UnityEngine.Purchasing
             // The next InitiatePurchase is cancelled by the user.
             public static void CancelNextPurchase() { s_next = Outcome.Cancel; }
 
-            // Marks a subscription owned; its receipt shows at the next Initialize and at a restore.
+            // Marks a subscription owned; its receipt shows at the next Initialize (until it expires,
+            // as Google Play lists only live subscriptions) and at a restore.
             public static void OwnSubscription(string productId, DateTime expiry, bool freeTrial)
             {
                 s_owned[productId] = Tuple.Create(DateTime.UtcNow, expiry, freeTrial);
@@ -85,7 +86,7 @@ namespace UnityEngine.Purchasing
                     product.metadata.localizedPriceString = price.Item2 == "USD" ? "$" + amount : amount + " " + price.Item2;
                 }
                 Tuple<DateTime, DateTime, bool> owned;
-                if (s_owned.TryGetValue(definition.id, out owned))
+                if (s_owned.TryGetValue(definition.id, out owned) && owned.Item2 > DateTime.UtcNow)
                     GiveReceipt(product, string.Empty, owned.Item1, owned.Item2, owned.Item3);
                 return product;
             }
@@ -153,26 +154,50 @@ namespace UnityEngine.Purchasing
                 }.ToString(Formatting.None);
             }
 
+            private const float AnswerSeconds = 0.5f;
+
+            // The store's hidden object: delivers one answer AnswerSeconds after it was made, then goes.
+            internal class Answer : MonoBehaviour
+            {
+                internal Action Deliver;
+                private readonly float m_due = Time.time + AnswerSeconds;
+
+                private void Update()
+                {
+                    if (Time.time >= m_due)
+                    {
+                        Destroy(gameObject);
+                        Deliver();
+                    }
+                }
+            }
+
             internal class Store : IStoreController, IExtensionProvider, IAppleExtensions, IGooglePlayStoreExtensions
             {
                 public ProductCollection products { get { return Products; } }
 
+                // Like a real store, it answers later: AnswerSeconds on, in the player loop.
                 public void InitiatePurchase(Product product, string payload)
                 {
                     Outcome outcome = s_next;
+                    DateTime? expiry = s_nextExpiry;
+                    bool freeTrial = s_nextFreeTrial;
                     s_next = Outcome.Declined;
-                    if (outcome == Outcome.Succeed)
+                    new GameObject("IAPUtil").AddComponent<Answer>().Deliver = () =>
                     {
-                        DateTime now = DateTime.UtcNow;
-                        GiveReceipt(product, payload, now, s_nextExpiry, s_nextFreeTrial);
-                        if (product.definition.type == ProductType.Subscription)
-                            s_owned[product.definition.id] = Tuple.Create(now, s_nextExpiry ?? now, s_nextFreeTrial);
-                        Listener.ProcessPurchase(new PurchaseEventArgs(product));
-                    }
-                    else
-                    {
-                        Listener.OnPurchaseFailed(product, outcome == Outcome.Cancel ? PurchaseFailureReason.UserCancelled : PurchaseFailureReason.PaymentDeclined);
-                    }
+                        if (outcome == Outcome.Succeed)
+                        {
+                            DateTime now = DateTime.UtcNow;
+                            GiveReceipt(product, payload, now, expiry, freeTrial);
+                            if (product.definition.type == ProductType.Subscription)
+                                s_owned[product.definition.id] = Tuple.Create(now, expiry ?? now, freeTrial);
+                            Listener.ProcessPurchase(new PurchaseEventArgs(product));
+                        }
+                        else
+                        {
+                            Listener.OnPurchaseFailed(product, outcome == Outcome.Cancel ? PurchaseFailureReason.UserCancelled : PurchaseFailureReason.PaymentDeclined);
+                        }
+                    };
                 }
 
                 public T GetExtension<T>() where T : IStoreExtension
