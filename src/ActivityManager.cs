@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -89,45 +88,27 @@ public class ActivityManager
     // "Sec a,b,c..." for the fixed first coin spins; // starts a comment line.
     void LoadLuckyDraw()
     {
-        TextAsset asset = Resources.Load<TextAsset>("LuckyDraw");
-        if (asset == null)
+        foreach (string[] cols in CapsConfig.ReadRows("LuckyDraw"))
         {
-            Debug.LogError("LuckyDraw resource missing");
-            return;
-        }
-
-        using (StringReader reader = new StringReader(asset.text))
-        {
-            string line;
-            while ((line = reader.ReadLine()) != null)
+            if (cols[0] == "Sec")
             {
-                line = line.Trim();
-                if (line.Length == 0 || line.StartsWith("//"))
+                List<int> sec = new List<int>();
+                foreach (string s in cols[1].Split(','))
                 {
-                    continue;
+                    sec.Add(int.Parse(s));
                 }
-
-                string[] cols = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                if (cols[0] == "Sec")
+                LuckyDrawRandSec.Add(new ActivityLuckyDrawSec { sec = sec.ToArray() });
+            }
+            else
+            {
+                m_luckyDrawRewards.Add(new ActivityLuckyDrawReward
                 {
-                    List<int> sec = new List<int>();
-                    foreach (string s in cols[1].Split(','))
-                    {
-                        sec.Add(int.Parse(s));
-                    }
-                    LuckyDrawRandSec.Add(new ActivityLuckyDrawSec { sec = sec.ToArray() });
-                }
-                else
-                {
-                    m_luckyDrawRewards.Add(new ActivityLuckyDrawReward
-                    {
-                        rewards = CapsConfig.TranslateStrToRewards(cols[1]),
-                        sellPrice = int.Parse(cols[2]),
-                        isGoldBoard = cols[3] == "1",
-                        weight = int.Parse(cols[4]),
-                        goldWeight = int.Parse(cols[5]),
-                    });
-                }
+                    rewards = CapsConfig.TranslateStrToRewards(cols[1]),
+                    sellPrice = int.Parse(cols[2]),
+                    isGoldBoard = cols[3] == "1",
+                    weight = int.Parse(cols[4]),
+                    goldWeight = int.Parse(cols[5]),
+                });
             }
         }
     }

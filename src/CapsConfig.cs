@@ -194,7 +194,7 @@ public class CapsConfig
     }
 
     // The non-empty lines of a table that do not start with "//", split on spaces and tabs.
-    private static List<string[]> ReadRows(string path)
+    public static List<string[]> ReadRows(string path)
     {
         List<string[]> rows = new List<string[]>();
         using (StringReader reader = new StringReader(LoadText(path)))

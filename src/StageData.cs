@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -29,27 +28,17 @@ public class StageData
     public void LoadCurrentStage()
     {
         StageNum = GlobalVars.CurStageNum;
-        TextAsset asset = Resources.Load<TextAsset>(GlobalVars.StageMode == EditStageLoadMode.TestB ? "Config/StagesB" : "Config/Stages");
         string[] row = null;
         string[] defaultRow = null;
-        using (StringReader reader = new StringReader(asset != null ? asset.text : ""))
+        foreach (string[] cols in CapsConfig.ReadRows(GlobalVars.StageMode == EditStageLoadMode.TestB ? "Config/StagesB" : "Config/Stages"))
         {
-            string line;
-            while (row == null && (line = reader.ReadLine()) != null)
+            if (cols[0] == "*")
             {
-                string[] cols = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                if (cols.Length < 3 || line.StartsWith("//"))
-                {
-                    continue;
-                }
-                if (cols[0] == "*")
-                {
-                    defaultRow = cols;
-                }
-                else if (cols[0].ToInt() == StageNum)
-                {
-                    row = cols;
-                }
+                defaultRow = cols;
+            }
+            else if (row == null && cols[0].ToInt() == StageNum)
+            {
+                row = cols;
             }
         }
         row = row ?? defaultRow;
