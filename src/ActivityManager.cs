@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// The lucky-draw activity: the wheel's 12 sectors, the weighted draw (regular and payers' weights)
@@ -92,12 +91,7 @@ public class ActivityManager
         {
             if (cols[0] == "Sec")
             {
-                List<int> sec = new List<int>();
-                foreach (string s in cols[1].Split(','))
-                {
-                    sec.Add(int.Parse(s));
-                }
-                LuckyDrawRandSec.Add(new ActivityLuckyDrawSec { sec = sec.ToArray() });
+                LuckyDrawRandSec.Add(new ActivityLuckyDrawSec { sec = Array.ConvertAll(cols[1].Split(','), int.Parse) });
             }
             else
             {

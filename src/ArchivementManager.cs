@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 // Achievements for finished stages. Their states are saved in DB "ArchivementStates"; one that
@@ -34,10 +33,7 @@ public class ArchivementManager
         {
             m_checkedStageCount = LocalUser.Current.FinishedStageCount;
             RefreshArchivement();
-            if (MissionManager.Instance != null)
-            {
-                MissionManager.Instance.RefreshMission();
-            }
+            MissionManager.Instance.RefreshMission();
         }
     }
 
@@ -50,10 +46,7 @@ public class ArchivementManager
             {
                 data.state = ArchivementState.CanGetReward;
                 changed = true;
-                if (InGameNoticeManager.Instance != null)
-                {
-                    InGameNoticeManager.Instance.AddAchivement(data);
-                }
+                InGameNoticeManager.Instance.AddAchivement(data);
             }
         }
         if (changed)

@@ -2,5 +2,4 @@ public enum ArchivementState
 {
     Doing,
     CanGetReward,
-    Rewarded
 }

@@ -115,10 +115,7 @@ public class BaseApplication
             {
                 Action done = m_asyncJobs[i].Value;
                 m_asyncJobs.RemoveAt(i--);
-                if (done != null)
-                {
-                    done();
-                }
+                done();
             }
         }
         Timer.Update();

@@ -13,7 +13,6 @@ public class CapsConfig
 {
     public static CapsConfig Instance { get; private set; }
 
-    private const int StagesPerMapArea = 40;
     public static int TotalStageCount = 200;
     // Score for a stone collected on the board.
     public static int EatStonePoint = 100;
@@ -91,20 +90,17 @@ public class CapsConfig
 
     public int GetHardScoreChange(HardScores kind)
     {
-        int change;
-        return m_hardScoreChanges.TryGetValue(kind, out change) ? change : 0;
+        return m_hardScoreChanges.GetValueOrDefault(kind);
     }
 
     public int GetPayScoreChange(PayScores kind)
     {
-        int change;
-        return m_payScoreChanges.TryGetValue(kind, out change) ? change : 0;
+        return m_payScoreChanges.GetValueOrDefault(kind);
     }
 
-    // The first commit's edition has no gift bags from older versions to carry over.
+    // This edition has no old gift bags, big grids, difficulty, level map or failed time tables.
     public void LoadOldGiftBag(object oldGiftBags)
     {
-        Debug.Log("CapsConfig: no old gift bags");
     }
 
     // Config/Items: "<PurchasedItem>=<coin price>".
@@ -116,7 +112,7 @@ public class CapsConfig
         {
             if (table.GetStringValue(item.ToString()) != "")
             {
-                Items[item] = new ItemData { Item = item, Price = table.GetIntValue(item.ToString()) };
+                Items[item] = new ItemData { Price = table.GetIntValue(item.ToString()) };
             }
         }
     }
@@ -124,7 +120,7 @@ public class CapsConfig
     // Config/MapBlockers: one blocker stage per line.
     public void LoadBlockerDatas()
     {
-        MapBlockers = new List<BlockerData>[(TotalStageCount + StagesPerMapArea - 1) / StagesPerMapArea];
+        MapBlockers = new List<BlockerData>[(TotalStageCount + MapController.StagesPerArea - 1) / MapController.StagesPerArea];
         for (int i = 0; i < MapBlockers.Length; i++)
         {
             MapBlockers[i] = new List<BlockerData>();
@@ -132,27 +128,28 @@ public class CapsConfig
         foreach (string[] cols in ReadRows("Config/MapBlockers"))
         {
             int stage = cols[0].ToInt();
-            MapBlockers[(stage - 1) / StagesPerMapArea].Add(new BlockerData { Stage = stage });
+            MapBlockers[(stage - 1) / MapController.StagesPerArea].Add(new BlockerData { Stage = stage });
         }
     }
 
     // Config/HardScores: "<HardScores>=<change of LocalUser.HardScore>".
     public void LoadHardScores()
     {
-        ConfigOperator table = new ConfigOperator(LoadText("Config/HardScores"));
-        foreach (HardScores kind in Enum.GetValues(typeof(HardScores)))
-        {
-            m_hardScoreChanges[kind] = table.GetIntValue(kind.ToString());
-        }
+        LoadChanges("Config/HardScores", m_hardScoreChanges);
     }
 
     // Config/PayScores: "<PayScores>=<change of LocalUser.PayScore>".
     public void LoadPayScores()
     {
-        ConfigOperator table = new ConfigOperator(LoadText("Config/PayScores"));
-        foreach (PayScores kind in Enum.GetValues(typeof(PayScores)))
+        LoadChanges("Config/PayScores", m_payScoreChanges);
+    }
+
+    private static void LoadChanges<T>(string path, Dictionary<T, int> changes) where T : Enum
+    {
+        ConfigOperator table = new ConfigOperator(LoadText(path));
+        foreach (T kind in Enum.GetValues(typeof(T)))
         {
-            m_payScoreChanges[kind] = table.GetIntValue(kind.ToString());
+            changes[kind] = table.GetIntValue(kind.ToString());
         }
     }
 
@@ -166,31 +163,25 @@ public class CapsConfig
         }
     }
 
-    // The tables below have no reader in this edition.
     public void LoadBigGridsData()
     {
-        Debug.Log("CapsConfig: no big grid data");
     }
 
     public void LoadGameDifficultys()
     {
-        Debug.Log("CapsConfig: no game difficulty table");
     }
 
     public void LoadLevelMap()
     {
-        Debug.Log("CapsConfig: no level map");
     }
 
     public void LoadFailedTime()
     {
-        Debug.Log("CapsConfig: no failed time table");
     }
 
     private static string LoadText(string path)
     {
-        TextAsset asset = Resources.Load<TextAsset>(path);
-        return asset != null ? asset.text : "";
+        return Resources.Load<TextAsset>(path).text;
     }
 
     // The non-empty lines of a table that do not start with "//", split on spaces and tabs.

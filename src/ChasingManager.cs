@@ -1,6 +1,3 @@
 public class ChasingManager
 {
-    public ChasingManager()
-    {
-    }
 }

@@ -44,10 +44,7 @@ public class CloudLoginManager
                 KiiServer.Clear(UserId);
             }
             Messages.Clear();
-            if (onDone != null)
-            {
-                onDone();
-            }
+            onDone();
         }
     }
 
@@ -79,7 +76,7 @@ public class CloudLoginManager
     // offline.
     public void AutoLogin()
     {
-        string socialId = SocialLoginManager.Instance != null ? SocialLoginManager.Instance.Adapter.GetSocialLoginID() : null;
+        string socialId = SocialLoginManager.Instance.Adapter.GetSocialLoginID();
         if (string.IsNullOrEmpty(socialId) || Application.internetReachability == NetworkReachability.NotReachable)
         {
             OffLineMode();
@@ -111,15 +108,11 @@ public class CloudLoginManager
         return true;
     }
 
-    // Uploads the local progress when logged in; onDone after the upload, onFail when offline.
+    // Uploads the local progress when logged in. No caller passes the callbacks.
     public void UploadUserData(Action onDone = null, Action onFail = null)
     {
         if (CurrLoginState != KiiLoginState.LoginSuccess)
         {
-            if (onFail != null)
-            {
-                onFail();
-            }
             return;
         }
         LocalUser user = LocalUser.Current;
@@ -135,10 +128,6 @@ public class CloudLoginManager
             user.LocalHead
         });
         KiiServer.Upload(CurrentUser.UserId, "UserData", json);
-        if (onDone != null)
-        {
-            onDone();
-        }
     }
 
     /// <summary>
@@ -174,12 +163,8 @@ public class CloudLoginManager
 
     public void LoadDownloadConfig()
     {
-        m_downloadedConfig.Clear();
         string content = DB.GetString("DownloadedConfigContent");
-        if (!string.IsNullOrEmpty(content))
-        {
-            m_downloadedConfig = JsonConvert.DeserializeObject<Dictionary<string, string>>(content);
-        }
+        m_downloadedConfig = content == "" ? new Dictionary<string, string>() : JsonConvert.DeserializeObject<Dictionary<string, string>>(content);
     }
 
     public bool GetConfigString(string key, out string content)

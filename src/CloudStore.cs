@@ -19,8 +19,7 @@ public class CloudStore
     // logged in.
     public void Update()
     {
-        if (GlobalVars.NeedSaveUserInfo > 0 && CloudLoginManager.Instance != null
-            && CloudLoginManager.Instance.CurrLoginState == KiiLoginState.LoginSuccess)
+        if (GlobalVars.NeedSaveUserInfo > 0 && CloudLoginManager.Instance.CurrLoginState == KiiLoginState.LoginSuccess)
         {
             CloudLoginManager.Instance.UploadUserData();
             GlobalVars.NeedSaveUserInfo = 0;

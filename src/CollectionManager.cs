@@ -1,6 +1,3 @@
 public class CollectionManager
 {
-    public CollectionManager()
-    {
-    }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -12,10 +11,6 @@ public class ConfigOperator
 
     public ConfigOperator(string text)
     {
-        if (string.IsNullOrEmpty(text))
-        {
-            return;
-        }
         using (StringReader reader = new StringReader(text))
         {
             string line;

@@ -63,7 +63,7 @@ public class CookyHudManager : HudManager
     /// </summary>
     public override void PlayFlyItems(List<PurchasedItem> items, List<Transform> froms, List<int> nums, Action endCb)
     {
-        mUIObject.gameObject.SetActive(true);
+        mUIObject.SetActive(true);
         PlayForward(m_flyBag);
         for (int i = 0; i < items.Count - 1; i++)
         {

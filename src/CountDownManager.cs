@@ -29,16 +29,10 @@ public class CountDownManager
         m_endTimes.Clear();
         foreach (string key in DB.GetString(KeysKey).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
         {
-            if (DB.HasKey(EndKeyPrefix + key))
-            {
-                m_endTimes[key] = new DateTime(DB.GetLong(EndKeyPrefix + key));
-            }
+            m_endTimes[key] = new DateTime(DB.GetLong(EndKeyPrefix + key));
         }
     }
 
-    /// <summary>
-    /// Starts (or restarts) the countdown key, ending seconds from now.
-    /// </summary>
     public void StartCountDown(string key, int seconds, CountDownType type)
     {
         DateTime end = GlobalVars.TimeNow.AddSeconds(seconds);
@@ -61,10 +55,6 @@ public class CountDownManager
     public string GetCountDownStr(string key, CountDownType type)
     {
         TimeSpan left = GetLeftTime(key);
-        if (left < TimeSpan.Zero)
-        {
-            left = TimeSpan.Zero;
-        }
         return string.Format("{0:D2}:{1:D2}:{2:D2}", (int)left.TotalHours, left.Minutes, left.Seconds);
     }
 
@@ -73,39 +63,30 @@ public class CountDownManager
     /// </summary>
     public void Update()
     {
-        if (m_endTimes.Count == 0)
-        {
-            return;
-        }
-
-        List<string> ended = null;
+        List<string> ended = new List<string>();
         foreach (KeyValuePair<string, DateTime> kv in m_endTimes)
         {
             if (kv.Value <= GlobalVars.TimeNow)
             {
-                if (ended == null)
-                {
-                    ended = new List<string>();
-                }
                 ended.Add(kv.Key);
             }
         }
-
-        if (ended != null)
+        foreach (string key in ended)
         {
-            foreach (string key in ended)
-            {
-                m_endTimes.Remove(key);
-                DB.DeleteKey(EndKeyPrefix + key);
-            }
+            m_endTimes.Remove(key);
+            DB.DeleteKey(EndKeyPrefix + key);
+        }
+        if (ended.Count > 0)
+        {
             SaveKeys();
         }
     }
 
+    // Zero when the countdown is not running or has ended.
     TimeSpan GetLeftTime(string key)
     {
         DateTime end;
-        if (!m_endTimes.TryGetValue(key, out end))
+        if (!m_endTimes.TryGetValue(key, out end) || end <= GlobalVars.TimeNow)
         {
             return TimeSpan.Zero;
         }

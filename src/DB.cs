@@ -6,8 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// The persistent key store over PlayerPrefs. Longs and int arrays are kept as strings (arrays
-/// comma separated). Keys registered with InitEncryptionField are kept obfuscated under the same
-/// key; a plain value left by an older save still reads.
+/// comma separated). The int keys registered with InitEncryptionField are kept obfuscated under the
+/// same key; a plain value (as a prepared save holds) still reads.
 /// </summary>
 public static class DB
 {
@@ -32,16 +32,19 @@ public static class DB
         {
             return PlayerPrefs.GetInt(key, def);
         }
-        string text = ReadEncrypted(key);
-        int value;
-        return text == null ? PlayerPrefs.GetInt(key, def) : int.TryParse(text, out value) ? value : def;
+        string text = PlayerPrefs.GetString(key, "");
+        if (text.StartsWith(EncryptedPrefix))
+        {
+            text = Encoding.UTF8.GetString(Xor(Convert.FromBase64String(text.Substring(EncryptedPrefix.Length))));
+        }
+        return text == "" ? PlayerPrefs.GetInt(key, def) : int.Parse(text, CultureInfo.InvariantCulture);
     }
 
     public static void SetInt(string key, int value)
     {
         if (s_encryptedKeys.Contains(key))
         {
-            WriteEncrypted(key, value.ToString(CultureInfo.InvariantCulture));
+            PlayerPrefs.SetString(key, EncryptedPrefix + Convert.ToBase64String(Xor(Encoding.UTF8.GetBytes(value.ToString(CultureInfo.InvariantCulture)))));
         }
         else
         {
@@ -51,26 +54,12 @@ public static class DB
 
     public static float GetFloat(string key, float def = 0)
     {
-        if (!s_encryptedKeys.Contains(key))
-        {
-            return PlayerPrefs.GetFloat(key, def);
-        }
-        string text = ReadEncrypted(key);
-        float value;
-        return text == null ? PlayerPrefs.GetFloat(key, def)
-            : float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : def;
+        return PlayerPrefs.GetFloat(key, def);
     }
 
     public static void SetFloat(string key, float value)
     {
-        if (s_encryptedKeys.Contains(key))
-        {
-            WriteEncrypted(key, value.ToString(CultureInfo.InvariantCulture));
-        }
-        else
-        {
-            PlayerPrefs.SetFloat(key, value);
-        }
+        PlayerPrefs.SetFloat(key, value);
     }
 
     public static long GetLong(string key, long def = 0)
@@ -86,23 +75,12 @@ public static class DB
 
     public static string GetString(string key, string def = "")
     {
-        if (!s_encryptedKeys.Contains(key))
-        {
-            return PlayerPrefs.GetString(key, def);
-        }
-        return ReadEncrypted(key) ?? def;
+        return PlayerPrefs.GetString(key, def);
     }
 
     public static void SetString(string key, string value)
     {
-        if (s_encryptedKeys.Contains(key))
-        {
-            WriteEncrypted(key, value);
-        }
-        else
-        {
-            PlayerPrefs.SetString(key, value);
-        }
+        PlayerPrefs.SetString(key, value);
     }
 
     /// <summary>
@@ -140,27 +118,6 @@ public static class DB
     public static void Save()
     {
         PlayerPrefs.Save();
-    }
-
-    // The value of an encrypted key as text; a plain string from an older save is returned as it
-    // is. null when the key holds no string (missing, or a plain number from an older save).
-    private static string ReadEncrypted(string key)
-    {
-        string stored = PlayerPrefs.GetString(key, "");
-        if (stored == "")
-        {
-            return null;
-        }
-        if (!stored.StartsWith(EncryptedPrefix, StringComparison.Ordinal))
-        {
-            return stored;
-        }
-        return Encoding.UTF8.GetString(Xor(Convert.FromBase64String(stored.Substring(EncryptedPrefix.Length))));
-    }
-
-    private static void WriteEncrypted(string key, string value)
-    {
-        PlayerPrefs.SetString(key, EncryptedPrefix + Convert.ToBase64String(Xor(Encoding.UTF8.GetBytes(value ?? ""))));
     }
 
     private static byte[] Xor(byte[] bytes)

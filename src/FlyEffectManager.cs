@@ -40,11 +40,7 @@ public class FlyEffectManager
     private void Fly(string spriteName, int depth, Vector3 from, Vector3 to, float duration, float delay, Action onArrive)
     {
         GameObject particle = new GameObject("FlyEffect");
-        GameObject anchor = GameObject.Find("NGUIRootUI/CenterAnchor");
-        if (anchor != null)
-        {
-            particle.transform.parent = anchor.transform;
-        }
+        particle.transform.parent = GameObject.Find("NGUIRootUI/CenterAnchor").transform;
         UISprite sprite = particle.AddComponent<UISprite>();
         sprite.spriteName = spriteName;
         sprite.depth = depth;

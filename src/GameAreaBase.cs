@@ -38,7 +38,6 @@ public partial class GameArea
     {
         LogicBlock block = m_capBlockFreeList.First.Value;
         m_capBlockFreeList.RemoveFirst();
-        block.color = color;
         m_blocks[x, y] = block;
         GetGameCounter(color).currentCount++;
         return block;

@@ -4,10 +4,6 @@ public class GameBlock : LogicBlock
     public int CollectIndex = -1;
     public UISprite m_blockSprite;
 
-    public GameBlock()
-    {
-    }
-
     public override void Reset()
     {
         base.Reset();

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The build's settings, read once from the text resource "GameEnviroment" ("Key=Value" lines;
-/// flags are 0 or 1). A missing key keeps the default written here.
+/// flags are 0 or 1).
 /// </summary>
 public class GameEnviroment
 {
@@ -76,35 +76,34 @@ public class GameEnviroment
 
     private GameEnviroment()
     {
-        TextAsset asset = Resources.Load<TextAsset>("GameEnviroment");
-        ConfigOperator settings = new ConfigOperator(asset != null ? asset.text : "");
+        ConfigOperator settings = new ConfigOperator(Resources.Load<TextAsset>("GameEnviroment").text);
 
-        CurSkin = (SkinName)Enum.Parse(typeof(SkinName), Text(settings, "CurSkin", "Official"));
-        EditorChannel = (Channel)Enum.Parse(typeof(Channel), Text(settings, "EditorChannel", "GooglePlay"));
+        CurSkin = (SkinName)Enum.Parse(typeof(SkinName), settings.GetStringValue("CurSkin"));
+        EditorChannel = (Channel)Enum.Parse(typeof(Channel), settings.GetStringValue("EditorChannel"));
         // Read by the crash reporter's setup, which runs before the start sets it again.
         ChannelName = GetChannelName();
-        BuglyAppId = Text(settings, "BuglyAppId", "");
-        AppsFlyerKey = Text(settings, "AppsFlyerKey", "");
-        FacebookId = Text(settings, "FacebookId", "");
-        Currency = Text(settings, "Currency", "USD");
-        base64Str = Text(settings, "base64Str", "");
+        BuglyAppId = settings.GetStringValue("BuglyAppId");
+        AppsFlyerKey = settings.GetStringValue("AppsFlyerKey");
+        FacebookId = settings.GetStringValue("FacebookId");
+        Currency = settings.GetStringValue("Currency");
+        base64Str = settings.GetStringValue("base64Str");
 
-        EnableGA = Flag(settings, "EnableGA", true);
-        FastEnter = Flag(settings, "FastEnter", false);
-        OffLineMode = Flag(settings, "OffLineMode", false);
-        OpenUpltvCloud = Flag(settings, "OpenUpltvCloud", false);
-        HoldingBannerInGame = Flag(settings, "HoldingBannerInGame", false);
-        UseChallenge = Flag(settings, "UseChallenge", false);
-        OpenPet = Flag(settings, "OpenPet", true);
-        OpenSubscribe = Flag(settings, "OpenSubscribe", true);
-        PurchaseExtraHeart = Flag(settings, "PurchaseExtraHeart", false);
-        ABTestIncreaseIAP = Flag(settings, "ABTestIncreaseIAP", false);
-        DisableRewardedVideoIntervalControll = Flag(settings, "DisableRewardedVideoIntervalControll", false);
-        useLoginUI = Flag(settings, "useLoginUI", true);
-        useMiniMap = Flag(settings, "useMiniMap", false);
-        Develop = Flag(settings, "Develop", false);
-        HideStore = Flag(settings, "HideStore", false) ? 1 : 0;
-        PurchaseRemoveAds = float.Parse(Text(settings, "PurchaseRemoveAds", "10"), System.Globalization.CultureInfo.InvariantCulture);
+        EnableGA = settings.GetIntValue("EnableGA") == 1;
+        FastEnter = settings.GetIntValue("FastEnter") == 1;
+        OffLineMode = settings.GetIntValue("OffLineMode") == 1;
+        OpenUpltvCloud = settings.GetIntValue("OpenUpltvCloud") == 1;
+        HoldingBannerInGame = settings.GetIntValue("HoldingBannerInGame") == 1;
+        UseChallenge = settings.GetIntValue("UseChallenge") == 1;
+        OpenPet = settings.GetIntValue("OpenPet") == 1;
+        OpenSubscribe = settings.GetIntValue("OpenSubscribe") == 1;
+        PurchaseExtraHeart = settings.GetIntValue("PurchaseExtraHeart") == 1;
+        ABTestIncreaseIAP = settings.GetIntValue("ABTestIncreaseIAP") == 1;
+        DisableRewardedVideoIntervalControll = settings.GetIntValue("DisableRewardedVideoIntervalControll") == 1;
+        useLoginUI = settings.GetIntValue("useLoginUI") == 1;
+        useMiniMap = settings.GetIntValue("useMiniMap") == 1;
+        Develop = settings.GetIntValue("Develop") == 1;
+        HideStore = settings.GetIntValue("HideStore");
+        PurchaseRemoveAds = float.Parse(settings.GetStringValue("PurchaseRemoveAds"), System.Globalization.CultureInfo.InvariantCulture);
 
         foreach (SkinName skin in Enum.GetValues(typeof(SkinName)))
         {
@@ -118,16 +117,5 @@ public class GameEnviroment
     public string GetChannelName()
     {
         return EditorChannel.ToString();
-    }
-
-    private static string Text(ConfigOperator settings, string key, string def)
-    {
-        string value = settings.GetStringValue(key);
-        return value == "" ? def : value;
-    }
-
-    private static bool Flag(ConfigOperator settings, string key, bool def)
-    {
-        return Text(settings, key, def ? "1" : "0") == "1";
     }
 }

@@ -141,14 +141,10 @@ public class GameLogic
         AudioController.PlayMusic("GameMusic");
     }
 
+    // The points float up from the cell (pooled number effects).
     public void AddProgress(int points, int x, int y)
     {
         m_progress += points;
-        ShowNumber(points, x, y, TBlockColor.None);
-    }
-
-    void ShowNumber(int num, int x, int y, TBlockColor color)
-    {
         ShowingNumberEffect number;
         if (m_freeNumbers.Count > 0)
         {
@@ -160,7 +156,7 @@ public class GameLogic
             number = new ShowingNumberEffect();
             number.Init(m_numTemplate);
         }
-        number.SetNumber(num, x * BlockSize, y * BlockSize, color);
+        number.SetNumber(points, x * BlockSize, y * BlockSize, TBlockColor.None);
         m_showingNumbers.Add(number);
     }
 
@@ -168,12 +164,7 @@ public class GameLogic
     /// A short-lived effect object named `effect` on the cell, showing the sprite `name`, drawn at
     /// `depth`.
     /// </summary>
-    public void AddGridParticleEffect(string effect, string name, Position pos, int depth)
-    {
-        PlayEffect(effect, name, pos, depth);
-    }
-
-    UISprite PlayEffect(string effect, string name, Position pos, int depth)
+    public UISprite AddGridParticleEffect(string effect, string name, Position pos, int depth)
     {
         UISprite sprite = AddSprite(m_gridBackImage[pos.x, pos.y].trans, effect, name);
         sprite.depth = depth;
@@ -184,7 +175,7 @@ public class GameLogic
     // range: the blast's size in cells; bigBomb: a combined bomb's blast.
     public void BombExplodeEffect(Position pos, int range, int depth, bool bigBomb)
     {
-        UISprite sprite = PlayEffect(bigBomb ? "BigBombEffect" : "BombEffect", "Bomb", pos, depth);
+        UISprite sprite = AddGridParticleEffect(bigBomb ? "BigBombEffect" : "BombEffect", "Bomb", pos, depth);
         sprite.transform.localScale = new Vector3(range, range, 1);
     }
 

@@ -74,8 +74,8 @@ public class GameState : State
     }
 
     /// <summary>
-    /// Closes the stage's windows and leaves for the map. A stage left unwon before its first move
-    /// gives its heart back.
+    /// Closes the stage's windows and leaves for the map (as the login window's play does). A stage
+    /// left unwon before its first move gives its heart back.
     /// </summary>
     public void BackToMap()
     {
@@ -86,11 +86,6 @@ public class GameState : State
         }
         GlobalVars.CurAppFlow = TAppFlow.Map;
         Match3Application.Singleton.ChangeState((int)StateEnum.Login);
-        MapUI.Instance.ShowMap();
-        HudManager.Instance.ShowMapItems();
-        if (GlobalVars.UseMusic)
-        {
-            AudioController.PlayMusic("MapMusic");
-        }
+        UILogin.EnterGame(null);
     }
 }

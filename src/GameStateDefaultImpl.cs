@@ -1,6 +1,3 @@
 public class GameStateDefaultImpl : GameState
 {
-    public GameStateDefaultImpl()
-    {
-    }
 }

@@ -36,14 +36,9 @@ public class GameStatistics
     public void Init()
     {
         int count = Enum.GetValues(typeof(PurchasedItem)).Length;
-        if (UsedItems == null || UsedItems.Length < count)
+        if (UsedItems.Length < count)
         {
-            int[] items = new int[count];
-            if (UsedItems != null)
-            {
-                Array.Copy(UsedItems, items, UsedItems.Length);
-            }
-            UsedItems = items;
+            Array.Resize(ref UsedItems, count);
         }
     }
 }

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 using GameAnalyticsSDK.Wrapper;
 
 /// <summary>
@@ -9,10 +7,9 @@ using GameAnalyticsSDK.Wrapper;
 /// </summary>
 public class GameUserItemManager
 {
-    // What GetItem returns: the item with its table row.
+    // What GetItem returns: the item's table row.
     public class UserItem
     {
-        public PurchasedItem Item;
         public ItemData ItemData;
     }
 
@@ -44,7 +41,7 @@ public class GameUserItemManager
 
     public UserItem GetItem(PurchasedItem item)
     {
-        return new UserItem { Item = item, ItemData = CapsConfig.Instance.Items[item] };
+        return new UserItem { ItemData = CapsConfig.Instance.Items[item] };
     }
 
     /// <summary>
@@ -64,10 +61,7 @@ public class GameUserItemManager
             m_dirty = true;
         }
 
-        if (LocalUser.Current != null && LocalUser.Current.GameStatistics != null)
-        {
-            LocalUser.Current.GameStatistics.UsedItems[(int)item] += count;
-        }
+        LocalUser.Current.GameStatistics.UsedItems[(int)item] += count;
 
         if (!string.IsNullOrEmpty(GlobalVars.ResourceSource))
         {
@@ -140,12 +134,9 @@ public class GameUserItemManager
         {
             foreach (KeyValuePair<PurchasedItem, int> kv in source.Value)
             {
-                if (kv.Value > 0)
-                {
-                    GA_Wrapper.AddResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, kv.Key.ToString(), kv.Value, source.Key, kv.Key.ToString());
-                    GA_Wrapper.AddDesignEvent("GameResources:Consume:" + kv.Key + ":" + source.Key, kv.Value);
-                    GA_Wrapper.AddDesignEvent("GameResources:Consume:" + kv.Key + ":Total", kv.Value);
-                }
+                GA_Wrapper.AddResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, kv.Key.ToString(), kv.Value, source.Key, kv.Key.ToString());
+                GA_Wrapper.AddDesignEvent("GameResources:Consume:" + kv.Key + ":" + source.Key, kv.Value);
+                GA_Wrapper.AddDesignEvent("GameResources:Consume:" + kv.Key + ":Total", kv.Value);
             }
         }
         m_itemsUseAnalyticsData.Clear();
@@ -155,6 +146,7 @@ public class GameUserItemManager
         GlobalVars.ResourceSource = string.Empty;
     }
 
+    // ItemTimeLimitManager is not made in FastEnter.
     bool IsLimitActive(PurchasedItem item)
     {
         return ItemTimeLimitManager.Instance != null && ItemTimeLimitManager.Instance.IsItemLimitActive(item);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class GlobalVars
@@ -78,7 +77,6 @@ public static class GlobalVars
     // Records a step of the start funnel.
     public static void InvokeStarterStep(StarterStep step)
     {
-        Debug.Log("Starter step: " + step);
         if (GameEnviroment.Instance.EnableGA)
         {
             GameAnalyticsSDK.Wrapper.GA_Wrapper.AddDesignEvent("StarterStep:" + step);

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using UnityEngine;
 
 /// <summary>
 /// Start-up registrations LoadingRes runs before the managers that use them.
@@ -22,8 +21,8 @@ public static class Initor
         }
     }
 
+    // The pets have no score colours in this edition.
     public static void InitPetScoreColor()
     {
-        Debug.Log("Initor.InitPetScoreColor");
     }
 }

@@ -1,6 +1,5 @@
 // One row of CapsConfig's item table: the coin price of an item.
 public class ItemData
 {
-    public PurchasedItem Item;
     public int Price;
 }

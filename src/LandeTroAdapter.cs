@@ -1,14 +1,7 @@
 using System;
 
-/// <summary>
-/// AdsAdapter over the LandeTro ad SDK.
-/// </summary>
 public class LandeTroAdapter : AdsAdapter
 {
-    public LandeTroAdapter()
-    {
-    }
-
     public override void ShowBanner()
     {
         MBSingleton<LandeTroADS>.Instance.ShowBanner();

@@ -1,6 +1,3 @@
 public class LevelCommentManager
 {
-    public LevelCommentManager()
-    {
-    }
 }

@@ -75,25 +75,13 @@ public class LocalUser
 
     public int SumStars()
     {
-        return StageStars == null ? 0 : StageStars.Sum();
+        return StageStars.Sum();
     }
 
-    // Runs on a worker thread at start (LoadingRes); a missing or broken save starts new statistics.
+    // Runs on a worker thread at start (LoadingRes); a new save starts new statistics.
     public void InitStatisticsData(string json)
     {
-        GameStatistics statistics = null;
-        if (!string.IsNullOrEmpty(json))
-        {
-            try
-            {
-                statistics = JsonConvert.DeserializeObject<GameStatistics>(json);
-            }
-            catch (JsonException e)
-            {
-                UnityEngine.Debug.LogWarning("GameStatistics unreadable: " + e.Message);
-            }
-        }
-        GameStatistics = statistics ?? new GameStatistics();
+        GameStatistics = string.IsNullOrEmpty(json) ? new GameStatistics() : JsonConvert.DeserializeObject<GameStatistics>(json);
     }
 
     /// <summary>

@@ -1,14 +1,7 @@
 // One piece of a board; pooled by GameArea and reused after Reset.
 public class LogicBlock
 {
-    public TBlockColor color;
-
-    public LogicBlock()
-    {
-    }
-
     public virtual void Reset()
     {
-        color = TBlockColor.None;
     }
 }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The map side of the game (login screen and map).
 /// </summary>
@@ -23,13 +21,11 @@ public class LoginState : State
 
     public void PopUpStoreUI(UIStore.StoreTab tab)
     {
-        UIStore.CurrentTab = tab;
         PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIStore>());
     }
 
+    // This build has no challenge window.
     public void PopChallengeListUI()
     {
-        // This build has no challenge window.
-        Debug.Log("PopChallengeListUI: no challenge list in this build");
     }
 }

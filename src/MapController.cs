@@ -271,12 +271,7 @@ public class MapController
 
     void AddClick(Transform trans, EventDelegate.Callback callback)
     {
-        UIButton button = trans.GetComponent<UIButton>();
-        if (button == null)
-        {
-            button = trans.gameObject.AddComponent<UIButton>();
-        }
-        EventDelegate.Set(button.onClick, callback);
+        EventDelegate.Set(trans.gameObject.AddComponent<UIButton>().onClick, callback);
     }
 
     // Opened stages open the stage window; locked ones do nothing.

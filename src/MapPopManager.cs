@@ -19,8 +19,8 @@ public static class MapPopManager
         {
             return;
         }
-        LoginState state = BaseApplication.BaseSingleton.mCurGameState as LoginState;
-        if (state == null || state.GetPopUpWindow() != null)
+        State state = BaseApplication.BaseSingleton.mCurGameState;
+        if (state.GetPopUpWindow() != null)
         {
             return;
         }

@@ -23,9 +23,6 @@ public class MapUI
 
     public void HideMap()
     {
-        if (m_mapController != null)
-        {
-            m_mapController.Hide();
-        }
+        m_mapController.Hide();
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 // Missions, one at a time: mission n asks for MissionStages[n] stages finished after it started.
 // DB "CurMission" is the mission, "CurMissionStart" the finished-stage count when it started and
@@ -66,7 +65,7 @@ public class MissionManager
         bool reached = progress >= target && LocalUser.Current.CurMissionProgress < target;
         LocalUser.Current.CurMissionProgress = progress;
         DB.SetInt("CurMissionProgress", progress);
-        if (reached && InGameNoticeManager.Instance != null)
+        if (reached)
         {
             InGameNoticeManager.Instance.AddMission();
         }

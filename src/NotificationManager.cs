@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 // Local notifications (through the LocalNotifications stand-in). A notification's id is its

@@ -21,12 +21,6 @@ public class NumberDrawer : MonoBehaviour
             return;
         }
 
-        if (duration <= 0)
-        {
-            SetNumberRapid(value);
-            return;
-        }
-
         m_from = m_shown;
         m_target = value;
         m_duration = duration;

@@ -1,7 +1,6 @@
 /// <summary>
-/// Type of PaymentManager.PaymentPriority; nothing reads it yet.
+/// Type of PaymentManager.PaymentPriority; nothing reads it.
 /// </summary>
 public enum PayPriority
 {
-    Default,
 }

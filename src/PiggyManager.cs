@@ -1,6 +1,3 @@
 public class PiggyManager
 {
-    public PiggyManager()
-    {
-    }
 }

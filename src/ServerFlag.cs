@@ -1,6 +1,3 @@
 public class ServerFlag
 {
-    public ServerFlag()
-    {
-    }
 }

@@ -14,7 +14,6 @@ public class SocialLoginManager
 
     private string m_socialId;
     private Action m_onSuccess;
-    private Action m_onFail;
 
     public static void Init()
     {
@@ -35,11 +34,10 @@ public class SocialLoginManager
         return !string.IsNullOrEmpty(Adapter.GetSocialLoginID());
     }
 
-    // onSuccess/onFail run when this attempt ends; loginType goes to the adapter.
+    // onSuccess runs when this attempt succeeds (no caller passes onFail); loginType goes to the adapter.
     public void Login(Action onSuccess, Action onFail, int loginType)
     {
         m_onSuccess = onSuccess;
-        m_onFail = onFail;
         CurrentLoginState = SocialLoginState.None;
         Adapter.Authorize(loginType);
     }
@@ -77,21 +75,16 @@ public class SocialLoginManager
         else if (state == SocialLoginState.Success)
         {
             Adapter.SaveAuthorizeState();
-            EndAttempt(m_onSuccess);
+            Action onSuccess = m_onSuccess;
+            m_onSuccess = null;
+            if (onSuccess != null)
+            {
+                onSuccess();
+            }
         }
         else if (state == SocialLoginState.Failed)
         {
-            EndAttempt(m_onFail);
-        }
-    }
-
-    private void EndAttempt(Action callback)
-    {
-        m_onSuccess = null;
-        m_onFail = null;
-        if (callback != null)
-        {
-            callback();
+            m_onSuccess = null;
         }
     }
 

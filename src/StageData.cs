@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// A stage's rules: its step limit and collect targets. Read from the stage table Config/Stages
@@ -14,8 +12,8 @@ public class StageData
     // 0 means no step limit.
     public int StepLimit;
     // Collect target i: collect CollectCount[i] pieces of CollectColors[i].
-    public TBlockColor[] CollectColors = new TBlockColor[0];
-    public int[] CollectCount = new int[0];
+    public TBlockColor[] CollectColors;
+    public int[] CollectCount;
 
     // The data of the stage being played (GlobalVars.CurStageNum).
     public static StageData CreateStageData()
@@ -36,17 +34,12 @@ public class StageData
             {
                 defaultRow = cols;
             }
-            else if (row == null && cols[0].ToInt() == StageNum)
+            else if (cols[0].ToInt() == StageNum)
             {
                 row = cols;
             }
         }
         row = row ?? defaultRow;
-        if (row == null)
-        {
-            Debug.LogError("No stage data for stage " + StageNum);
-            return;
-        }
         StepLimit = row[1].ToInt();
         string[] targets = row[2].Split(',');
         CollectColors = new TBlockColor[targets.Length];

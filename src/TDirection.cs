@@ -1,7 +1,3 @@
 public enum TDirection
 {
-    Up,
-    Down,
-    Left,
-    Right,
 }

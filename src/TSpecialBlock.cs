@@ -1,11 +1,5 @@
-// Specials a board can generate or drop.
+// Specials a board can drop.
 public enum TSpecialBlock
 {
-    None,
-    ColorBomb,
-    ColorBubble,
     Bee,
-    WenXiang,
-    Nut1,
-    Nut2,
 }

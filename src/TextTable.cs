@@ -1,6 +1,3 @@
 public class TextTable
 {
-    public TextTable()
-    {
-    }
 }

@@ -1,6 +1,3 @@
 public class TimeStageManager
 {
-    public TimeStageManager()
-    {
-    }
 }

@@ -35,21 +35,10 @@ public static class Timer
     {
         float now = GetSysTimeSinceStartUp();
         List<DelayFunc> due = s_delayFuncs.FindAll(f => f.DueTime <= now);
-        if (due.Count == 0)
-        {
-            return;
-        }
         s_delayFuncs.RemoveAll(f => f.DueTime <= now);
         foreach (DelayFunc f in due.OrderBy(d => d.DueTime))
         {
-            try
-            {
-                f.Callback();
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
+            f.Callback();
         }
     }
 

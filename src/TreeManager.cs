@@ -1,6 +1,3 @@
 public class TreeManager
 {
-    public TreeManager()
-    {
-    }
 }

@@ -18,8 +18,8 @@ public class UIADVideoTip : UIWindow
         m_title = GetChildComponent<UILabel>("Title");
         m_text = GetChildComponent<UILabel>("Text");
         m_icon = GetChildComponent<UISprite>("Icon");
-        AddChildComponentMouseClick("OKBtn", () => OnButton(m_onConfirm));
-        AddChildComponentMouseClick("CancelBtn", () => OnButton(m_onCancel));
+        AddChildComponentMouseClick("OKBtn", () => HideAndRun(m_onConfirm));
+        AddChildComponentMouseClick("CancelBtn", () => HideAndRun(m_onCancel));
     }
 
     /// <summary>
@@ -35,16 +35,5 @@ public class UIADVideoTip : UIWindow
         m_icon.gameObject.SetActive(!string.IsNullOrEmpty(icon));
         m_icon.spriteName = icon;
         ShowWindow();
-    }
-
-    void OnButton(Action callback)
-    {
-        m_onConfirm = null;
-        m_onCancel = null;
-        HideWindow();
-        if (callback != null)
-        {
-            callback();
-        }
     }
 }

@@ -6,6 +6,6 @@ public class UIBlockerSelector : UIWindow
     public override void OnCreate()
     {
         base.OnCreate();
-        AddChildComponentMouseClick("CloseBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+        AddCloseButton("CloseBtn");
     }
 }

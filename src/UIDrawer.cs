@@ -1,6 +1,3 @@
 public class UIDrawer
 {
-    public UIDrawer()
-    {
-    }
 }

@@ -22,8 +22,8 @@ public class UIMessageBox : UIWindow
         m_okLabel = GetChildComponent<UILabel>("OKBtn/Label");
         m_cancelLabel = GetChildComponent<UILabel>("CancelBtn/Label");
         m_cancelBtn = GetChildComponent<UIButton>("CancelBtn");
-        AddChildComponentMouseClick("OKBtn", () => OnButton(m_onOK));
-        AddChildComponentMouseClick("CancelBtn", () => OnButton(m_onCancel));
+        AddChildComponentMouseClick("OKBtn", () => HideAndRun(m_onOK));
+        AddChildComponentMouseClick("CancelBtn", () => HideAndRun(m_onCancel));
     }
 
     /// <summary>
@@ -60,16 +60,5 @@ public class UIMessageBox : UIWindow
             m_cancelLabel.text = cancelLabel;
         }
         ShowWindow();
-    }
-
-    void OnButton(Action callback)
-    {
-        m_onOK = null;
-        m_onCancel = null;
-        HideWindow();
-        if (callback != null)
-        {
-            callback();
-        }
     }
 }

@@ -9,7 +9,7 @@ public class UIMission : UIWindow
     public override void OnCreate()
     {
         base.OnCreate();
-        AddChildComponentMouseClick("CloseBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+        AddCloseButton("CloseBtn");
     }
 
     /// <summary>

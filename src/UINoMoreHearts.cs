@@ -3,12 +3,12 @@
 /// </summary>
 public class UINoMoreHearts : UIWindow
 {
-    // The stage the player tried to enter; -1 when opened from the HUD.
+    // The HUD sets -1 (opened from the HUD); nothing reads it.
     public static int ClickedStageNumber = -1;
 
     public override void OnCreate()
     {
         base.OnCreate();
-        AddChildComponentMouseClick("CloseBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+        AddCloseButton("CloseBtn");
     }
 }

@@ -6,7 +6,7 @@ public class UINoticeAlert : UIWindow
     public override void OnCreate()
     {
         base.OnCreate();
-        AddChildComponentMouseClick("OKBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+        AddCloseButton("OKBtn");
     }
 
     public void SetPushItem(NotificationManager.NotificationItem item)

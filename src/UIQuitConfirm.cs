@@ -7,6 +7,6 @@ public class UIQuitConfirm : UIWindow
     {
         base.OnCreate();
         AddChildComponentMouseClick("OKBtn", () => UnityEngine.Application.Quit());
-        AddChildComponentMouseClick("CancelBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+        AddCloseButton("CancelBtn");
     }
 }

@@ -7,7 +7,7 @@ public class UISetting : UIWindow
     public override void OnCreate()
     {
         base.OnCreate();
-        AddChildComponentMouseClick("CloseBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+        AddCloseButton("CloseBtn");
         AddChildComponentMouseClick("DevelopBtn", () =>
         {
             LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIDevelopControl>());

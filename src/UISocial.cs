@@ -1,12 +1,9 @@
-/// <summary>
-/// The friends window, opened from the HUD's social button.
-/// </summary>
 public class UISocial : UIWindow
 {
     public override void OnCreate()
     {
         base.OnCreate();
-        AddChildComponentMouseClick("CloseBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+        AddCloseButton("CloseBtn");
     }
 
     public void ShowSocialUI()

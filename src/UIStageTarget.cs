@@ -8,7 +8,7 @@ public class UIStageTarget : UIWindow
     {
         base.OnCreate();
         AddChildComponentMouseClick("PlayBtn", OnPlay);
-        AddChildComponentMouseClick("CloseBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+        AddCloseButton("CloseBtn");
     }
 
     public override void OnShow()
@@ -28,7 +28,6 @@ public class UIStageTarget : UIWindow
     {
         if (!HeartManager.CanUseHeart())
         {
-            UINoMoreHearts.ClickedStageNumber = GlobalVars.CurStageNum;
             BaseApplication.BaseSingleton.mCurGameState.PopUpSubWindow(UIWindowManager.Singleton.GetUIWindow<UINoMoreHearts>());
             return;
         }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The coin store: one cell per coin pack of PaymentManager (price, coins, buy button).
-/// Opened through LoginState.PopUpStoreUI, which sets CurrentTab.
+/// Opened through LoginState.PopUpStoreUI.
 /// </summary>
 public class UIStore : UIWindow
 {
@@ -12,8 +12,6 @@ public class UIStore : UIWindow
     }
 
     const int PackCellCount = 6;
-
-    public static StoreTab CurrentTab;
 
     List<PaymentManager.PaymentSubItem> m_packs = new List<PaymentManager.PaymentSubItem>();
 
@@ -25,10 +23,7 @@ public class UIStore : UIWindow
             int index = i;
             AddChildComponentMouseClick("Pack" + i + "/BuyBtn", () => OnBuy(index));
         }
-        AddChildComponentMouseClick("CloseBtn", () =>
-        {
-            BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow();
-        });
+        AddCloseButton("CloseBtn");
     }
 
     public override void OnShow()
@@ -50,9 +45,6 @@ public class UIStore : UIWindow
 
     void OnBuy(int index)
     {
-        if (index < m_packs.Count)
-        {
-            PaymentManager.GetInstance().BuyCoins(m_packs[index].PayItem.PayIndex);
-        }
+        PaymentManager.GetInstance().BuyCoins(m_packs[index].PayItem.PayIndex);
     }
 }

@@ -22,7 +22,7 @@ public static class UIToolkits
 
     /// <summary>
     /// Without a name: the first T in root's subtree (root included). With a name: T on the child
-    /// of that name or path (or on root itself when it has that name); null when missing.
+    /// of that name or path; null when missing.
     /// </summary>
     public static T FindComponent<T>(Transform root, string name = null) where T : Component
     {
@@ -32,10 +32,6 @@ public static class UIToolkits
             return all.Length > 0 ? all[0] : null;
         }
         Transform child = FindChild(root, name);
-        if (child == null && root.name == name)
-        {
-            child = root;
-        }
         return child != null ? child.GetComponent<T>() : null;
     }
 
@@ -44,28 +40,9 @@ public static class UIToolkits
         results.AddRange(root.GetComponentsInChildren<T>(true));
     }
 
-    /// <summary>
-    /// Adds callback to the named child's UIButton.onClick, adding a UIButton when it has none.
-    /// False when there is no such child.
-    /// </summary>
     public static bool AddChildComponentMouseClick(Transform root, string name, EventDelegate.Callback callback)
     {
-        Transform child = FindChild(root, name);
-        if (child == null && root.name == name)
-        {
-            child = root;
-        }
-        if (child == null)
-        {
-            Debug.LogWarning("AddChildComponentMouseClick: no " + name + " under " + root.name);
-            return false;
-        }
-        UIButton button = child.GetComponent<UIButton>();
-        if (button == null)
-        {
-            button = child.gameObject.AddComponent<UIButton>();
-        }
-        EventDelegate.Add(button.onClick, callback);
+        EventDelegate.Add(FindChild(root, name).GetComponent<UIButton>().onClick, callback);
         return true;
     }
 

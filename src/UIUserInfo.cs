@@ -13,7 +13,7 @@ public class UIUserInfo : UIWindow
         m_head.Head = GetChildComponent<UITexture>("HeadTexture");
         m_head.LoadingImg = GetChildComponent<UISprite>("LoadingImg");
         m_head.BeforeLoadingImg = GetChildComponent<UISprite>("HeadSprite");
-        AddChildComponentMouseClick("CloseBtn", () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+        AddCloseButton("CloseBtn");
     }
 
     public void ShowDetailsByUserId(string userId, string userName, string head)

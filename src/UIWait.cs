@@ -29,9 +29,6 @@ public class UIWait : UIWindow
 
     public void EndWait()
     {
-        if (Visible)
-        {
-            HideWindow();
-        }
+        HideWindow();
     }
 }

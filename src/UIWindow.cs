@@ -1,24 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// A window: a view object (mUIObject) created by UIWindowManager from UIPerfab/PrefabName, with
+/// A window: a view object (mUIObject) created by UIWindowManager from UIPerfab/<prefab name>, with
 /// the create/show/update/hide hooks the subclasses override.
 /// </summary>
 public class UIWindow
 {
     public GameObject mUIObject;
 
-    // Set by UIWindowManager when a window is created from a given prefab name.
-    internal string m_prefabName;
-
-    public virtual string PrefabName
-    {
-        get { return m_prefabName ?? GetType().Name; }
-    }
-
     public bool Visible
     {
-        get { return mUIObject != null && mUIObject.activeSelf; }
+        get { return mUIObject.activeSelf; }
     }
 
     public virtual WindowCamera GetDefaultCamera()
@@ -83,12 +75,25 @@ public class UIWindow
         return UIToolkits.FindComponent<T>(mUIObject.transform, name);
     }
 
-    /// <summary>
-    /// Adds callback to the child's UIButton.onClick (adding a UIButton when it has none).
-    /// </summary>
     public bool AddChildComponentMouseClick(string name, EventDelegate.Callback callback)
     {
         return UIToolkits.AddChildComponentMouseClick(mUIObject.transform, name, callback);
+    }
+
+    // A button that closes the top pop-up.
+    protected void AddCloseButton(string name)
+    {
+        AddChildComponentMouseClick(name, () => BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow());
+    }
+
+    // The buttons of the message windows: hide, then run the button's callback (if any).
+    protected void HideAndRun(System.Action callback)
+    {
+        HideWindow();
+        if (callback != null)
+        {
+            callback();
+        }
     }
 
     protected static Object Instantiate(Object original)

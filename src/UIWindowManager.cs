@@ -11,12 +11,11 @@ public class UIWindowManager
     {
         Top,
         Center,
-        Bottom
     }
 
     public static UIWindowManager Singleton { get; private set; }
 
-    // [0] top, [1] center, [2] bottom anchor under NGUIRootUI.
+    // [0] top, [1] center anchor under NGUIRootUI.
     public List<GameObject> GameAnchorObject = new List<GameObject>();
 
     private Dictionary<string, UIWindow> m_windows = new Dictionary<string, UIWindow>();
@@ -24,10 +23,8 @@ public class UIWindowManager
     public UIWindowManager()
     {
         Singleton = this;
-        foreach (Anchor anchor in new[] { Anchor.Top, Anchor.Center, Anchor.Bottom })
-        {
-            GameAnchorObject.Add(GameObject.Find("NGUIRootUI/" + anchor + "Anchor"));
-        }
+        GameAnchorObject.Add(GameObject.Find("NGUIRootUI/TopAnchor"));
+        GameAnchorObject.Add(GameObject.Find("NGUIRootUI/CenterAnchor"));
     }
 
     public T GetUIWindow<T>() where T : UIWindow, new()
@@ -36,7 +33,7 @@ public class UIWindowManager
     }
 
     /// <summary>
-    /// The window of type T with that prefab name (default: its PrefabName), created on first use
+    /// The window of type T with that prefab name (default: the type's name), created on first use
     /// under the given anchor (default: its GetDefaultAnchor). The two flags' meaning is not
     /// visible from the only caller; they are not used.
     /// </summary>
@@ -49,24 +46,9 @@ public class UIWindowManager
             return (T)existing;
         }
         T window = new T();
-        string name = prefab ?? window.PrefabName;
-        window.m_prefabName = name;
-        GameObject view = Resources.Load("UIPerfab/" + name) as GameObject;
-        GameObject obj;
-        if (view != null)
-        {
-            obj = Object.Instantiate(view);
-        }
-        else
-        {
-            Debug.LogError("UIWindowManager: missing view UIPerfab/" + name);
-            obj = new GameObject(name);
-        }
-        Transform parent = GetParent(window.GetDefaultCamera(), anchor ?? window.GetDefaultAnchor());
-        if (parent != null)
-        {
-            obj.transform.parent = parent;
-        }
+        string name = prefab ?? typeof(T).Name;
+        GameObject obj = Object.Instantiate(Resources.Load("UIPerfab/" + name) as GameObject);
+        obj.transform.parent = GetParent(window.GetDefaultCamera(), anchor ?? window.GetDefaultAnchor());
         obj.name = name;
         obj.SetActive(false);
         window.mUIObject = obj;
@@ -102,14 +84,8 @@ public class UIWindowManager
     {
         if (camera == WindowCamera.GameCamera)
         {
-            GameObject root = GameObject.Find("NGUIRootGameArea");
-            if (root == null)
-            {
-                return null;
-            }
-            return root.transform.childCount > 0 ? root.transform.GetChild(0) : root.transform;
+            return GameObject.Find("NGUIRootGameArea/Camera").transform;
         }
-        GameObject anchorObject = GameAnchorObject[(int)anchor];
-        return anchorObject != null ? anchorObject.transform : null;
+        return GameAnchorObject[(int)anchor].transform;
     }
 }

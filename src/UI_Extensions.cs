@@ -21,11 +21,6 @@ public static class UI_Extensions
         transform.localPosition = position;
     }
 
-    public static void LocalPositionY(this GameObject gameObject, float y)
-    {
-        gameObject.transform.LocalPositionY(y);
-    }
-
     /// <summary>
     /// T on the descendant with that name or path (inactive included), or null.
     /// </summary>

@@ -5,14 +5,8 @@ public static class WindowHelper
 {
     public static void Update()
     {
-        if (UIWindowManager.Singleton != null)
-        {
-            UIWindowManager.Singleton.Update();
-        }
+        UIWindowManager.Singleton.Update();
         MapPopManager.Update();
-        if (NotificationManager.Singleton != null)
-        {
-            NotificationManager.Singleton.Update();
-        }
+        NotificationManager.Singleton.Update();
     }
 }

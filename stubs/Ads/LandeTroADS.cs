@@ -27,8 +27,7 @@ public class LandeTroADS : MonoBehaviour
     public void ShowRewarded(string adId, Action onCompleted)
     {
         Calls.Add("ShowRewarded:" + adId);
-        if (onCompleted != null)
-            onCompleted();
+        onCompleted();
     }
 
     public bool ShowInterstitial(string adId)

@@ -3,6 +3,5 @@ namespace ZYMobileADS
 {
     public enum AdPlatform
     {
-        None
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for Unity Analytics' AnalyticsEvent (sends nothing; keeps what it was sent).
-using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 

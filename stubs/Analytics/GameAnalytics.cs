@@ -1,5 +1,4 @@
 // Stand-in for the GameAnalytics SDK's GameAnalytics class and GAResourceFlowType (sends nothing; keeps what it was sent).
-using System;
 using System.Collections.Generic;
 
 namespace GameAnalyticsSDK

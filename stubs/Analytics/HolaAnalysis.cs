@@ -1,5 +1,4 @@
 // Stand-in for the Hola analytics SDK (sends nothing; keeps what it was sent).
-using System;
 using System.Collections.Generic;
 
 public class HolaAnalysis
@@ -9,8 +8,8 @@ public class HolaAnalysis
     // "<name>|<payload>" for each call, e.g. "T0F|[U:0`A:100^]".
     public static List<string> Events = new List<string>();
 
-    // The SDK's id for this install; the stand-in has none unless a run sets it.
-    public string openId = string.Empty;
+    // The SDK's id for this install: the stand-in has none.
+    public string openId;
 
     public void onCreate() { Events.Add("onCreate|"); }
 

@@ -1,5 +1,4 @@
 // Stand-in for the Normetia analytics SDK (sends nothing; keeps what it was sent).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Analytics

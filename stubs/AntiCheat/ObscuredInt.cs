@@ -1,6 +1,4 @@
 // Stand-in for Anti-Cheat Toolkit's ObscuredInt (a plain int, not obscured).
-using System;
-
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     public struct ObscuredInt
@@ -11,6 +9,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator int(ObscuredInt value) { return value.m_value; }
 
+        // The game writes it into analytics strings.
         public override string ToString() { return m_value.ToString(); }
     }
 }

@@ -1,23 +1,17 @@
-// Stand-in for the audio toolkit's AudioController (plays nothing; keeps what it was asked).
-using System;
-using System.Collections.Generic;
+// Stand-in for the audio toolkit's AudioController (plays nothing; keeps the music it was asked to play).
 using UnityEngine;
 
 public class AudioController : MonoBehaviour
 {
     public static AudioController Instance;
 
-    // Records: the music now playing (null when stopped or disabled), whether all audio is paused,
-    // and every sound played with Play.
+    // The music now playing: null when stopped or disabled.
     public static string CurrentMusic;
-    public static bool IsPaused;
-    public static List<string> Played = new List<string>();
 
     private static bool s_musicEnabled = true;
 
     public bool musicEnabled
     {
-        get { return s_musicEnabled; }
         set { EnableMusic(value); }
     }
 
@@ -26,7 +20,9 @@ public class AudioController : MonoBehaviour
         Instance = this;
     }
 
-    public static void Play(string audioID) { Played.Add(audioID); }
+    public static void Play(string audioID)
+    {
+    }
 
     // Music stays silent while it is disabled.
     public static void PlayMusic(string audioID)
@@ -37,9 +33,13 @@ public class AudioController : MonoBehaviour
 
     public static void StopMusic() { CurrentMusic = null; }
 
-    public static void PauseAll(float fadeOut) { IsPaused = true; }
+    public static void PauseAll(float fadeOut)
+    {
+    }
 
-    public static void UnpauseAll(float fadeIn) { IsPaused = false; }
+    public static void UnpauseAll(float fadeIn)
+    {
+    }
 
     public static void EnableMusic(bool enabled)
     {

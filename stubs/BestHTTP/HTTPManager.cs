@@ -13,31 +13,27 @@ namespace BestHTTP
         public static bool KeepAliveDefaultValue { get; set; }
 
         // Sends asynchronously; the callback runs later on the main loop (HTTPUpdateDelegator.Update),
-        // with a null response and State Error when the request failed.
+        // with a null response when the request failed.
         public static HTTPRequest SendRequest(string url, OnRequestFinishedDelegate callback)
         {
             HTTPUpdateDelegator.CheckInstance();
-            HTTPRequest request = new HTTPRequest { Uri = new Uri(url), Callback = callback, State = HTTPRequestStates.Processing };
-            Send(request);
+            HTTPRequest request = new HTTPRequest { Callback = callback };
+            Send(url, request);
             return request;
         }
 
-        private static async void Send(HTTPRequest request)
+        private static async void Send(string url, HTTPRequest request)
         {
             HTTPResponse response = null;
             try
             {
-                using (HttpResponseMessage message = await s_client.GetAsync(request.Uri).ConfigureAwait(false))
+                using (HttpResponseMessage message = await s_client.GetAsync(url).ConfigureAwait(false))
                 {
-                    byte[] data = await message.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    response = new HTTPResponse { StatusCode = (int)message.StatusCode, Data = data };
+                    response = new HTTPResponse { StatusCode = (int)message.StatusCode, Data = await message.Content.ReadAsByteArrayAsync().ConfigureAwait(false) };
                 }
-                request.State = HTTPRequestStates.Finished;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                request.Exception = e;
-                request.State = HTTPRequestStates.Error;
             }
             HTTPUpdateDelegator.Finished.Enqueue(Tuple.Create(request, response));
         }

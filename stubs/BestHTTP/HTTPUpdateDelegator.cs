@@ -19,20 +19,9 @@ namespace BestHTTP
 
         private void Update()
         {
-            Tuple<HTTPRequest, HTTPResponse> done;
-            while (Finished.TryDequeue(out done))
+            while (Finished.TryDequeue(out var done))
             {
-                if (done.Item1.Callback == null)
-                    continue;
-                // Like BestHTTP, an exception in a callback is logged and does not stop the others.
-                try
-                {
-                    done.Item1.Callback(done.Item1, done.Item2);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                done.Item1.Callback(done.Item1, done.Item2);
             }
         }
     }

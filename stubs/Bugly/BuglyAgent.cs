@@ -1,5 +1,4 @@
 // Stand-in for the Bugly crash-report SDK's BuglyAgent and LogSeverity (reports nothing; keeps what it was told).
-using System;
 using System.Collections.Generic;
 
 public enum LogSeverity

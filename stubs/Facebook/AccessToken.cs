@@ -11,11 +11,9 @@ namespace Facebook.Unity
         {
             TokenString = tokenString;
             UserId = userId;
-            ExpirationTime = expirationTime;
         }
 
         public string TokenString { get; private set; }
         public string UserId { get; private set; }
-        public DateTime ExpirationTime { get; private set; }
     }
 }

@@ -1,9 +1,8 @@
 // Stand-in for the Facebook SDK's FB: signs in the account a run gives it (no network).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
-using Facebook.MiniJSON;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
@@ -11,11 +10,8 @@ namespace Facebook.Unity
 {
     public static class FB
     {
-        // The account the stand-in signs in. FB.Init loads it from facebook_account.json in the
-        // current directory when that file exists, e.g.
-        // {"Id":"1001","Name":"Ann","Token":"tok","Expires":"2030-01-01T00:00:00Z","PictureUrl":"https://...",
-        //  "Friends":[{"Id":"1002","Name":"Bob"}]}
-        // Name may be null or absent; with no Token the login ends without an access token.
+        // The account the stand-in signs in; FB.Init reads it from facebook_account.json (see README) when that file exists.
+        // With no Token the login ends without an access token.
         public class StandInAccount
         {
             public string Id;
@@ -28,32 +24,27 @@ namespace Facebook.Unity
 
         public static StandInAccount Account;
 
-        // "<name>|<payload>": "ActivateApp|" and LogAppEvent's "<event>|<value>".
-        public static List<string> Events = new List<string>();
-
         public static bool IsInitialized;
 
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
         public static string AppId { get { return "0"; } }
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
         {
             if (File.Exists("facebook_account.json"))
                 Account = LoadAccount(File.ReadAllText("facebook_account.json"));
             IsInitialized = true;
-            if (onInitComplete != null)
-                onInitComplete();
+            onInitComplete();
         }
 
+        // App events go nowhere.
         public static void ActivateApp()
         {
-            Events.Add("ActivateApp|");
         }
 
-        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
+        public static void LogAppEvent(string logEvent, float? valueToSum = null)
         {
-            Events.Add(logEvent + "|" + (valueToSum == null ? string.Empty : valueToSum.Value.ToString(CultureInfo.InvariantCulture)));
         }
 
         // Without an account the login is cancelled.
@@ -72,18 +63,14 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = null;
         }
 
-        // Answers "me?fields=...", "me/picture..." and "me/friends..." from the account.
+        // Answers "me?fields=...", "me/picture..." and "me/friends..." from the signed-in account.
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
             Result result = new Result();
             string path = query.TrimStart('/');
-            if (!IsLoggedIn || Account == null)
+            if (path.StartsWith("me?"))
             {
-                result.Error = "not logged in";
-            }
-            else if (path.StartsWith("me?"))
-            {
-                result.RawResult = Json.Serialize(new Dictionary<string, object> { { "id", Account.Id }, { "name", Account.Name } });
+                result.RawResult = JsonConvert.SerializeObject(new Dictionary<string, object> { { "id", Account.Id }, { "name", Account.Name } });
             }
             else if (path.StartsWith("me/picture"))
             {
@@ -100,11 +87,7 @@ namespace Facebook.Unity
                     Dictionary<string, object> picture = new Dictionary<string, object> { { "url", "https://graph.facebook.com/" + friend.Id + "/picture" } };
                     data.Add(new Dictionary<string, object> { { "id", friend.Id }, { "name", friend.Name }, { "picture", new Dictionary<string, object> { { "data", picture } } } });
                 }
-                result.RawResult = Json.Serialize(new Dictionary<string, object> { { "data", data } });
-            }
-            else
-            {
-                result.Error = "the stand-in does not answer " + query;
+                result.RawResult = JsonConvert.SerializeObject(new Dictionary<string, object> { { "data", data } });
             }
             callback(result);
         }

@@ -1,5 +1,4 @@
 // Stand-in for the Facebook SDK's delegates, results and HttpMethod.
-using System;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -12,9 +11,7 @@ namespace Facebook.Unity
 
     public enum HttpMethod
     {
-        GET,
-        POST,
-        DELETE
+        GET
     }
 
     public interface ILoginResult

@@ -1,5 +1,4 @@
 // Stand-in for the Facebook SDK's MiniJSON (parsed with Newtonsoft.Json into MiniJSON's plain types).
-using System;
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -9,28 +8,13 @@ namespace Facebook.MiniJSON
 {
     public static class Json
     {
-        // Objects become Dictionary<string, object>, arrays List<object>, numbers long or double;
-        // null for text that is not JSON.
+        // Objects become Dictionary<string, object>, arrays List<object>, numbers long or double.
         public static object Deserialize(string json)
         {
-            if (json == null)
-                return null;
-            try
+            using (var reader = new JsonTextReader(new StringReader(json)) { DateParseHandling = DateParseHandling.None })
             {
-                using (JsonTextReader reader = new JsonTextReader(new StringReader(json)) { DateParseHandling = DateParseHandling.None })
-                {
-                    return ToPlain(JToken.ReadFrom(reader));
-                }
+                return ToPlain(JToken.ReadFrom(reader));
             }
-            catch (JsonException)
-            {
-                return null;
-            }
-        }
-
-        public static string Serialize(object obj)
-        {
-            return JsonConvert.SerializeObject(obj);
         }
 
         private static object ToPlain(JToken token)

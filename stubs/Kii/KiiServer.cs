@@ -1,5 +1,4 @@
 // Stand-in for the Kii cloud server (keeps in memory what the game uploaded).
-using System;
 using System.Collections.Generic;
 
 namespace KiiCloudStandIn
@@ -19,13 +18,6 @@ namespace KiiCloudStandIn
             if (!Store.ContainsKey(userId))
                 Store[userId] = new Dictionary<string, string>();
             Store[userId][key] = json;
-        }
-
-        public static string Download(string userId, string key)
-        {
-            Dictionary<string, string> user;
-            string json;
-            return Store.TryGetValue(userId, out user) && user.TryGetValue(key, out json) ? json : null;
         }
 
         public static void Clear(string userId)

@@ -1,5 +1,4 @@
 // Stand-in for NGUI's UIButton, UIInput, UILocalize and UIRoot (not the real NGUI).
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,23 +8,10 @@ public class UIButton : MonoBehaviour
     bool mIsEnabled = true;
     string mNormalSprite;
 
-    // Follows the object's collider when it has one, as NGUI does.
     public bool isEnabled
     {
-        get
-        {
-            Collider c = GetComponent<Collider>();
-            return enabled && (c != null ? c.enabled : mIsEnabled);
-        }
-        set
-        {
-            Collider c = GetComponent<Collider>();
-            if (c != null)
-            {
-                c.enabled = value;
-            }
-            mIsEnabled = value;
-        }
+        get { return enabled && mIsEnabled; }
+        set { mIsEnabled = value; }
     }
 
     // Also shown on the button's own sprite.
@@ -55,26 +41,14 @@ public class UIButton : MonoBehaviour
 
 public class UIInput : MonoBehaviour
 {
-    public string value { get; set; } = "";
+    public string value { get; set; }
 }
 
 public class UILocalize : MonoBehaviour
 {
-    public string key;
-
-    void Start()
-    {
-        UILabel label = GetComponent<UILabel>();
-        if (!string.IsNullOrEmpty(key) && label != null)
-        {
-            label.text = Localization.Get(key);
-        }
-    }
 }
 
 public class UIRoot : MonoBehaviour
 {
-    public int manualHeight = 720;
-    public int minimumHeight = 320;
-    public int maximumHeight = 1536;
+    public int manualHeight, minimumHeight, maximumHeight;
 }

@@ -1,5 +1,4 @@
 // Stand-in for NGUI's tweens UITweener, TweenAlpha, TweenColor, TweenPosition, TweenScale and AnimationOrTween.Direction (not the real NGUI).
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,7 +7,6 @@ namespace AnimationOrTween
     public enum Direction
     {
         Reverse = -1,
-        Toggle = 0,
         Forward = 1
     }
 }
@@ -23,18 +21,12 @@ public abstract class UITweener : MonoBehaviour
 
     float mFactor;
     bool mStarted;
-    float mStartTime;
+    double mStartTime;
 
     // Tweens start disabled (views and AddComponent alike); the game starts them with Play*.
     protected UITweener()
     {
         enabled = false;
-    }
-
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = Mathf.Clamp01(value); }
     }
 
     bool Reversed
@@ -63,19 +55,19 @@ public abstract class UITweener : MonoBehaviour
     {
         mStarted = false;
         mFactor = Reversed ? 1f : 0f;
-        Sample();
+        OnUpdate(mFactor);
     }
 
     void Update()
     {
-        float delta = Time.deltaTime;
+        float delta = Engine.FrameTime;
         if (!mStarted)
         {
             delta = 0f;
             mStarted = true;
-            mStartTime = Time.time + delay;
+            mStartTime = Engine.Clock + delay;
         }
-        if (Time.time < mStartTime)
+        if (Engine.Clock < mStartTime)
         {
             return;
         }
@@ -84,18 +76,13 @@ public abstract class UITweener : MonoBehaviour
         mFactor += Reversed ? -step : step;
         bool finished = duration <= 0f || mFactor > 1f || mFactor < 0f;
         mFactor = Mathf.Clamp01(mFactor);
-        Sample();
+        OnUpdate(mFactor);
         if (finished)
         {
             mStarted = false;
             enabled = false;
             EventDelegate.Execute(onFinished);
         }
-    }
-
-    void Sample()
-    {
-        OnUpdate(mFactor);
     }
 
     protected abstract void OnUpdate(float factor);
@@ -125,30 +112,22 @@ public class TweenScale : UITweener
 
 public class TweenAlpha : UITweener
 {
-    public float from = 1f;
-    public float to = 1f;
+    public float from;
+    public float to;
 
     protected override void OnUpdate(float factor)
     {
-        UIWidget widget = GetComponent<UIWidget>();
-        if (widget != null)
-        {
-            widget.alpha = Mathf.Lerp(from, to, factor);
-        }
+        GetComponent<UIWidget>().alpha = Mathf.Lerp(from, to, factor);
     }
 }
 
 public class TweenColor : UITweener
 {
-    public Color from = Color.white;
-    public Color to = Color.white;
+    public Color from;
+    public Color to;
 
     protected override void OnUpdate(float factor)
     {
-        UIWidget widget = GetComponent<UIWidget>();
-        if (widget != null)
-        {
-            widget.color = Color.Lerp(from, to, factor);
-        }
+        GetComponent<UIWidget>().color = Color.Lerp(from, to, factor);
     }
 }

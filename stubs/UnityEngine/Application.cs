@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Application, Screen, SystemInfo, Time and Debug (not the real engine): values a run can set, a simulated clock, console logging.
+// Stand-in for the Unity engine's Application, Screen, SystemInfo, Time and Debug (not the real engine): platform, reachability, screen height and memory size a run can set, a simulated clock, console logging.
 using System;
 using System.IO;
 
@@ -6,20 +6,15 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
         OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        LinuxPlayer = 13
     }
 
     public enum NetworkReachability
     {
         NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2
     }
 
@@ -33,8 +28,9 @@ namespace UnityEngine
         internal static void Reset()
         {
             platform = RuntimePlatform.LinuxPlayer;
-            runInBackground = false;
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Screen.height = 1136;
+            SystemInfo.systemMemorySize = 4096;
         }
 
         public static RuntimePlatform platform { get; set; }
@@ -43,7 +39,6 @@ namespace UnityEngine
         public static string identifier { get { return "com.example.match3"; } }
         public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string persistentDataPath { get { return Directory.GetCurrentDirectory(); } }
 
         // Asks the host to stop: OnApplicationQuit is delivered (once) and PlayerPrefs saved.
         public static void Quit()
@@ -54,48 +49,22 @@ namespace UnityEngine
 
     public static class Screen
     {
-        static Screen()
-        {
-            Reset();
-        }
-
-        internal static void Reset()
-        {
-            width = 640;
-            height = 1136;
-        }
-
-        public static int width { get; set; }
+        public static int width { get { return 640; } }
         public static int height { get; set; }
     }
 
     public static class SystemInfo
     {
-        static SystemInfo()
-        {
-            Reset();
-        }
-
-        internal static void Reset()
-        {
-            systemMemorySize = 4096;
-            graphicsShaderLevel = 50;
-            deviceUniqueIdentifier = "standin-device-0001";
-        }
-
         public static int systemMemorySize { get; set; }
-        public static int graphicsShaderLevel { get; set; }
-        public static string deviceUniqueIdentifier { get; set; }
+        public static int graphicsShaderLevel { get { return 50; } }
+        public static string deviceUniqueIdentifier { get { return "standin-device-0001"; } }
     }
 
     // The simulated clock: every frame lasts exactly Engine.FrameTime.
     public static class Time
     {
-        public static float time { get { return (float)Engine.Clock; } }
         public static float realtimeSinceStartup { get { return (float)Engine.Clock; } }
         public static float deltaTime { get { return Engine.FrameTime; } }
-        public static float fixedDeltaTime { get { return Engine.FrameTime; } }
-        public static int frameCount { get { return Engine.FrameCount; } }
     }
 
     public static class Debug

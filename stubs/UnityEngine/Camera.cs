@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine's Camera, Collider/BoxCollider and Animation components (not the real engine).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Camera : Behaviour
+    public class Camera : Component
     {
     }
 
@@ -19,17 +18,13 @@ namespace UnityEngine
 
     public class AnimationState
     {
-        public string name;
         public float time;
     }
 
-    // Plays nothing: it keeps which clip was asked for and each clip's time.
-    public class Animation : Behaviour
+    // Plays nothing: it keeps each clip's time.
+    public class Animation : Component
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-
-        public string clipName { get; private set; }
-        public bool isPlaying { get; private set; }
 
         public AnimationState this[string name]
         {
@@ -37,27 +32,22 @@ namespace UnityEngine
             {
                 if (!states.TryGetValue(name, out AnimationState state))
                 {
-                    states[name] = state = new AnimationState { name = name };
+                    states[name] = state = new AnimationState();
                 }
                 return state;
             }
         }
 
-        public bool Play()
+        public void Play()
         {
-            isPlaying = true;
-            return true;
         }
 
-        public bool Play(string animation)
+        public void Play(string animation)
         {
-            clipName = animation;
-            return Play();
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
 
         public void Rewind()

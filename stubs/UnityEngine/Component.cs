@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine's Component, Behaviour and MonoBehaviour (not the real engine).
-using System;
+// Stand-in for the Unity engine's Component and MonoBehaviour (not the real engine).
 using System.Collections;
 
 namespace UnityEngine
@@ -24,66 +23,23 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            return gameObject.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return gameObject.GetComponentsInChildren<T>(includeInactive);
         }
     }
 
-    public class Behaviour : Component
-    {
-        internal bool mEnabled = true;
-
-        // A disabled behaviour gets no Start/Update/FixedUpdate/LateUpdate; toggling sends OnEnable/OnDisable.
-        public bool enabled
-        {
-            get { return mEnabled; }
-            set
-            {
-                if (mEnabled == value)
-                {
-                    return;
-                }
-                mEnabled = value;
-                if (this is MonoBehaviour b && b.awoken && gameObject != null && gameObject.activeInHierarchy)
-                {
-                    Engine.Send(b, value ? "OnEnable" : "OnDisable");
-                }
-            }
-        }
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         internal bool awoken;
         internal bool started;
 
+        // A disabled behaviour gets no Start/Update/FixedUpdate.
+        public bool enabled { get; set; } = true;
+
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Engine.StartCoroutine(this, routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.done = true;
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Engine.StopCoroutines(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this, null);
         }
     }
 }

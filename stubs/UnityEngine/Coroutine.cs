@@ -1,54 +1,23 @@
 // Stand-in for the Unity engine's coroutine and yield types (not the real engine); the player loop in Engine runs them.
-using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal object wait;
         internal int readyFrame;
-        internal double readyTime;
         internal bool done;
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
-    // Waits on the simulated clock.
-    public sealed class WaitForSeconds : YieldInstruction
+    // Done by the next frame, when a coroutine that yields it goes on.
+    public class AsyncOperation
     {
-        internal readonly float seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
-    }
-
-    // Completes on the frame after it was created.
-    public class AsyncOperation : YieldInstruction
-    {
-        readonly int startFrame = Engine.FrameCount;
-
-        public bool isDone
-        {
-            get { return Engine.FrameCount > startFrame; }
-        }
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
     }
 }
 

@@ -11,10 +11,8 @@ namespace UnityEngine
         public const float FrameTime = 0.02f;
         public static List<GameObject> Roots = new List<GameObject>();
         public static bool QuitRequested;
-        public static Exception LastException;
 
         internal static int FrameCount;
-        static bool quitDelivered;
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
@@ -34,17 +32,13 @@ namespace UnityEngine
             coroutines.Clear();
             FrameCount = 0;
             QuitRequested = false;
-            quitDelivered = false;
-            LastException = null;
             Application.Reset();
-            Screen.Reset();
-            SystemInfo.Reset();
             PlayerPrefs.Drop();
             Random.InitState(0);
             Localization.Drop();
         }
 
-        // One frame: Start for new behaviours, FixedUpdate, Update, coroutines, LateUpdate, then the clock advances.
+        // One frame: Start for new behaviours, FixedUpdate, Update, coroutines, then the clock advances.
         public static void Step()
         {
             List<MonoBehaviour> list = ActiveBehaviours();
@@ -59,7 +53,6 @@ namespace UnityEngine
                 Advance(co);
             }
             coroutines.RemoveAll(c => c.done);
-            Phase(list, "LateUpdate");
             FrameCount++;
         }
 
@@ -80,29 +73,32 @@ namespace UnityEngine
             }
         }
 
-        // OnApplicationQuit is delivered once; the PlayerPrefs file is written.
+        // OnApplicationQuit is delivered; the PlayerPrefs file is written.
         public static void Quit()
         {
             QuitRequested = true;
-            if (!quitDelivered)
+            foreach (MonoBehaviour b in ActiveBehaviours())
             {
-                quitDelivered = true;
-                foreach (MonoBehaviour b in ActiveBehaviours())
-                {
-                    Send(b, "OnApplicationQuit");
-                }
+                Send(b, "OnApplicationQuit");
             }
             PlayerPrefs.Save();
         }
 
+        // Sends OnClick to the behaviours of an active object.
         public static bool Click(string path)
         {
             GameObject g = GameObject.Find(path);
-            if (g == null || !g.activeInHierarchy)
+            if (g == null)
             {
                 return false;
             }
-            g.SendMessage("OnClick");
+            foreach (Component c in g.components.ToArray())
+            {
+                if (c is MonoBehaviour b && !b.destroyed)
+                {
+                    Send(b, "OnClick");
+                }
+            }
             return true;
         }
 
@@ -120,7 +116,7 @@ namespace UnityEngine
 
         static bool Live(MonoBehaviour b)
         {
-            return !b.destroyed && b.mEnabled && b.gameObject.activeInHierarchy;
+            return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
         }
 
         static void Begin(MonoBehaviour b)
@@ -133,9 +129,9 @@ namespace UnityEngine
             }
         }
 
-        internal static List<Component> ActiveComponents()
+        internal static List<MonoBehaviour> ActiveBehaviours()
         {
-            var list = new List<Component>();
+            var list = new List<MonoBehaviour>();
             foreach (GameObject root in Roots.ToArray())
             {
                 Collect(root, list);
@@ -143,16 +139,17 @@ namespace UnityEngine
             return list;
         }
 
-        internal static List<MonoBehaviour> ActiveBehaviours()
-        {
-            return ActiveComponents().FindAll(c => c is MonoBehaviour).ConvertAll(c => (MonoBehaviour)c);
-        }
-
-        static void Collect(GameObject g, List<Component> list)
+        static void Collect(GameObject g, List<MonoBehaviour> list)
         {
             if (g.mActiveSelf)
             {
-                list.AddRange(g.components);
+                foreach (Component c in g.components)
+                {
+                    if (c is MonoBehaviour b)
+                    {
+                        list.Add(b);
+                    }
+                }
                 foreach (Transform child in g.transform.children)
                 {
                     Collect(child.gameObject, list);
@@ -160,200 +157,82 @@ namespace UnityEngine
             }
         }
 
-        // Awake once (the first time the object is active in the scene), then OnEnable when enabled.
+        // Awake once, the first time the object is active in the scene.
         internal static void Wake(MonoBehaviour b)
         {
-            if (b.awoken)
+            if (!b.awoken)
             {
-                return;
-            }
-            b.awoken = true;
-            Send(b, "Awake");
-            if (b.mEnabled && !b.destroyed && b.gameObject.activeInHierarchy)
-            {
-                Send(b, "OnEnable");
-            }
-        }
-
-        internal static void ActiveChanged(GameObject g, bool wasActive)
-        {
-            bool now = g.activeInHierarchy;
-            if (now && !wasActive)
-            {
-                Activated(g);
-            }
-            else if (wasActive && !now)
-            {
-                Deactivated(g);
+                b.awoken = true;
+                Send(b, "Awake");
             }
         }
 
         internal static void Activated(GameObject g)
         {
+            if (!g.activeInHierarchy)
+            {
+                return;
+            }
             foreach (Component c in g.components.ToArray())
             {
-                if (c is MonoBehaviour b && !b.destroyed && g.activeInHierarchy)
+                if (c is MonoBehaviour b && !b.destroyed)
                 {
-                    if (!b.awoken)
-                    {
-                        Wake(b);
-                    }
-                    else if (b.mEnabled)
-                    {
-                        Send(b, "OnEnable");
-                    }
+                    Wake(b);
                 }
             }
             foreach (Transform child in g.transform.children.ToArray())
             {
-                if (child.gameObject.mActiveSelf)
-                {
-                    Activated(child.gameObject);
-                }
-            }
-        }
-
-        static void Deactivated(GameObject g)
-        {
-            foreach (Component c in g.components.ToArray())
-            {
-                if (c is MonoBehaviour b && b.awoken && b.mEnabled && !b.destroyed)
-                {
-                    Send(b, "OnDisable");
-                }
-            }
-            foreach (Transform child in g.transform.children.ToArray())
-            {
-                if (child.gameObject.mActiveSelf)
-                {
-                    Deactivated(child.gameObject);
-                }
+                Activated(child.gameObject);
             }
         }
 
         // Calls a message method (any visibility, found by reflection); exceptions are logged like Unity does.
-        internal static bool Send(MonoBehaviour b, string name, params object[] args)
+        internal static void Send(MonoBehaviour b, string name, params object[] args)
         {
-            MethodInfo m = FindMethod(b.GetType(), name, args.Length);
-            if (m == null)
-            {
-                return false;
-            }
-            try
-            {
-                m.Invoke(b, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                Fail(e.InnerException);
-            }
-            return true;
-        }
-
-        static MethodInfo FindMethod(Type type, string name, int argCount)
-        {
-            var key = (type, name, argCount);
+            var key = (b.GetType(), name, args.Length);
             if (!methods.TryGetValue(key, out MethodInfo found))
             {
-                for (Type t = type; found == null && t != typeof(MonoBehaviour); t = t.BaseType)
+                for (Type t = b.GetType(); found == null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
-                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        if (m.Name == name && m.GetParameters().Length == argCount && !m.IsGenericMethodDefinition)
-                        {
-                            found = m;
-                            break;
-                        }
-                    }
+                    found = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly),
+                        m => m.Name == name && m.GetParameters().Length == args.Length);
                 }
                 methods[key] = found;
             }
-            return found;
-        }
-
-        static void Fail(Exception e)
-        {
-            LastException = e;
-            Debug.LogException(e);
+            try
+            {
+                found?.Invoke(b, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            if (!owner.gameObject.activeInHierarchy)
-            {
-                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
-                return null;
-            }
             var co = new Coroutine { owner = owner, routine = routine };
-            co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines)
-            {
-                if (co.owner == owner && (routine == null || co.routine == routine))
-                {
-                    co.done = true;
-                }
-            }
-        }
-
-        // Runs a coroutine until it yields something it must wait for (at least the next frame).
+        // Runs a coroutine to its next yield; whatever it yields (null, 0, WaitForEndOfFrame, an AsyncOperation) waits for the next frame.
         static void Advance(Coroutine co)
         {
-            while (!co.done)
+            if (co.done || FrameCount < co.readyFrame)
             {
-                if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy)
-                {
-                    co.done = true;
-                    return;
-                }
-                if (FrameCount < co.readyFrame || Clock < co.readyTime - 1e-6
-                    || co.wait is Coroutine c && !c.done || co.wait is AsyncOperation a && !a.isDone)
-                {
-                    return;
-                }
-                IEnumerator top = co.stack.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Fail(e);
-                    co.done = true;
-                    return;
-                }
-                co.wait = null;
-                co.readyTime = 0;
-                if (!moved)
-                {
-                    co.stack.Pop();
-                    co.done = co.stack.Count == 0;
-                    continue;
-                }
-                object y = top.Current;
-                if (y is IEnumerator nested)
-                {
-                    co.stack.Push(nested);
-                }
-                else if (y is Coroutine || y is AsyncOperation)
-                {
-                    co.wait = y;
-                }
-                else
-                {
-                    co.readyFrame = FrameCount + 1;
-                    if (y is WaitForSeconds w)
-                    {
-                        co.readyTime = Clock + w.seconds;
-                    }
-                }
+                return;
+            }
+            co.readyFrame = FrameCount + 1;
+            try
+            {
+                co.done = !co.routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                co.done = true;
             }
         }
     }

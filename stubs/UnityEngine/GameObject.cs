@@ -9,24 +9,15 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool mActiveSelf = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         // A new GameObject is a scene root.
-        public GameObject(string name, params Type[] components) : this(name, true)
+        public GameObject(string name) : this(name, true)
         {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
         }
 
         internal GameObject(string name, bool sceneRoot)
         {
             this.name = name;
-            transform = new Transform();
-            transform.gameObject = this;
+            transform = new Transform { gameObject = this };
             components.Add(transform);
             if (sceneRoot)
             {
@@ -62,13 +53,12 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (mActiveSelf == value)
-            {
-                return;
-            }
             bool was = activeInHierarchy;
             mActiveSelf = value;
-            Engine.ActiveChanged(this, was);
+            if (!was)
+            {
+                Engine.Activated(this);
+            }
         }
 
         public T AddComponent<T>() where T : Component
@@ -90,36 +80,16 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
-            foreach (Component c in components)
-            {
-                if (c is T t)
-                {
-                    return t;
-                }
-            }
-            return default(T);
+            T[] all = GetComponents<T>();
+            return all.Length > 0 ? all[0] : default(T);
         }
 
         public T[] GetComponents<T>()
         {
-            var result = new List<T>();
-            foreach (Component c in components)
-            {
-                if (c is T t)
-                {
-                    result.Add(t);
-                }
-            }
-            return result.ToArray();
+            return components.FindAll(c => c is T).ConvertAll(c => (T)(object)c).ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var result = new List<T>();
             Collect(this, includeInactive, result);
@@ -128,64 +98,25 @@ namespace UnityEngine
 
         static void Collect<T>(GameObject g, bool includeInactive, List<T> result)
         {
-            if (!includeInactive && !g.mActiveSelf)
+            if (includeInactive || g.mActiveSelf)
             {
-                return;
-            }
-            foreach (Component c in g.components)
-            {
-                if (c is T t)
+                result.AddRange(g.GetComponents<T>());
+                foreach (Transform child in g.transform.children)
                 {
-                    result.Add(t);
-                }
-            }
-            foreach (Transform child in g.transform.children)
-            {
-                Collect(child.gameObject, includeInactive, result);
-            }
-        }
-
-        // Calls the named method (any visibility, no arguments) on each MonoBehaviour of an active object.
-        public void SendMessage(string methodName)
-        {
-            if (!activeInHierarchy)
-            {
-                return;
-            }
-            foreach (Component c in components.ToArray())
-            {
-                if (c is MonoBehaviour b && !b.destroyed)
-                {
-                    Engine.Send(b, methodName);
+                    Collect(child.gameObject, includeInactive, result);
                 }
             }
         }
 
-        // Unity rules: active objects only; "A/B" is a path from a root named A ("/A/B" too); a bare name searches every active object.
+        // Unity rules: active objects only; "A/B" is a path from a root named A; a bare name searches every active object.
         public static GameObject Find(string name)
         {
-            if (name.Contains("/"))
-            {
-                string path = name.TrimStart('/');
-                int slash = path.IndexOf('/');
-                string rootName = slash < 0 ? path : path.Substring(0, slash);
-                foreach (GameObject root in Engine.Roots.ToArray())
-                {
-                    if (root.name == rootName && root.activeInHierarchy)
-                    {
-                        Transform t = slash < 0 ? root.transform : root.transform.Find(path.Substring(slash + 1));
-                        if (t != null && t.gameObject.activeInHierarchy)
-                        {
-                            return t.gameObject;
-                        }
-                    }
-                }
-                return null;
-            }
+            int slash = name.IndexOf('/');
             foreach (GameObject root in Engine.Roots.ToArray())
             {
-                GameObject found = FindActive(root, name);
-                if (found != null)
+                GameObject found = slash < 0 ? FindActive(root, name)
+                    : root.name == name.Substring(0, slash) ? root.transform.Find(name.Substring(slash + 1))?.gameObject : null;
+                if (found != null && found.activeInHierarchy)
                 {
                     return found;
                 }

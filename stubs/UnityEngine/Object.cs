@@ -9,13 +9,8 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
-        string mName;
 
-        public virtual string name
-        {
-            get { return mName; }
-            set { mName = value; }
-        }
+        public virtual string name { get; set; }
 
         public static implicit operator bool(Object o)
         {
@@ -33,38 +28,15 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public override bool Equals(object other)
-        {
-            return other is Object o ? this == o : other == null && IsNull(this);
-        }
-
-        public override int GetHashCode()
-        {
-            return base.GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().Name + ")";
-        }
-
         static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.destroyed;
         }
 
-        // Deep copy of the GameObject hierarchy (of a GameObject or of a Component's object); the copy becomes a scene root.
+        // Deep copy of a GameObject hierarchy; the copy becomes a scene root.
         public static Object Instantiate(Object original)
         {
-            if (IsNull(original))
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-            GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null)
-            {
-                return (Object)original.MemberwiseClone();
-            }
+            var src = (GameObject)original;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyTree(src, null, map);
             copy.name = src.name + "(Clone)";
@@ -76,11 +48,8 @@ namespace UnityEngine
                 }
             }
             Engine.Roots.Add(copy);
-            if (copy.activeInHierarchy)
-            {
-                Engine.Activated(copy);
-            }
-            return original is Component ? (Object)map[original] : copy;
+            Engine.Activated(copy);
+            return copy;
         }
 
         public static T Instantiate<T>(T original) where T : Object
@@ -119,63 +88,28 @@ namespace UnityEngine
             return g;
         }
 
+        // Field values are copied, references into the copied hierarchy pointing to the copies; collections
+        // keep the copy's own fresh value (the game copies none that holds anything).
         static void CopyFields(Component from, Component to, Dictionary<object, object> map)
         {
-            for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     object value = f.GetValue(from);
-                    // Other collections (dictionaries, sets...) keep the copy's own fresh value, as Unity doesn't copy them.
-                    if (!(value is IEnumerable) || value is string || value is Array || IsList(value))
+                    if (value is string || !(value is IEnumerable))
                     {
-                        f.SetValue(to, Remap(value, map));
+                        f.SetValue(to, value != null && map.TryGetValue(value, out object mapped) ? mapped : value);
                     }
                 }
             }
-            if (from is Behaviour b)
+            if (from is MonoBehaviour b)
             {
-                ((Behaviour)to).mEnabled = b.mEnabled;
+                ((MonoBehaviour)to).enabled = b.enabled;
             }
         }
 
-        // References into the copied hierarchy point to the copies; lists and arrays are new containers.
-        static object Remap(object value, Dictionary<object, object> map)
-        {
-            if (value is Object)
-            {
-                return map.TryGetValue(value, out object mapped) ? mapped : value;
-            }
-            if (value is Array array)
-            {
-                var copy = (Array)array.Clone();
-                if (!array.GetType().GetElementType().IsValueType)
-                {
-                    for (int i = 0; i < copy.Length; i++)
-                    {
-                        copy.SetValue(Remap(copy.GetValue(i), map), i);
-                    }
-                }
-                return copy;
-            }
-            if (IsList(value))
-            {
-                var copy = (IList)Activator.CreateInstance(value.GetType());
-                foreach (object item in (IList)value)
-                {
-                    copy.Add(Remap(item, map));
-                }
-                return copy;
-            }
-            return value;
-        }
-
-        static bool IsList(object value)
-        {
-            return value != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>);
-        }
-
-        // Takes effect at once: OnDisable/OnDestroy run, the object leaves the scene and compares equal to null.
+        // Takes effect at once: OnDestroy runs, the object leaves the scene and compares equal to null.
         public static void Destroy(Object obj)
         {
             if (IsNull(obj))
@@ -184,7 +118,6 @@ namespace UnityEngine
             }
             if (obj is GameObject g)
             {
-                bool wasActive = g.activeInHierarchy;
                 Transform parent = g.transform.parent;
                 if (parent != null)
                 {
@@ -195,16 +128,13 @@ namespace UnityEngine
                 {
                     Engine.Roots.Remove(g);
                 }
-                DestroyTree(g, wasActive);
+                DestroyTree(g);
             }
-            else if (obj is Component c && !(c is Transform))
+            else
             {
-                DestroyComponent(c, c.gameObject.activeInHierarchy);
+                var c = (Component)obj;
+                DestroyComponent(c);
                 c.gameObject.components.Remove(c);
-            }
-            else if (!(obj is Component))
-            {
-                obj.destroyed = true;
             }
         }
 
@@ -213,44 +143,23 @@ namespace UnityEngine
             Destroy(obj);
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-        }
-
-        // The first component of type T on an active scene object.
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (Component c in Engine.ActiveComponents())
-            {
-                if (c is T t)
-                {
-                    return t;
-                }
-            }
-            return null;
-        }
-
-        static void DestroyTree(GameObject g, bool wasActive)
+        static void DestroyTree(GameObject g)
         {
             foreach (Component c in g.components.ToArray())
             {
-                DestroyComponent(c, wasActive);
+                DestroyComponent(c);
             }
             g.destroyed = true;
             foreach (Transform child in g.transform.children.ToArray())
             {
-                DestroyTree(child.gameObject, wasActive && child.gameObject.activeSelf);
+                DestroyTree(child.gameObject);
             }
         }
 
-        static void DestroyComponent(Component c, bool wasActive)
+        static void DestroyComponent(Component c)
         {
             if (c is MonoBehaviour b && b.awoken)
             {
-                if (wasActive && b.enabled)
-                {
-                    Engine.Send(b, "OnDisable");
-                }
                 Engine.Send(b, "OnDestroy");
             }
             c.destroyed = true;

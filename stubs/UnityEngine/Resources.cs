@@ -3,24 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Text;
 
 namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text))
-        {
-        }
-
-        internal TextAsset(byte[] bytes)
-        {
-            this.bytes = bytes;
-            text = new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF');
-        }
-
-        public string text { get; private set; }
-        public byte[] bytes { get; private set; }
+        public string text { get; internal set; }
     }
 
     public static class Resources
@@ -28,24 +16,19 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-        static string Root
-        {
-            get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
-        }
-
         // A view → a template GameObject (not in the scene, gets no messages); a .txt → a TextAsset; null when missing.
         public static Object Load(string path)
         {
             if (!loaded.TryGetValue(path, out Object result))
             {
-                string file = Path.Combine(Root, path);
+                string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
                 if (File.Exists(file + ".prefab"))
                 {
                     result = LoadView(path, File.ReadAllLines(file + ".prefab"));
                 }
                 else if (File.Exists(file + ".txt"))
                 {
-                    result = new TextAsset(File.ReadAllBytes(file + ".txt")) { name = Path.GetFileName(path) };
+                    result = new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file + ".txt") };
                 }
                 loaded[path] = result;
             }
@@ -90,81 +73,24 @@ namespace UnityEngine
                 }
                 for (int i = 1; i < parts.Length; i++)
                 {
-                    Type type = FindType(parts[i]);
-                    if (type == null)
-                    {
-                        Debug.LogError("Resources.Load(" + path + "): unknown component type " + parts[i]);
-                    }
-                    else
-                    {
-                        target.AddComponent(type);
-                    }
+                    target.AddComponent(FindType(parts[i]));
                 }
             }
             return root;
         }
 
+        // A component type of that name from the loaded assemblies.
         static Type FindType(string name)
         {
             if (!types.TryGetValue(name, out Type found))
             {
-                found = Scan(name);
-                if (found == null)
-                {
-                    LoadReferences();
-                    found = Scan(name);
-                }
-            }
-            return found;
-        }
-
-        // Assemblies load lazily: a view may name a component type from one not loaded yet.
-        static void LoadReferences()
-        {
-            var seen = new HashSet<string>();
-            for (int count = -1; count != seen.Count;)
-            {
-                count = seen.Count;
                 foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
                 {
-                    foreach (AssemblyName reference in assembly.GetReferencedAssemblies())
-                    {
-                        if (seen.Add(reference.FullName))
-                        {
-                            try
-                            {
-                                Assembly.Load(reference);
-                            }
-                            catch (Exception)
-                            {
-                            }
-                        }
-                    }
+                    found = found ?? Array.Find(assembly.GetTypes(), t => t.Name == name && typeof(Component).IsAssignableFrom(t));
                 }
+                types[name] = found;
             }
-        }
-
-        static Type Scan(string name)
-        {
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type[] all;
-                try
-                {
-                    all = assembly.GetTypes();
-                }
-                catch (ReflectionTypeLoadException e)
-                {
-                    all = e.Types;
-                }
-                Type found = Array.Find(all, t => t != null && t.Name == name && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
-                if (found != null)
-                {
-                    types[name] = found;
-                    return found;
-                }
-            }
-            return null;
+            return found;
         }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's Transform (not the real engine): hierarchy plus position/scale; rotation is not composed.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -12,40 +11,37 @@ namespace UnityEngine
 
         public Vector3 localPosition { get; set; } = Vector3.zero;
         public Vector3 localScale { get; set; } = Vector3.one;
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Quaternion localRotation { get; set; }
 
         // Setting the parent keeps the local values; a root leaves Engine.Roots, a detached object becomes a root.
         public Transform parent
         {
             get { return mParent; }
-            set { SetParent(value); }
-        }
-
-        public void SetParent(Transform value, bool worldPositionStays = false)
-        {
-            if (value == mParent)
+            set
             {
-                return;
+                bool was = gameObject.activeInHierarchy;
+                if (mParent != null)
+                {
+                    mParent.children.Remove(this);
+                }
+                else
+                {
+                    Engine.Roots.Remove(gameObject);
+                }
+                mParent = value;
+                if (value != null)
+                {
+                    value.children.Add(this);
+                }
+                else
+                {
+                    Engine.Roots.Add(gameObject);
+                }
+                if (!was)
+                {
+                    Engine.Activated(gameObject);
+                }
             }
-            bool was = gameObject.activeInHierarchy;
-            if (mParent != null)
-            {
-                mParent.children.Remove(this);
-            }
-            else
-            {
-                Engine.Roots.Remove(gameObject);
-            }
-            mParent = value;
-            if (value != null)
-            {
-                value.children.Add(this);
-            }
-            else
-            {
-                Engine.Roots.Add(gameObject);
-            }
-            Engine.ActiveChanged(gameObject, was);
         }
 
         public int childCount
@@ -101,13 +97,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles
         {
             get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return mParent == null ? localEulerAngles : Quaternion.Euler(mParent.eulerAngles + localEulerAngles).eulerAngles; }
-            set { localEulerAngles = mParent == null ? value : value - mParent.eulerAngles; }
         }
     }
 }

@@ -1,10 +1,9 @@
 // Stand-in for Unity IAP's ConfigurationBuilder and StandardPurchasingModule.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public class StandardPurchasingModule : IPurchasingModule
+    public class StandardPurchasingModule
     {
         public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); }
     }
@@ -13,14 +12,14 @@ namespace UnityEngine.Purchasing
     {
         internal readonly List<ProductDefinition> Products = new List<ProductDefinition>();
 
-        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+        public static ConfigurationBuilder Instance(StandardPurchasingModule module)
         {
             return new ConfigurationBuilder();
         }
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            Products.Add(new ProductDefinition(id, type));
+            Products.Add(new ProductDefinition { id = id, storeSpecificId = id, type = type });
             return this;
         }
     }

@@ -1,6 +1,4 @@
 // Stand-in for Unity IAP's MiniJson helper (the same MiniJSON parser the Facebook stand-in has).
-using System;
-
 public static class MiniJson
 {
     public static object JsonDecode(string json)

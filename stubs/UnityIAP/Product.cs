@@ -1,23 +1,16 @@
 // Stand-in for Unity IAP's Product, ProductDefinition, ProductMetadata and ProductCollection (plain fields).
-using System;
 using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type)
-        {
-            this.id = id;
-            storeSpecificId = id;
-            this.type = type;
-        }
-
         public string id;
         public string storeSpecificId;
         public ProductType type;
     }
 
+    // The stand-in store has no prices or titles of its own.
     public class ProductMetadata
     {
         public string localizedPriceString = string.Empty;

@@ -7,15 +7,11 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
         Subscription
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
     }
 
     public enum PurchaseFailureReason
@@ -26,22 +22,12 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
-    }
-
-    public interface IPurchasingModule
-    {
-    }
-
-    public interface IStoreExtension
-    {
+        Complete
     }
 
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
     }
@@ -54,25 +40,23 @@ namespace UnityEngine.Purchasing
 
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
+        T GetExtension<T>();
     }
 
-    public interface IAppleExtensions : IStoreExtension
+    public interface IAppleExtensions
     {
         void RefreshAppReceipt(Action<string> successCallback, Action errorCallback);
         void RestoreTransactions(Action<bool> callback);
     }
 
-    public interface IGooglePlayStoreExtensions : IStoreExtension
+    public interface IGooglePlayStoreExtensions
     {
         Dictionary<string, string> GetProductJSONDictionary();
     }
 
     public class PurchaseEventArgs
     {
-        public PurchaseEventArgs(Product purchasedProduct) { this.purchasedProduct = purchasedProduct; }
-
-        public Product purchasedProduct { get; private set; }
+        public Product purchasedProduct { get; internal set; }
     }
 
     // Store names as they appear in a receipt's "Store" field.

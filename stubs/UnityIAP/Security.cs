@@ -1,9 +1,7 @@
 // Stand-in for Unity IAP's receipt validation (UnityEngine.Purchasing.Security): reads the stand-in store's receipts.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine.Purchasing.Security
@@ -52,63 +50,46 @@ namespace UnityEngine.Purchasing.Security
 
     public class CrossPlatformValidator
     {
-        private readonly byte[] m_googlePublicKey;
-        private readonly byte[] m_appleRootCert;
-
         public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId)
         {
-            m_googlePublicKey = googlePublicKey;
-            m_appleRootCert = appleRootCert;
         }
 
-        // Accepts the stand-in store's receipts only (Google Play: signed with
-        // UnityPurchasing.StandIn.Signature); anything else throws IAPSecurityException.
+        // Google Play receipts must carry UnityPurchasing.StandIn.Signature; App Store receipts list their purchases.
         public IPurchaseReceipt[] Validate(string unityIAPReceipt)
         {
-            try
+            JObject wrapper = JObject.Parse(unityIAPReceipt);
+            string store = (string)wrapper["Store"];
+            string payload = (string)wrapper["Payload"];
+            if (store == GooglePlay.Name)
             {
-                JObject wrapper = JObject.Parse(unityIAPReceipt);
-                string store = (string)wrapper["Store"];
-                string payload = (string)wrapper["Payload"];
-                if (store == GooglePlay.Name)
+                JObject signed = JObject.Parse(payload);
+                if ((string)signed["signature"] != UnityPurchasing.StandIn.Signature)
+                    throw new IAPSecurityException("Invalid signature.");
+                JObject json = JObject.Parse((string)signed["json"]);
+                return new IPurchaseReceipt[]
                 {
-                    if (m_googlePublicKey == null)
-                        throw new IAPSecurityException("Cannot validate a Google Play receipt without a Google Play public key.");
-                    JObject signed = JObject.Parse(payload);
-                    if ((string)signed["signature"] != UnityPurchasing.StandIn.Signature)
-                        throw new IAPSecurityException("Invalid signature.");
-                    JObject json = JObject.Parse((string)signed["json"]);
-                    return new IPurchaseReceipt[]
+                    new GooglePlayReceipt
                     {
-                        new GooglePlayReceipt
-                        {
-                            productID = (string)json["productId"],
-                            transactionID = (string)json["orderId"],
-                            purchaseToken = (string)json["purchaseToken"],
-                            purchaseDate = DateTimeOffset.FromUnixTimeMilliseconds((long)json["purchaseTime"]).UtcDateTime
-                        }
-                    };
-                }
-                if (store == AppleAppStore.Name || store == MacAppStore.Name)
-                {
-                    if (m_appleRootCert == null)
-                        throw new IAPSecurityException("Cannot validate an Apple receipt without the Apple root certificate.");
-                    return JArray.Parse(payload).Select(entry => (IPurchaseReceipt)new AppleInAppPurchaseReceipt
-                    {
-                        productID = (string)entry["productID"],
-                        transactionID = (string)entry["transactionID"],
-                        originalTransactionIdentifier = (string)entry["originalTransactionIdentifier"],
-                        purchaseDate = (DateTime)entry["purchaseDate"],
-                        subscriptionExpirationDate = (DateTime)entry["subscriptionExpirationDate"],
-                        quantity = (int)entry["quantity"]
-                    }).ToArray();
-                }
-                throw new IAPSecurityException("Store not supported: " + store);
+                        productID = (string)json["productId"],
+                        transactionID = (string)json["orderId"],
+                        purchaseToken = (string)json["purchaseToken"],
+                        purchaseDate = DateTimeOffset.FromUnixTimeMilliseconds((long)json["purchaseTime"]).UtcDateTime
+                    }
+                };
             }
-            catch (Exception e) when (!(e is IAPSecurityException))
+            if (store == AppleAppStore.Name)
             {
-                throw new IAPSecurityException("Invalid receipt: " + e.Message);
+                return JArray.Parse(payload).Select(entry => (IPurchaseReceipt)new AppleInAppPurchaseReceipt
+                {
+                    productID = (string)entry["productID"],
+                    transactionID = (string)entry["transactionID"],
+                    originalTransactionIdentifier = (string)entry["originalTransactionIdentifier"],
+                    purchaseDate = (DateTime)entry["purchaseDate"],
+                    subscriptionExpirationDate = (DateTime)entry["subscriptionExpirationDate"],
+                    quantity = (int)entry["quantity"]
+                }).ToArray();
             }
+            throw new IAPSecurityException("Store not supported: " + store);
         }
     }
 }

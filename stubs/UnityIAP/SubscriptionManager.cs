@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP's SubscriptionManager, SubscriptionInfo and Result (reads the stand-in's Google Play receipts).
+// Stand-in for Unity IAP's SubscriptionManager, SubscriptionInfo and Result (reads the stand-in's Google Play subscription receipts).
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -7,8 +7,7 @@ namespace UnityEngine.Purchasing
     public enum Result
     {
         True,
-        False,
-        Unsupported
+        False
     }
 
     public class SubscriptionManager
@@ -20,41 +19,29 @@ namespace UnityEngine.Purchasing
             m_product = product;
         }
 
-        // Like Unity's, it refuses a product without a receipt, a product that is not a
-        // subscription, and a store it cannot read (Unity throws its own exception types there).
         public SubscriptionInfo getSubscriptionInfo()
         {
-            if (m_product.receipt == null)
-                throw new InvalidOperationException("The product has no receipt.");
-            if (m_product.definition.type != ProductType.Subscription)
-                throw new InvalidOperationException("The product is not a subscription: " + m_product.definition.id);
             JObject wrapper = JObject.Parse(m_product.receipt);
-            if ((string)wrapper["Store"] != GooglePlay.Name)
-                throw new NotSupportedException("Subscription info is not supported for store " + wrapper["Store"]);
             JObject json = JObject.Parse((string)JObject.Parse((string)wrapper["Payload"])["json"]);
             JObject developerPayload = JObject.Parse((string)json["developerPayload"]);
-            DateTime purchased = DateTimeOffset.FromUnixTimeMilliseconds((long)json["purchaseTime"]).UtcDateTime;
-            DateTime expires = json["expiryTimeMillis"] == null ? purchased : DateTimeOffset.FromUnixTimeMilliseconds((long)json["expiryTimeMillis"]).UtcDateTime;
-            return new SubscriptionInfo((string)json["productId"], purchased, expires, (bool)developerPayload["is_free_trial"], (bool?)json["autoRenewing"] == true);
+            return new SubscriptionInfo
+            {
+                m_productId = (string)json["productId"],
+                m_purchaseDate = DateTimeOffset.FromUnixTimeMilliseconds((long)json["purchaseTime"]).UtcDateTime,
+                m_expireDate = DateTimeOffset.FromUnixTimeMilliseconds((long)json["expiryTimeMillis"]).UtcDateTime,
+                m_freeTrial = (bool)developerPayload["is_free_trial"],
+                m_autoRenewing = (bool)json["autoRenewing"]
+            };
         }
     }
 
     public class SubscriptionInfo
     {
-        private readonly string m_productId;
-        private readonly DateTime m_purchaseDate;
-        private readonly DateTime m_expireDate;
-        private readonly bool m_freeTrial;
-        private readonly bool m_autoRenewing;
-
-        public SubscriptionInfo(string productId, DateTime purchaseDate, DateTime expireDate, bool freeTrial, bool autoRenewing)
-        {
-            m_productId = productId;
-            m_purchaseDate = purchaseDate;
-            m_expireDate = expireDate;
-            m_freeTrial = freeTrial;
-            m_autoRenewing = autoRenewing;
-        }
+        internal string m_productId;
+        internal DateTime m_purchaseDate;
+        internal DateTime m_expireDate;
+        internal bool m_freeTrial;
+        internal bool m_autoRenewing;
 
         public string getProductId() { return m_productId; }
 

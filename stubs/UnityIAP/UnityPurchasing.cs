@@ -1,7 +1,6 @@
 // Stand-in for Unity IAP's UnityPurchasing and its store: answers unpaid unless a test says otherwise.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -27,12 +26,12 @@ namespace UnityEngine.Purchasing
 
             private enum Outcome { Declined, Succeed, Cancel }
 
-            private static Outcome s_next = Outcome.Declined;
+            private static Outcome s_next;
             private static DateTime? s_nextExpiry;
             private static bool s_nextFreeTrial;
             private static int s_orders;
-            private static readonly Dictionary<string, Tuple<decimal, string>> s_prices = new Dictionary<string, Tuple<decimal, string>>();
-            private static readonly Dictionary<string, Tuple<DateTime, DateTime, bool>> s_owned = new Dictionary<string, Tuple<DateTime, DateTime, bool>>();
+            // Owned subscriptions: product id → (purchased, expires, free trial).
+            private static readonly Dictionary<string, (DateTime, DateTime, bool)> s_owned = new Dictionary<string, (DateTime, DateTime, bool)>();
 
             internal static IStoreListener Listener;
             internal static ProductCollection Products;
@@ -54,39 +53,19 @@ namespace UnityEngine.Purchasing
             // as Google Play lists only live subscriptions) and at a restore.
             public static void OwnSubscription(string productId, DateTime expiry, bool freeTrial)
             {
-                s_owned[productId] = Tuple.Create(DateTime.UtcNow, expiry, freeTrial);
-            }
-
-            // The store's price for a product, e.g. SetPrice("coins1", 0.99m, "USD") → "$0.99".
-            public static void SetPrice(string productId, decimal price, string currency)
-            {
-                s_prices[productId] = Tuple.Create(price, currency);
+                s_owned[productId] = (DateTime.UtcNow, expiry, freeTrial);
             }
 
             public static void Reset()
             {
                 s_next = Outcome.Declined;
-                s_nextExpiry = null;
-                s_nextFreeTrial = false;
-                s_prices.Clear();
                 s_owned.Clear();
-                Listener = null;
-                Products = null;
             }
 
             internal static Product MakeProduct(ProductDefinition definition)
             {
                 Product product = new Product { definition = definition, availableToPurchase = true };
-                Tuple<decimal, string> price;
-                if (s_prices.TryGetValue(definition.id, out price))
-                {
-                    product.metadata.localizedPrice = price.Item1;
-                    product.metadata.isoCurrencyCode = price.Item2;
-                    string amount = price.Item1.ToString("0.00", CultureInfo.InvariantCulture);
-                    product.metadata.localizedPriceString = price.Item2 == "USD" ? "$" + amount : amount + " " + price.Item2;
-                }
-                Tuple<DateTime, DateTime, bool> owned;
-                if (s_owned.TryGetValue(definition.id, out owned) && owned.Item2 > DateTime.UtcNow)
+                if (s_owned.TryGetValue(definition.id, out var owned) && owned.Item2 > DateTime.UtcNow)
                     GiveReceipt(product, string.Empty, owned.Item1, owned.Item2, owned.Item3);
                 return product;
             }
@@ -100,18 +79,15 @@ namespace UnityEngine.Purchasing
                 product.transactionID = "GPA.stand-in-" + s_orders;
                 JObject developerPayload = new JObject
                 {
-                    { "developerPayload", payload ?? string.Empty },
+                    { "developerPayload", payload },
                     { "is_free_trial", freeTrial },
-                    { "has_introductory_price_trial", false },
-                    { "is_updated", false }
+                    { "has_introductory_price_trial", false }
                 };
                 JObject json = new JObject
                 {
                     { "orderId", product.transactionID },
-                    { "packageName", Application.identifier },
                     { "productId", product.definition.id },
                     { "purchaseTime", new DateTimeOffset(purchased).ToUnixTimeMilliseconds() },
-                    { "purchaseState", 0 },
                     { "purchaseToken", "stand-in-token-" + s_orders },
                     { "developerPayload", developerPayload.ToString(Formatting.None) }
                 };
@@ -121,12 +97,7 @@ namespace UnityEngine.Purchasing
                     json["autoRenewing"] = true;
                 }
                 JObject wrapper = new JObject { { "json", json.ToString(Formatting.None) }, { "signature", Signature } };
-                product.receipt = new JObject
-                {
-                    { "Store", GooglePlay.Name },
-                    { "TransactionID", product.transactionID },
-                    { "Payload", wrapper.ToString(Formatting.None) }
-                }.ToString(Formatting.None);
+                product.receipt = new JObject { { "Store", GooglePlay.Name }, { "Payload", wrapper.ToString(Formatting.None) } }.ToString(Formatting.None);
             }
 
             // The app receipt RefreshAppReceipt hands out: an App Store receipt listing the owned
@@ -134,7 +105,7 @@ namespace UnityEngine.Purchasing
             private static string AppReceipt()
             {
                 JArray inApps = new JArray();
-                foreach (KeyValuePair<string, Tuple<DateTime, DateTime, bool>> owned in s_owned)
+                foreach (var owned in s_owned)
                 {
                     inApps.Add(new JObject
                     {
@@ -146,25 +117,18 @@ namespace UnityEngine.Purchasing
                         { "quantity", 1 }
                     });
                 }
-                return new JObject
-                {
-                    { "Store", AppleAppStore.Name },
-                    { "TransactionID", string.Empty },
-                    { "Payload", inApps.ToString(Formatting.None) }
-                }.ToString(Formatting.None);
+                return new JObject { { "Store", AppleAppStore.Name }, { "Payload", inApps.ToString(Formatting.None) } }.ToString(Formatting.None);
             }
 
-            private const float AnswerSeconds = 0.5f;
-
-            // The store's hidden object: delivers one answer AnswerSeconds after it was made, then goes.
+            // The store's hidden object: delivers one answer 0.5 s after it was made, then goes.
             internal class Answer : MonoBehaviour
             {
                 internal Action Deliver;
-                private readonly float m_due = Time.time + AnswerSeconds;
+                private readonly double m_due = Engine.Clock + 0.5;
 
                 private void Update()
                 {
-                    if (Time.time >= m_due)
+                    if (Engine.Clock >= m_due)
                     {
                         Destroy(gameObject);
                         Deliver();
@@ -176,7 +140,7 @@ namespace UnityEngine.Purchasing
             {
                 public ProductCollection products { get { return Products; } }
 
-                // Like a real store, it answers later: AnswerSeconds on, in the player loop.
+                // Like a real store, it answers later, in the player loop.
                 public void InitiatePurchase(Product product, string payload)
                 {
                     Outcome outcome = s_next;
@@ -190,8 +154,8 @@ namespace UnityEngine.Purchasing
                             DateTime now = DateTime.UtcNow;
                             GiveReceipt(product, payload, now, expiry, freeTrial);
                             if (product.definition.type == ProductType.Subscription)
-                                s_owned[product.definition.id] = Tuple.Create(now, expiry ?? now, freeTrial);
-                            Listener.ProcessPurchase(new PurchaseEventArgs(product));
+                                s_owned[product.definition.id] = (now, expiry ?? now, freeTrial);
+                            Listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
                         }
                         else
                         {
@@ -200,7 +164,7 @@ namespace UnityEngine.Purchasing
                     };
                 }
 
-                public T GetExtension<T>() where T : IStoreExtension
+                public T GetExtension<T>()
                 {
                     return (T)(object)this;
                 }
@@ -214,11 +178,11 @@ namespace UnityEngine.Purchasing
                 public void RestoreTransactions(Action<bool> callback)
                 {
                     callback(true);
-                    foreach (Product product in Products.all.Where(p => s_owned.ContainsKey(p.definition.id)).ToList())
+                    foreach (Product product in Products.all.Where(p => s_owned.ContainsKey(p.definition.id)))
                     {
-                        Tuple<DateTime, DateTime, bool> owned = s_owned[product.definition.id];
+                        var owned = s_owned[product.definition.id];
                         GiveReceipt(product, string.Empty, owned.Item1, owned.Item2, owned.Item3);
-                        Listener.ProcessPurchase(new PurchaseEventArgs(product));
+                        Listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
                     }
                 }
 
