@@ -29,7 +29,22 @@ public static class HostCommands
                     return "wait <seconds>";
                 }
                 Engine.Run(seconds);
+                // The game's own clock (hearts, free periods, daily rewards, time limits) moves the same seconds.
+                GlobalVars.TimeOffset += TimeSpan.FromSeconds(seconds);
                 return "waited " + arg + " s";
+            case "type":
+                string[] typed = arg.Split(new[] { ' ' }, 2);
+                GameObject field = GameObject.Find(typed[0]);
+                UIInput input = field != null ? field.GetComponent<UIInput>() : null;
+                if (input == null)
+                {
+                    return "no input at: " + typed[0];
+                }
+                input.value = typed.Length > 1 ? typed[1] : "";
+                return "typed " + input.value;
+            case "network":
+                Application.internetReachability = arg == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                return "network " + (arg == "off" ? "off" : "on");
             case "pause":
                 Engine.Pause(true);
                 Engine.Run(0.1f);
@@ -45,32 +60,34 @@ public static class HostCommands
             case "screen":
                 return Screen();
             case "help":
-                return "click <path> | wait <seconds> | pause | resume | quit | screen | help";
+                return "click <path> | type <path> <text> | wait <seconds> | network on|off | pause | resume | quit | screen | help";
             default:
                 return "unknown command (help lists them)";
         }
     }
 
     /// <summary>
-    /// Each active window under NGUIRootUI's anchors (the HUD included) with its active objects:
-    /// path, then a label's "text", a sprite's [name] and (button).
+    /// Each active window under NGUIRootUI's anchors (the HUD included), the other objects under NGUIRootUI
+    /// (the loading panel) and the windows on NGUIRootGameArea/Camera (the board), with their active objects:
+    /// path, then a label's "text", a sprite's [name], an input's {value} and (button).
     /// </summary>
     public static string Screen()
     {
         StringBuilder text = new StringBuilder();
-        foreach (string anchor in new[] { "TopAnchor", "CenterAnchor", "BottomAnchor" })
+        string[] anchors = { "TopAnchor", "CenterAnchor", "BottomAnchor" };
+        foreach (string parent in new[] { "NGUIRootUI/TopAnchor", "NGUIRootUI/CenterAnchor", "NGUIRootUI/BottomAnchor", "NGUIRootUI", "NGUIRootGameArea/Camera" })
         {
-            GameObject anchorObject = GameObject.Find("NGUIRootUI/" + anchor);
-            if (anchorObject == null)
+            GameObject parentObject = GameObject.Find(parent);
+            if (parentObject == null)
             {
                 continue;
             }
-            foreach (Transform window in anchorObject.transform)
+            foreach (Transform window in parentObject.transform)
             {
-                if (window.gameObject.activeSelf)
+                if (window.gameObject.activeSelf && !(parent == "NGUIRootUI" && (Array.IndexOf(anchors, window.name) >= 0 || window.name == "CameraUI")))
                 {
                     text.AppendLine("== " + window.name);
-                    Describe(window, "NGUIRootUI/" + anchor + "/" + window.name, text);
+                    Describe(window, parent + "/" + window.name, text);
                 }
             }
         }
@@ -100,6 +117,11 @@ public static class HostCommands
                 object name = member[0] is System.Reflection.PropertyInfo p ? p.GetValue(component) : ((System.Reflection.FieldInfo)member[0]).GetValue(component);
                 text.Append(" [" + name + "]");
             }
+        }
+        UIInput input = t.GetComponent<UIInput>();
+        if (input != null)
+        {
+            text.Append(" {" + input.value + "}");
         }
         if (t.GetComponent<UIButton>() != null)
         {
