@@ -28,9 +28,12 @@ public static class HostCommands
                 {
                     return "wait <seconds>";
                 }
-                Engine.Run(seconds);
-                // The game's own clock (hearts, free periods, daily rewards, time limits) moves the same seconds.
-                GlobalVars.TimeOffset += TimeSpan.FromSeconds(seconds);
+                // The game's own clock (hearts, free periods, daily rewards, time limits) moves with the engine's, a second at a time.
+                for (float left = seconds; left > 0; left -= 1)
+                {
+                    GlobalVars.TimeOffset += TimeSpan.FromSeconds(Math.Min(1, left));
+                    Engine.Run(Math.Min(1, left));
+                }
                 return "waited " + arg + " s";
             case "type":
                 string[] typed = arg.Split(new[] { ' ' }, 2);

@@ -952,6 +952,8 @@ public class Match3Application : BaseApplication
                 AudioController.PlayMusic("MapMusic");
             }
         }
+        // Loading has ended: the login window or the map takes the loading panel's place.
+        GameObject.Find("LoadingPanel").SetActive(false);
 
         if (PetManager.Singleton != null)
         {

@@ -57,6 +57,9 @@ public class MapTests
         Assert.False(MapArea().Find("Blocker1").gameObject.activeSelf);
         Assert.True(MapArea().Find("Blocker1Passed").gameObject.activeSelf);
         Assert.NotNull(GameObject.Find("Map/EggEffect(Clone)"));
+        // The flash fades out, and its end hides the window.
+        Engine.Run(0.6f);
+        Assert.Null(GameObject.Find(UI + "UIFlash"));
     }
 
     [Fact]

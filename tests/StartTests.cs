@@ -12,6 +12,7 @@ public class StartTests
         GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"7\",\"Coins\":\"250\",\"DisplayName\":\"Ann\",\"LocalHead\":\"9\",\"PetPoint\":\"3\"}"));
 
         Assert.Equal(100f, Match3Application.LoadingProgress);
+        Assert.False(GameObject.Find("NGUIRootUI").transform.Find("LoadingPanel").gameObject.activeSelf);
         Assert.IsAssignableFrom<LoginState>(Match3Application.Singleton.mCurGameState);
         Assert.Equal(7, LocalUser.Current.StageAvailableCount);
         Assert.Equal(7, GlobalVars.CurStageNum);

@@ -1,4 +1,5 @@
-// Stand-in for NGUI's tweens UITweener, TweenAlpha, TweenColor, TweenPosition, TweenScale and AnimationOrTween.Direction (not the real NGUI).
+// Stand-in for NGUI's tweens UITweener, TweenAlpha, TweenColor, TweenPosition, TweenScale, UIPlayTween and AnimationOrTween's
+// Direction, Trigger and DisableCondition (not the real NGUI).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,6 +9,19 @@ namespace AnimationOrTween
     {
         Reverse = -1,
         Forward = 1
+    }
+
+    public enum Trigger
+    {
+        OnClick,
+        OnActivate
+    }
+
+    public enum DisableCondition
+    {
+        DisableOnReverse = -1,
+        DoNotDisable = 0,
+        DisableOnForward = 1
     }
 }
 
@@ -129,5 +143,45 @@ public class TweenColor : UITweener
     protected override void OnUpdate(float factor)
     {
         GetComponent<UIWidget>().color = Color.Lerp(from, to, factor);
+    }
+}
+
+// Plays its object's tweens forward on its trigger; with DisableOnForward the object is deactivated when they end.
+public class UIPlayTween : MonoBehaviour
+{
+    public AnimationOrTween.Trigger trigger = AnimationOrTween.Trigger.OnClick;
+    public AnimationOrTween.DisableCondition disableWhenFinished = AnimationOrTween.DisableCondition.DoNotDisable;
+
+    void OnEnable()
+    {
+        if (trigger == AnimationOrTween.Trigger.OnActivate)
+        {
+            Play();
+        }
+    }
+
+    void OnClick()
+    {
+        if (trigger == AnimationOrTween.Trigger.OnClick)
+        {
+            Play();
+        }
+    }
+
+    void Play()
+    {
+        foreach (UITweener tween in gameObject.GetComponents<UITweener>())
+        {
+            tween.direction = AnimationOrTween.Direction.Forward;
+            tween.ResetToBeginning();
+            EventDelegate.Set(tween.onFinished, delegate
+            {
+                if (disableWhenFinished == AnimationOrTween.DisableCondition.DisableOnForward)
+                {
+                    gameObject.SetActive(false);
+                }
+            });
+            tween.PlayForward();
+        }
     }
 }

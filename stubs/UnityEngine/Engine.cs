@@ -178,6 +178,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour b && !b.destroyed)
                 {
                     Wake(b);
+                    Send(b, "OnEnable");
                 }
             }
             foreach (Transform child in g.transform.children.ToArray())

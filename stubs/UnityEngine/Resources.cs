@@ -40,7 +40,8 @@ namespace UnityEngine
             return Load(path) as T;
         }
 
-        // Lines "<path under the root> <ComponentType>..."; "." is the root; a segment ending in "!" starts inactive.
+        // Lines "<path under the root> <ComponentType>..."; "." is the root; a segment ending in "!" starts inactive;
+        // a type may carry field values: TweenAlpha{from=1,to=0}.
         static GameObject LoadView(string path, string[] lines)
         {
             var root = new GameObject(Path.GetFileName(path), false);
@@ -73,7 +74,16 @@ namespace UnityEngine
                 }
                 for (int i = 1; i < parts.Length; i++)
                 {
-                    target.AddComponent(FindType(parts[i]));
+                    // "Type{field=value,...}" sets the component's fields as a prefab's inspector does.
+                    string[] type = parts[i].TrimEnd('}').Split('{');
+                    Component component = target.AddComponent(FindType(type[0]));
+                    foreach (string setting in type.Length > 1 ? type[1].Split(',') : new string[0])
+                    {
+                        string[] pair = setting.Split('=');
+                        FieldInfo field = component.GetType().GetField(pair[0]);
+                        field.SetValue(component, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, pair[1])
+                            : Convert.ChangeType(pair[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                    }
                 }
             }
             return root;
