@@ -69,7 +69,7 @@ public static class HostCommands
     /// <summary>
     /// Each active window under NGUIRootUI's anchors (the HUD included), the other objects under NGUIRootUI
     /// (the loading panel) and the windows on NGUIRootGameArea/Camera (the board), with their active objects:
-    /// path, then a label's "text", a sprite's [name], an input's {value} and (button).
+    /// path, then a label's "text", a sprite's [name], a texture's <width>, an input's {value} and (button).
     /// </summary>
     public static string Screen()
     {
@@ -117,6 +117,11 @@ public static class HostCommands
                 object name = member[0] is System.Reflection.PropertyInfo p ? p.GetValue(component) : ((System.Reflection.FieldInfo)member[0]).GetValue(component);
                 text.Append(" [" + name + "]");
             }
+        }
+        UITexture texture = t.GetComponent<UITexture>();
+        if (texture != null && texture.mainTexture != null)
+        {
+            text.Append(" <" + texture.mainTexture.width + " px wide>");
         }
         UIInput input = t.GetComponent<UIInput>();
         if (input != null)

@@ -133,7 +133,8 @@ public class CloudLoginManager
     /// <summary>
     /// Downloads a head picture; only a value containing "http" is downloaded. The texture goes to
     /// target (unless it was destroyed meanwhile), and becomes MyHeadImg when it is the player's
-    /// own head. A failed download changes nothing.
+    /// own head; the player's own head already had is not downloaded again. A failed download
+    /// shows target's built-in head.
     /// </summary>
     public void DownLoadHead(string url, SocialHeadTexture target = null)
     {
@@ -141,11 +142,20 @@ public class CloudLoginManager
         {
             return;
         }
+        if (target != null && MyHeadImg != null && url == SocialDatas.Instance.Me.ImgUrl)
+        {
+            target.EndLoadingHead(MyHeadImg);
+            return;
+        }
         HTTPManager.SendRequest(url, delegate(HTTPRequest req, HTTPResponse resp)
         {
             if (resp == null || !resp.IsSuccess)
             {
                 Debug.LogWarning("Head download failed: " + url);
+                if (target != null && !target.hasDestroyed)
+                {
+                    target.HideImg();
+                }
                 return;
             }
             Texture2D head = new Texture2D(2, 2);

@@ -28,10 +28,11 @@ public class SocialLoginManager
         }
     }
 
-    // Whether a social login was saved (it is retried at start).
+    // Whether a social login was saved (it is retried at start); a Facebook login whose token has timed out is not.
     public bool HasLogined()
     {
-        return !string.IsNullOrEmpty(Adapter.GetSocialLoginID());
+        FBLoginAdapter facebook = Adapter as FBLoginAdapter;
+        return !string.IsNullOrEmpty(Adapter.GetSocialLoginID()) && (facebook == null || facebook.HasSocialToken());
     }
 
     // onSuccess runs when this attempt succeeds (no caller passes onFail); loginType goes to the adapter.

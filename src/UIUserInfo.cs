@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// A player's details: name and head. Empty arguments show the local player.
 /// </summary>
@@ -8,18 +10,26 @@ public class UIUserInfo : UIWindow
     public override void OnCreate()
     {
         base.OnCreate();
-        // The view carries no field values, so the head's parts are wired here.
-        m_head = GetChildComponent<SocialHeadTexture>("HeadBoard");
-        m_head.Head = GetChildComponent<UITexture>("HeadTexture");
-        m_head.LoadingImg = GetChildComponent<UISprite>("LoadingImg");
-        m_head.BeforeLoadingImg = GetChildComponent<UISprite>("HeadSprite");
+        m_head = WireHead(GetChildComponent<Transform>("HeadBoard"));
         AddCloseButton("CloseBtn");
+    }
+
+    // The view carries no field values, so a head's parts (and its built-in head) are wired here; UISocial's too.
+    public static SocialHeadTexture WireHead(Transform board)
+    {
+        SocialHeadTexture head = board.GetComponent<SocialHeadTexture>();
+        head.Head = UIToolkits.FindComponent<UITexture>(board, "HeadTexture");
+        head.LoadingImg = UIToolkits.FindComponent<UISprite>(board, "LoadingImg");
+        head.BeforeLoadingImg = UIToolkits.FindComponent<UISprite>(board, "HeadSprite");
+        head.BeforeLoadingImg.spriteName = "Head1";
+        return head;
     }
 
     public void ShowDetailsByUserId(string userId, string userName, string head)
     {
         BaseApplication.BaseSingleton.mCurGameState.PopUpWindow(this);
-        GetChildComponent<UILabel>("NameTxt").text = string.IsNullOrEmpty(userId) ? LocalUser.Current.DisplayName : userName;
-        m_head.TryDisplayHead(head);
+        bool me = string.IsNullOrEmpty(userId);
+        GetChildComponent<UILabel>("NameTxt").text = me ? LocalUser.Current.DisplayName : userName;
+        m_head.TryDisplayHead(me ? LocalUser.Current.LocalHead : head);
     }
 }

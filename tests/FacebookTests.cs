@@ -29,7 +29,7 @@ public class FacebookTests : IDisposable
 
     static FB.StandInAccount Account(string name, string token)
     {
-        return new FB.StandInAccount { Id = "1001", Name = name, Token = token, Expires = new DateTime(2030, 1, 1), PictureUrl = "https://example.invalid/p.png" };
+        return new FB.StandInAccount { Id = "1001", Name = name, Token = token, Expires = new DateTime(2030, 1, 1), PictureUrl = "http://127.0.0.1:1/p.png" };
     }
 
     static FBLoginAdapter Adapter()
@@ -56,7 +56,8 @@ public class FacebookTests : IDisposable
         Assert.Equal("1001", SocialDatas.Instance.Me.Id);
         Assert.Equal("Ann", SocialDatas.Instance.Me.Name);
         Assert.Equal(head, SocialDatas.Instance.Me.ImgUrl);
-        Assert.NotNull(CloudLoginManager.Instance.MyHeadImg);
+        // The account's picture (nothing listens on port 1) cannot be downloaded.
+        Assert.Null(CloudLoginManager.Instance.MyHeadImg);
         Assert.Equal(KiiLoginState.LoginSuccess, CloudLoginManager.Instance.CurrLoginState);
         Assert.Equal("kii-1001", CloudLoginManager.Instance.CurrentUser.UserId);
         Assert.Equal(SocialLoginState.Success, SocialLoginManager.Instance.CurrentLoginState);

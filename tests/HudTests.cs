@@ -191,6 +191,9 @@ public class HudTests
         Start();
         GameEnviroment.Instance.useMiniMap = true;
         CloudLoginManager.Instance.LoginWithSocial("hud");
+        // The menus come in anew (as after a stage), so the social board shows for the login.
+        HudManager.Instance.JustShowMainMenu();
+        GameHarness.Frames(1);
         HudManager.Instance.ShowMapItems();
         GameHarness.Frames(60);
 

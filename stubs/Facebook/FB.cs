@@ -1,7 +1,8 @@
-// Stand-in for the Facebook SDK's FB: signs in the account a run gives it (no network).
+// Stand-in for the Facebook SDK's FB: signs in the account a run gives it (the network only for its picture).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -23,6 +24,8 @@ namespace Facebook.Unity
         }
 
         public static StandInAccount Account;
+
+        private static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 
         public static bool IsInitialized;
 
@@ -63,21 +66,32 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = null;
         }
 
-        // Answers "me?fields=...", "me/picture..." and "me/friends..." from the signed-in account.
+        // Answers "me?fields=...", "me/picture..." (the account's PictureUrl, downloaded) and "me/friends..." from the
+        // signed-in account; an error when no one is signed in.
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
             Result result = new Result();
             string path = query.TrimStart('/');
-            if (path.StartsWith("me?"))
+            if (!IsLoggedIn)
+            {
+                result.Error = "not signed in";
+            }
+            else if (path.StartsWith("me?"))
             {
                 result.RawResult = JsonConvert.SerializeObject(new Dictionary<string, object> { { "id", Account.Id }, { "name", Account.Name } });
             }
             else if (path.StartsWith("me/picture"))
             {
-                if (string.IsNullOrEmpty(Account.PictureUrl))
-                    result.Error = "no picture";
-                else
+                try
+                {
+                    byte[] picture = s_client.GetByteArrayAsync(Account.PictureUrl).GetAwaiter().GetResult();
                     result.Texture = new Texture2D(1, 1);
+                    result.Texture.LoadImage(picture);
+                }
+                catch (Exception e)
+                {
+                    result.Error = e.Message;
+                }
             }
             else if (path.StartsWith("me/friends"))
             {
