@@ -116,8 +116,6 @@ namespace Facebook.Unity
                 Token = (string)o["Token"],
                 PictureUrl = (string)o["PictureUrl"]
             };
-            if (o["Expires"] != null)
-                account.Expires = (DateTime)o["Expires"];
             if (o["Friends"] != null)
             {
                 foreach (JToken friend in o["Friends"])
