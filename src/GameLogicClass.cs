@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Random = UnityEngine.Random;
 
 /// <summary>
 /// The stage being played (GameLogic.cs holds its data types): the live board and the trial
-/// board, the score, the collect targets and the flow. Moves and matching are not part of it;
-/// pieces reach it through GameBlockArea.Collect.
+/// board, the score, the collect targets, the moves and the flow. Pieces of a line reach the
+/// targets through GameBlockArea.Collect.
 /// </summary>
 public class GameLogic
 {
@@ -13,6 +14,7 @@ public class GameLogic
     public static int BlockCountY = 9;
     const int BlockSize = 60;       // a cell's size on the board, in pixels
     const float EffectTime = 1f;
+    const int PiecePoint = 10;      // score of a piece collected by a line
 
     public static GameLogic Singleton;
 
@@ -25,16 +27,20 @@ public class GameLogic
     public int[] m_aiCollectCounts;     // the same on the trial board
     public int m_jellyHitCount;
     public bool m_paused;
+    public GameArea.SpecialCounter[] m_specialCounters;
 
     TGameFlow m_gameFlow = TGameFlow.EGameState_Playing;
     GameObject m_board;
     GameObject m_numTemplate;
+    UILabel m_infoLabel;
+    int m_selectedX = -1;
+    int m_selectedY;
     List<ShowingNumberEffect> m_showingNumbers = new List<ShowingNumberEffect>();
     List<ShowingNumberEffect> m_freeNumbers = new List<ShowingNumberEffect>();
 
     /// <summary>
     /// Starts the stage GlobalVars.CurStageNum on the game area object (the StartObjects/GameArea
-    /// view, whose NumInstance is the floating score number).
+    /// view, whose NumInstance is the floating score number and InfoLabel the stage's counts).
     /// </summary>
     public GameLogic(GameObject gameAreaObj)
     {
@@ -44,6 +50,12 @@ public class GameLogic
         PlayingStageData = m_gameArea.PlayingStageData;
         m_collectCounts = new int[PlayingStageData.CollectCount.Length];
         m_aiCollectCounts = new int[PlayingStageData.CollectCount.Length];
+        m_specialCounters = new GameArea.SpecialCounter[PlayingStageData.DropSpecials.Length];
+        for (int i = 0; i < m_specialCounters.Length; i++)
+        {
+            m_specialCounters[i] = new GameArea.SpecialCounter(m_gameArea, PlayingStageData.DropSpecials[i]);
+        }
+        m_infoLabel = gameAreaObj.transform.Find("InfoLabel").GetComponent<UILabel>();
 
         m_board = new GameObject("Board");
         m_board.transform.parent = gameAreaObj.transform;
@@ -54,7 +66,8 @@ public class GameLogic
 
     /// <summary>
     /// The stage data has no layout, so every cell gets a plain piece in a pattern with no line of
-    /// three (colour 1 + (x + 2y) % 6), and a flower background that stays hidden.
+    /// three but with moves (colour 1 + (x + y - y / 3) % 6), the same on the trial board, a flower
+    /// background that stays hidden, and a button: a click on it is the player's (OnClickGrid).
     /// </summary>
     void CreateBoard()
     {
@@ -71,10 +84,12 @@ public class GameLogic
                 grid.flowerBg.gameObject.SetActive(false);
                 m_gridBackImage[x, y] = grid;
 
-                TBlockColor color = (TBlockColor)(1 + (x + 2 * y) % 6);
-                GameBlock block = (GameBlock)m_gameArea.PlaceBlock(x, y, color);
-                block.CollectIndex = Array.IndexOf(PlayingStageData.CollectColors, color);
-                block.m_blockSprite = AddSprite(grid.trans, "Block", "Item" + (int)color);
+                TBlockColor color = (TBlockColor)(1 + (x + y - y / 3) % 6);
+                ((GameBlock)m_gameArea.PlaceBlock(x, y, color)).m_blockSprite = AddSprite(grid.trans, "Block", "");
+                SetColor(m_gameArea, x, y, color);
+                m_aiArea.PlaceBlock(x, y, color);
+                int cellX = x, cellY = y;
+                EventDelegate.Add(grid.trans.gameObject.AddComponent<UIButton>().onClick, () => OnClickGrid(cellX, cellY));
             }
         }
     }
@@ -95,9 +110,15 @@ public class GameLogic
         Singleton = null;
     }
 
-    // Called once a frame: floating numbers whose fade is over go back to the pool.
+    // Called once a frame: the stage's counts are shown, floating numbers whose fade is over go back to the pool.
     public void Update()
     {
+        string info = "Score " + m_progress + "  Steps " + m_gameArea.RuntimeStatistics.useStep + "/" + PlayingStageData.StepLimit;
+        for (int i = 0; i < m_collectCounts.Length; i++)
+        {
+            info += "  " + PlayingStageData.CollectColors[i] + " " + m_collectCounts[i] + "/" + PlayingStageData.CollectCount[i];
+        }
+        m_infoLabel.text = info;
         for (int i = m_showingNumbers.Count - 1; i >= 0; i--)
         {
             if (m_showingNumbers[i].IsEnd())
@@ -114,10 +135,220 @@ public class GameLogic
         return m_gameFlow;
     }
 
-    // Without move code the steps never run out, so no stage fails.
+    // A stage is lost only by using up its steps.
     public TGameFailReason GetFailReason()
     {
-        return TGameFailReason.None;
+        return m_gameFlow == TGameFlow.EGameState_Lose ? TGameFailReason.StepLimit : TGameFailReason.None;
+    }
+
+    /// <summary>
+    /// A click selects a cell; a click on a neighbour of the selected cell swaps the two pieces. A
+    /// swap that makes no line goes back and costs no step. Otherwise it is a step: its lines and
+    /// those the fall makes are collected; with no move left the board is shuffled; with the steps
+    /// used up and the targets unmet the stage is lost.
+    /// </summary>
+    void OnClickGrid(int x, int y)
+    {
+        if (m_gameFlow != TGameFlow.EGameState_Playing || m_paused)
+        {
+            return;
+        }
+        if (m_selectedX < 0 || Math.Abs(x - m_selectedX) + Math.Abs(y - m_selectedY) != 1)
+        {
+            m_selectedX = x;
+            m_selectedY = y;
+            return;
+        }
+        Swap(m_gameArea, m_selectedX, m_selectedY, x, y);
+        if (FindLines(m_gameArea) == null)
+        {
+            Swap(m_gameArea, m_selectedX, m_selectedY, x, y);
+            m_selectedX = -1;
+            return;
+        }
+        m_selectedX = -1;
+        m_gameArea.RuntimeStatistics.useStep++;
+        while (CollectLines(m_gameArea))
+        {
+            Fill();
+        }
+        if (m_gameFlow != TGameFlow.EGameState_Playing)
+        {
+            return;
+        }
+        while (!HasMove())
+        {
+            Shuffle();
+        }
+        if (PlayingStageData.StepLimit > 0 && m_gameArea.RuntimeStatistics.useStep >= PlayingStageData.StepLimit)
+        {
+            m_gameFlow = TGameFlow.EGameState_Lose;
+            GameState.Instance.PopUpGameEndUI();
+        }
+    }
+
+    // On the live board the piece's sprite and collect slot follow its colour (a special shows as its colour's name).
+    void SetColor(GameArea area, int x, int y, TBlockColor color)
+    {
+        area.m_blocks[x, y].color = color;
+        GameBlock block = area.m_blocks[x, y] as GameBlock;
+        if (block != null)
+        {
+            block.CollectIndex = Array.IndexOf(PlayingStageData.CollectColors, color);
+            block.m_blockSprite.spriteName = color < TBlockColor.NotInUse ? "Item" + (int)color : color.ToString();
+        }
+    }
+
+    void Swap(GameArea area, int x1, int y1, int x2, int y2)
+    {
+        TBlockColor color = area.m_blocks[x1, y1].color;
+        SetColor(area, x1, y1, area.m_blocks[x2, y2].color);
+        SetColor(area, x2, y2, color);
+    }
+
+    // Marks each cell of a row or column of three or more of one plain colour; null when there is none.
+    bool[,] FindLines(GameArea area)
+    {
+        bool[,] line = new bool[BlockCountX, BlockCountY];
+        bool found = false;
+        for (int x = 0; x < BlockCountX; x++)
+        {
+            for (int y = 0; y < BlockCountY; y++)
+            {
+                TBlockColor color = area.m_blocks[x, y].color;
+                for (int dx = 0; dx < 2 && color != TBlockColor.None && color < TBlockColor.NotInUse; dx++)
+                {
+                    int dy = 1 - dx;
+                    if (x + 2 * dx < BlockCountX && y + 2 * dy < BlockCountY
+                        && area.m_blocks[x + dx, y + dy].color == color && area.m_blocks[x + 2 * dx, y + 2 * dy].color == color)
+                    {
+                        line[x, y] = line[x + dx, y + dy] = line[x + 2 * dx, y + 2 * dy] = true;
+                        found = true;
+                    }
+                }
+            }
+        }
+        return found ? line : null;
+    }
+
+    /// <summary>
+    /// Collects the pieces of the board's lines, and each special next to one, through the board's
+    /// Collect; their colours' counters count them and their cells are left empty. False when there
+    /// is no line.
+    /// </summary>
+    bool CollectLines(GameArea area)
+    {
+        bool[,] line = FindLines(area);
+        if (line == null)
+        {
+            return false;
+        }
+        for (int x = 0; x < BlockCountX; x++)
+        {
+            for (int y = 0; y < BlockCountY; y++)
+            {
+                TBlockColor color = area.m_blocks[x, y].color;
+                if (line[x, y] || color > TBlockColor.NotInUse && ((x > 0 && line[x - 1, y]) || (x < BlockCountX - 1 && line[x + 1, y])
+                    || (y > 0 && line[x, y - 1]) || (y < BlockCountY - 1 && line[x, y + 1])))
+                {
+                    area.Collect(color, new Position(x, y));
+                    area.GetGameCounter(color).currentCount--;
+                    area.GetGameCounter(color).totalDestoryCount++;
+                    if (area == m_gameArea)
+                    {
+                        AddProgress(PiecePoint, x, y);
+                        foreach (GameArea.SpecialCounter counter in m_specialCounters)
+                        {
+                            if (GameUitil.GetBlockColor(counter.special) == color)
+                            {
+                                counter.currentCount--;
+                            }
+                        }
+                    }
+                    SetColor(area, x, y, TBlockColor.None);
+                }
+            }
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// The pieces above empty cells of the live board fall; new pieces of the six plain colours fill
+    /// from the top, or a special when its drop rule (SpecialCounter.CheckDrop) lets it.
+    /// </summary>
+    void Fill()
+    {
+        for (int x = 0; x < BlockCountX; x++)
+        {
+            int to = BlockCountY - 1;
+            for (int y = BlockCountY - 1; y >= 0; y--)
+            {
+                TBlockColor color = m_gameArea.m_blocks[x, y].color;
+                if (color != TBlockColor.None)
+                {
+                    SetColor(m_gameArea, x, y, TBlockColor.None);
+                    SetColor(m_gameArea, x, to--, color);
+                }
+            }
+            for (; to >= 0; to--)
+            {
+                TBlockColor color = (TBlockColor)Random.Range(1, 7);
+                for (int i = 0; i < m_specialCounters.Length; i++)
+                {
+                    if (m_specialCounters[i].CheckDrop(m_gameArea.RuntimeStatistics.useStep, PlayingStageData.DropSpaces[i], PlayingStageData.DropConfigs[i]))
+                    {
+                        color = GameUitil.GetBlockColor(m_specialCounters[i].special);
+                    }
+                }
+                SetColor(m_gameArea, x, to, color);
+                m_gameArea.GetGameCounter(color).currentCount++;
+            }
+        }
+    }
+
+    // Tries each swap of neighbours on the trial board, a copy of the live board: one whose lines it collects is a move left.
+    bool HasMove()
+    {
+        for (int x = 0; x < BlockCountX; x++)
+        {
+            for (int y = 0; y < BlockCountY; y++)
+            {
+                SetColor(m_aiArea, x, y, m_gameArea.m_blocks[x, y].color);
+            }
+        }
+        for (int x = 0; x < BlockCountX; x++)
+        {
+            for (int y = 0; y < BlockCountY; y++)
+            {
+                // d 0: with the cell below, 1: with the cell to the right.
+                for (int d = 0; d < 2; d++)
+                {
+                    if (x + d < BlockCountX && y + 1 - d < BlockCountY)
+                    {
+                        Swap(m_aiArea, x, y, x + d, y + 1 - d);
+                        if (CollectLines(m_aiArea))
+                        {
+                            return true;
+                        }
+                        Swap(m_aiArea, x, y, x + d, y + 1 - d);
+                    }
+                }
+            }
+        }
+        return false;
+    }
+
+    // Deals the live board's pieces anew until no line stands.
+    void Shuffle()
+    {
+        do
+        {
+            for (int i = BlockCountX * BlockCountY - 1; i > 0; i--)
+            {
+                int j = Random.Range(0, i + 1);
+                Swap(m_gameArea, i % BlockCountX, i / BlockCountX, j % BlockCountX, j / BlockCountX);
+            }
+        } while (FindLines(m_gameArea) != null);
     }
 
     // The flow stays Playing while paused, so the HUD's menu can resume it.

@@ -2,4 +2,5 @@ public enum TGameFlow
 {
     EGameState_Playing,
     EGameState_Win,
+    EGameState_Lose,
 }

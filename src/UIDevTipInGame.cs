@@ -1,5 +1,6 @@
 /// <summary>
-/// Top-anchored window on the game camera with six collect counters, all reset to "0" on each show.
+/// Top-anchored window on the game camera with six collect counters, all reset to "0" on each show
+/// and then kept to the live board's destroyed totals.
 /// </summary>
 public class UIDevTipInGame : UIWindow
 {
@@ -35,8 +36,13 @@ public class UIDevTipInGame : UIWindow
         }
     }
 
+    // Counter i shows how many pieces of plain colour i + 1 the live board has destroyed.
     public override void OnUpdate()
     {
         base.OnUpdate();
+        for (int i = 0; i < 6; i++)
+        {
+            m_lbls[i].text = GameLogic.Singleton.m_gameArea.GetGameCounter((TBlockColor)(i + 1)).totalDestoryCount.ToString();
+        }
     }
 }
