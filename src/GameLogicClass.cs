@@ -168,7 +168,7 @@ public class GameLogic
         }
         m_selectedX = -1;
         m_gameArea.RuntimeStatistics.useStep++;
-        while (CollectLines(m_gameArea))
+        while (m_gameFlow == TGameFlow.EGameState_Playing && CollectLines(m_gameArea))
         {
             Fill();
         }
@@ -243,31 +243,37 @@ public class GameLogic
         {
             return false;
         }
+        // The score counts before the targets, so a win saves the whole line's score.
+        List<Position> taken = new List<Position>();
         for (int x = 0; x < BlockCountX; x++)
         {
             for (int y = 0; y < BlockCountY; y++)
             {
-                TBlockColor color = area.m_blocks[x, y].color;
-                if (line[x, y] || color > TBlockColor.NotInUse && ((x > 0 && line[x - 1, y]) || (x < BlockCountX - 1 && line[x + 1, y])
-                    || (y > 0 && line[x, y - 1]) || (y < BlockCountY - 1 && line[x, y + 1])))
+                if (line[x, y] || area.m_blocks[x, y].color > TBlockColor.NotInUse && ((x > 0 && line[x - 1, y])
+                    || (x < BlockCountX - 1 && line[x + 1, y]) || (y > 0 && line[x, y - 1]) || (y < BlockCountY - 1 && line[x, y + 1])))
                 {
-                    area.Collect(color, new Position(x, y));
-                    area.GetGameCounter(color).currentCount--;
-                    area.GetGameCounter(color).totalDestoryCount++;
+                    taken.Add(new Position(x, y));
                     if (area == m_gameArea)
                     {
                         AddProgress(PiecePoint, x, y);
-                        foreach (GameArea.SpecialCounter counter in m_specialCounters)
-                        {
-                            if (GameUitil.GetBlockColor(counter.special) == color)
-                            {
-                                counter.currentCount--;
-                            }
-                        }
                     }
-                    SetColor(area, x, y, TBlockColor.None);
                 }
             }
+        }
+        foreach (Position pos in taken)
+        {
+            TBlockColor color = area.m_blocks[pos.x, pos.y].color;
+            area.Collect(color, pos);
+            area.GetGameCounter(color).currentCount--;
+            area.GetGameCounter(color).totalDestoryCount++;
+            foreach (GameArea.SpecialCounter counter in m_specialCounters)
+            {
+                if (area == m_gameArea && GameUitil.GetBlockColor(counter.special) == color)
+                {
+                    counter.currentCount--;
+                }
+            }
+            SetColor(area, pos.x, pos.y, TBlockColor.None);
         }
         return true;
     }
