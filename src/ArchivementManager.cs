@@ -12,6 +12,11 @@ public class ArchivementManager
 
     private List<ArchivementData> m_archivements = new List<ArchivementData>();
 
+    public List<ArchivementData> Archivements
+    {
+        get { return m_archivements; }
+    }
+
     private int m_checkedStageCount = -1;
 
     public ArchivementManager()

@@ -19,6 +19,11 @@ public class CookyHudManager : HudManager
             {
                 LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIActivityDraw>());
             });
+            AddChildComponentMouseClick("SubscribeBtn", delegate()
+            {
+                PaymentManager.GetInstance().BuySubscribe((int)PayIndex.Vip, RefreshSubscribe);
+            });
+            m_maxHeart.GetComponent<UILabel>().text = Localization.Get("HeartMax");
         }
     }
 
@@ -27,12 +32,25 @@ public class CookyHudManager : HudManager
         base.RefreshLeftOrRightMenu();
         GetChildComponent<Transform>("LuckyDrawBoard").gameObject.SetActive(
             LocalUser.Current.StageAvailableCount >= CustomConfig.OpenLuckyDrawStage);
+        RefreshSubscribe();
+    }
+
+    // The subscribe board (when the offer is open): the buy button, or while subscribed the time left.
+    void RefreshSubscribe()
+    {
+        GetChildComponent<Transform>("SubscribeBoard").gameObject.SetActive(GameEnviroment.Instance.OpenSubscribe && SubscribeManager.Instance.ServerOpenFlag);
+        long left = PaymentManager.GetInstance().SubscribeLeftTime((int)PayIndex.Vip);
+        GetChildComponent<Transform>("SubscribeBtn").gameObject.SetActive(left < 0);
+        GetChildComponent<UILabel>("LeftTime").gameObject.SetActive(left >= 0);
+        TimeSpan span = TimeSpan.FromSeconds(left);
+        GetChildComponent<UILabel>("LeftTime").text = string.Format(Localization.Get("SubscribeLeftTime"), span.Days, span.Hours, span.Minutes);
     }
 
     protected override void RefreshHeart()
     {
         base.RefreshHeart();
-        GetChildComponent<UILabel>("HeartCount").text = HeartManager.HeartCount.ToString();
+        // While a free-heart period runs the label shows its time left.
+        GetChildComponent<UILabel>("HeartCount").text = HeartManager.IsFreeHeart() ? HeartManager.GetFreeHeartRestTimeStr() : HeartManager.HeartCount.ToString();
         m_maxHeart.gameObject.SetActive(HeartManager.HeartCount == HeartManager.MaxHeartCount);
     }
 

@@ -6,6 +6,8 @@ using System;
 public class MissionManager
 {
     private static readonly int[] MissionStages = { 3, 5, 10 };
+    // Each mission's reward (rewards format: see CapsConfig.TranslateStrToRewards).
+    private static readonly string[] MissionRewards = { "Gold:50", "Item_AddOneHeart:2", "Gold:200" };
 
     public static MissionManager Instance;
 
@@ -36,6 +38,18 @@ public class MissionManager
     public int GetCurMissionTargetProgress()
     {
         return MissionStages[m_curMission];
+    }
+
+    public GameRewards GetCurMissionRewards()
+    {
+        return CapsConfig.TranslateStrToRewards(MissionRewards[m_curMission]);
+    }
+
+    // Grants the reached mission's reward (flying from the cell) and starts the next mission.
+    public void CollectReward(UnityEngine.Transform cell)
+    {
+        HudManager.Instance.PlayFlyRewards(GetCurMissionRewards(), cell);
+        ChangeMission(m_curMission + 1);
     }
 
     // Starts mission n with no progress.

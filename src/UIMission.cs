@@ -1,15 +1,37 @@
 using UnityEngine;
 
 /// <summary>
-/// The mission window, opened from the HUD's mission button. RefreshReward fills a reward cell
-/// for the reward windows too.
+/// The mission window, opened from the HUD's mission button: the current mission's progress and
+/// reward; once reached, collect grants the reward and starts the next mission. RefreshReward
+/// fills a reward cell for the reward windows too.
 /// </summary>
 public class UIMission : UIWindow
 {
     public override void OnCreate()
     {
         base.OnCreate();
+        AddChildComponentMouseClick("CollectBtn", () =>
+        {
+            MissionManager.Instance.CollectReward(GetChildComponent<Transform>("Reward"));
+            OnShow();
+        });
         AddCloseButton("CloseBtn");
+        GetChildComponent<UILabel>("DoneLabel").text = Localization.Get("MissionAllDone");
+    }
+
+    public override void OnShow()
+    {
+        base.OnShow();
+        MissionManager missions = MissionManager.Instance;
+        bool available = missions.MissionAvailable();
+        GetChildComponent<UILabel>("DoneLabel").gameObject.SetActive(!available);
+        GetChildComponent<Transform>("Mission").gameObject.SetActive(available);
+        if (available)
+        {
+            GetChildComponent<UILabel>("ProgressLabel").text = missions.GetCurMissionProgress() + "/" + missions.GetCurMissionTargetProgress();
+            RefreshReward(GetChildComponent<Transform>("Reward"), missions.GetCurMissionRewards().Items[0]);
+            GetChildComponent<UIButton>("CollectBtn").gameObject.SetActive(missions.GetCurMissionProgress() >= missions.GetCurMissionTargetProgress());
+        }
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 /// <summary>
 /// The stage window opened from a map stage point: the stage GlobalVars.CurStageNum with its
-/// collect targets; play spends a heart and enters the stage.
+/// collect targets; play spends a heart and enters the stage (without a heart, UINoMoreHearts
+/// goes on to it once one is got).
 /// </summary>
 public class UIStageTarget : UIWindow
 {
@@ -24,10 +25,12 @@ public class UIStageTarget : UIWindow
         GetChildComponent<UILabel>("TargetLabel").text = targets;
     }
 
-    void OnPlay()
+    // No heart is needed while a free-heart period runs (EnterStage spends none then).
+    public void OnPlay()
     {
-        if (!HeartManager.CanUseHeart())
+        if (!HeartManager.CanUseHeart() && !HeartManager.IsFreeHeart())
         {
+            UINoMoreHearts.ClickedStageNumber = GlobalVars.CurStageNum;
             BaseApplication.BaseSingleton.mCurGameState.PopUpSubWindow(UIWindowManager.Singleton.GetUIWindow<UINoMoreHearts>());
             return;
         }
