@@ -48,6 +48,7 @@ public class GameLogic
         m_gameArea = new GameBlockArea();
         m_aiArea = new AIBlockArea();
         PlayingStageData = m_gameArea.PlayingStageData;
+        PlayingStageData.LoadCurrentStage();
         m_collectCounts = new int[PlayingStageData.CollectCount.Length];
         m_aiCollectCounts = new int[PlayingStageData.CollectCount.Length];
         m_specialCounters = new GameArea.SpecialCounter[PlayingStageData.DropSpecials.Length];

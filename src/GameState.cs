@@ -84,7 +84,6 @@ public class GameState : State
         {
             HeartManager.ExitStageRecoverHeart();
         }
-        GlobalVars.CurAppFlow = TAppFlow.Map;
         Match3Application.Singleton.ChangeState((int)StateEnum.Login);
         UILogin.EnterGame(null);
     }

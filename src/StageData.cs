@@ -20,14 +20,13 @@ public class StageData
     public int[] DropSpaces;
     public SpecialEditorDropConfig[] DropConfigs;
 
-    // The data of the stage being played (GlobalVars.CurStageNum).
+    // Empty until LoadCurrentStage.
     public static StageData CreateStageData()
     {
-        StageData data = new StageData();
-        data.LoadCurrentStage();
-        return data;
+        return new StageData();
     }
 
+    // Reads the rules of the stage being played (GlobalVars.CurStageNum).
     public void LoadCurrentStage()
     {
         StageNum = GlobalVars.CurStageNum;

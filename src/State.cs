@@ -68,9 +68,7 @@ public class State
     {
         while (GetPopUpWindow() != null)
         {
-            UIWindow top = m_popUpWindows[m_popUpWindows.Count - 1];
-            m_popUpWindows.RemoveAt(m_popUpWindows.Count - 1);
-            top.CloseWindow(immediately);
+            ClosePopUpWindow(false, immediately);
         }
     }
 }

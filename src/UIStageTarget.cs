@@ -16,6 +16,7 @@ public class UIStageTarget : UIWindow
     {
         base.OnShow();
         StageData stageData = StageData.CreateStageData();
+        stageData.LoadCurrentStage();
         string targets = "";
         for (int i = 0; i < stageData.CollectColors.Length; i++)
         {
