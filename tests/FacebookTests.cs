@@ -29,7 +29,7 @@ public class FacebookTests : IDisposable
 
     static FB.StandInAccount Account(string name, string token)
     {
-        return new FB.StandInAccount { Id = "1001", Name = name, Token = token, Expires = new DateTime(2030, 1, 1), PictureUrl = "http://127.0.0.1:1/p.png" };
+        return new FB.StandInAccount { Id = "1001", Name = name, Token = token, PictureUrl = "http://127.0.0.1:1/p.png" };
     }
 
     static FBLoginAdapter Adapter()

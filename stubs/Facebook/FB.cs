@@ -18,7 +18,6 @@ namespace Facebook.Unity
             public string Id;
             public string Name;
             public string Token;
-            public DateTime Expires;
             public string PictureUrl;
             public List<(string Id, string Name)> Friends = new List<(string Id, string Name)>();
         }
@@ -57,7 +56,7 @@ namespace Facebook.Unity
             if (Account == null)
                 result.Cancelled = true;
             else if (!string.IsNullOrEmpty(Account.Token))
-                AccessToken.CurrentAccessToken = new AccessToken(Account.Token, Account.Id, Account.Expires);
+                AccessToken.CurrentAccessToken = new AccessToken(Account.Token, Account.Id, default(DateTime));
             callback(result);
         }
 

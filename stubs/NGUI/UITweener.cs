@@ -146,7 +146,7 @@ public class TweenColor : UITweener
     }
 }
 
-// Plays its object's tweens forward on its trigger; with DisableOnForward the object is deactivated when they end.
+// Plays its object's tweens forward when its trigger is OnActivate and the object is enabled; with DisableOnForward the object is deactivated when they end.
 public class UIPlayTween : MonoBehaviour
 {
     public AnimationOrTween.Trigger trigger = AnimationOrTween.Trigger.OnClick;
@@ -155,14 +155,6 @@ public class UIPlayTween : MonoBehaviour
     void OnEnable()
     {
         if (trigger == AnimationOrTween.Trigger.OnActivate)
-        {
-            Play();
-        }
-    }
-
-    void OnClick()
-    {
-        if (trigger == AnimationOrTween.Trigger.OnClick)
         {
             Play();
         }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's Camera, Collider/BoxCollider and Animation components (not the real engine).
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -21,21 +20,12 @@ namespace UnityEngine
         public float time;
     }
 
-    // Plays nothing: it keeps each clip's time.
+    // Plays nothing; a clip's state takes a time that nothing reads.
     public class Animation : Component
     {
-        readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-
         public AnimationState this[string name]
         {
-            get
-            {
-                if (!states.TryGetValue(name, out AnimationState state))
-                {
-                    states[name] = state = new AnimationState();
-                }
-                return state;
-            }
+            get { return new AnimationState(); }
         }
 
         public void Play()
@@ -52,10 +42,6 @@ namespace UnityEngine
 
         public void Rewind()
         {
-            foreach (AnimationState state in states.Values)
-            {
-                state.time = 0;
-            }
         }
 
         public void Sample()

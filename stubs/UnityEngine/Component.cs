@@ -39,7 +39,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return Engine.StartCoroutine(this, routine);
+            return Engine.StartCoroutine(routine);
         }
     }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public sealed class Coroutine
     {
-        internal MonoBehaviour owner;
         internal IEnumerator routine;
         internal int readyFrame;
         internal bool done;

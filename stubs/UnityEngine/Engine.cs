@@ -134,27 +134,9 @@ namespace UnityEngine
             var list = new List<MonoBehaviour>();
             foreach (GameObject root in Roots.ToArray())
             {
-                Collect(root, list);
+                GameObject.Collect(root, false, list);
             }
             return list;
-        }
-
-        static void Collect(GameObject g, List<MonoBehaviour> list)
-        {
-            if (g.mActiveSelf)
-            {
-                foreach (Component c in g.components)
-                {
-                    if (c is MonoBehaviour b)
-                    {
-                        list.Add(b);
-                    }
-                }
-                foreach (Transform child in g.transform.children)
-                {
-                    Collect(child.gameObject, list);
-                }
-            }
         }
 
         // Awake once, the first time the object is active in the scene.
@@ -210,9 +192,9 @@ namespace UnityEngine
             }
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        internal static Coroutine StartCoroutine(IEnumerator routine)
         {
-            var co = new Coroutine { owner = owner, routine = routine };
+            var co = new Coroutine { routine = routine };
             coroutines.Add(co);
             Advance(co);
             return co;

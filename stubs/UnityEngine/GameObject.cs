@@ -96,11 +96,17 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        static void Collect<T>(GameObject g, bool includeInactive, List<T> result)
+        internal static void Collect<T>(GameObject g, bool includeInactive, List<T> result)
         {
             if (includeInactive || g.mActiveSelf)
             {
-                result.AddRange(g.GetComponents<T>());
+                foreach (Component c in g.components)
+                {
+                    if (c is T t)
+                    {
+                        result.Add(t);
+                    }
+                }
                 foreach (Transform child in g.transform.children)
                 {
                     Collect(child.gameObject, includeInactive, result);
