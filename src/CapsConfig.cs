@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using UnityEngine;
 
 /// <summary>
 /// The game's tables, read from the text resources under Config/. The constructor reads the game
@@ -181,7 +180,7 @@ public class CapsConfig
 
     private static string LoadText(string path)
     {
-        return Resources.Load<TextAsset>(path).text;
+        return ResourceManager.Singleton.LoadTextFile(path);
     }
 
     // The non-empty lines of a table that do not start with "//", split on spaces and tabs.

@@ -39,10 +39,7 @@ public class CloudLoginManager
         // never called.
         public void Clear(Action onDone, Action onFail)
         {
-            if (UserId != null)
-            {
-                KiiServer.Clear(UserId);
-            }
+            ClearCustomerData(false);
             Messages.Clear();
             onDone();
         }

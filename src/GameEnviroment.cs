@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// The build's settings, read once from the text resource "GameEnviroment" ("Key=Value" lines;
@@ -76,7 +75,7 @@ public class GameEnviroment
 
     private GameEnviroment()
     {
-        ConfigOperator settings = new ConfigOperator(Resources.Load<TextAsset>("GameEnviroment").text);
+        ConfigOperator settings = new ConfigOperator(ResourceManager.Singleton.LoadTextFile("GameEnviroment"));
 
         CurSkin = (SkinName)Enum.Parse(typeof(SkinName), settings.GetStringValue("CurSkin"));
         EditorChannel = (Channel)Enum.Parse(typeof(Channel), settings.GetStringValue("EditorChannel"));

@@ -21,7 +21,6 @@ public class GameUserItemManager
 
     // Items used per resource source and item, kept while GlobalVars.ResourceSource is set.
     Dictionary<string, Dictionary<PurchasedItem, int>> m_itemsUseAnalyticsData = new Dictionary<string, Dictionary<PurchasedItem, int>>();
-    int m_analyticsCounter = 0;
     // Counts changed since the last Update; Update writes the store to its file.
     bool m_dirty;
 
@@ -65,7 +64,6 @@ public class GameUserItemManager
 
         if (!string.IsNullOrEmpty(GlobalVars.ResourceSource))
         {
-            m_analyticsCounter++;
             Dictionary<PurchasedItem, int> used;
             if (!m_itemsUseAnalyticsData.TryGetValue(GlobalVars.ResourceSource, out used))
             {
@@ -125,7 +123,7 @@ public class GameUserItemManager
     /// </summary>
     public void SubmitDataToAnalytics()
     {
-        if (m_analyticsCounter <= 0)
+        if (m_itemsUseAnalyticsData.Count == 0)
         {
             return;
         }
@@ -142,7 +140,6 @@ public class GameUserItemManager
         m_itemsUseAnalyticsData.Clear();
 
         // Clearing ResourceSource ends attribution, as the heart and coin tallies do.
-        m_analyticsCounter = 0;
         GlobalVars.ResourceSource = string.Empty;
     }
 

@@ -13,7 +13,7 @@ public static class GlobalVars
     public static TimeSpan TimeOffset { get; set; }
     public static DateTime TimeNow { get { return DateTime.Now + TimeOffset; } }
     public static DateTime TimeUtcNow { get { return DateTime.UtcNow + TimeOffset; } }
-    public static DateTime ServerTime { get { return DateTime.Now + TimeOffset; } }
+    public static DateTime ServerTime { get { return TimeNow; } }
 
     // Saved under "Music" and "SFX"; both are on until switched off.
     public static bool UseMusic
