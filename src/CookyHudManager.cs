@@ -10,6 +10,8 @@ public class CookyHudManager : HudManager
 {
     const float FlyTime = 1.0f;
 
+    UILabel m_heartCount;
+
     public CookyHudManager()
     {
         // HudManager builds only the first instance; a later one stays unused.
@@ -24,6 +26,7 @@ public class CookyHudManager : HudManager
                 PaymentManager.GetInstance().BuySubscribe((int)PayIndex.Vip, RefreshSubscribe);
             });
             m_maxHeart.GetComponent<UILabel>().text = Localization.Get("HeartMax");
+            m_heartCount = GetChildComponent<UILabel>("HeartCount");
         }
     }
 
@@ -50,7 +53,7 @@ public class CookyHudManager : HudManager
     {
         base.RefreshHeart();
         // While a free-heart period runs the label shows its time left.
-        GetChildComponent<UILabel>("HeartCount").text = HeartManager.IsFreeHeart() ? HeartManager.GetFreeHeartRestTimeStr() : HeartManager.HeartCount.ToString();
+        m_heartCount.text = HeartManager.IsFreeHeart() ? HeartManager.GetFreeHeartRestTimeStr() : HeartManager.HeartCount.ToString();
         m_maxHeart.gameObject.SetActive(HeartManager.HeartCount == HeartManager.MaxHeartCount);
     }
 

@@ -204,7 +204,6 @@ public class MapController
         LocalUser.Current.StageAvailableCount++;
         LocalUser.Current.NeedMoveHeadToNextStage = 1;
         DB.SetInt("StageAvailableCount", LocalUser.Current.StageAvailableCount);
-        DB.SetInt("NeedMoveHeadToNextStage", 1);
         Show();
     }
 

@@ -26,7 +26,6 @@ public static class UI_Extensions
     /// </summary>
     public static T FindChild<T>(this Transform transform, string path) where T : Component
     {
-        Transform child = UIToolkits.FindChild(transform, path);
-        return child != null ? child.GetComponent<T>() : null;
+        return UIToolkits.FindComponent<T>(transform, path);
     }
 }
