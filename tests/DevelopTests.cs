@@ -13,8 +13,7 @@ public class DevelopTests
     // Starts on the save, leaves the login window, and opens settings → develop with the develop setting on.
     static void OpenPanel(string save)
     {
-        GameHarness.Start(GameHarness.Save(save));
-        GameHarness.Click(Ui + "UILogin/PlayBtn");
+        GameHarness.StartOnMap(save);
         GameEnviroment.Instance.Develop = true;
         GameHarness.Click(Ui + "UIHud/MainMenu/MainBtn");
         Reopen();
@@ -44,8 +43,7 @@ public class DevelopTests
     [Fact]
     public void DevelopButtonShowsOnlyWithTheDevelopSetting()
     {
-        GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"30\"}"));
-        GameHarness.Click(Ui + "UILogin/PlayBtn");
+        GameHarness.StartOnMap("{\"StageAvailableCount\":\"30\"}");
         GameHarness.Click(Ui + "UIHud/MainMenu/MainBtn");
         GameHarness.Click(Ui + "UIHud/MainMenu/SettingBtn");
         Assert.True(UIWindowManager.Singleton.IsVisible<UISetting>());

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Threading;
 using Facebook.Unity;
 using GameAnalyticsSDK.Wrapper;
 using UnityEngine;
@@ -23,13 +21,7 @@ public class FacebookTests : IDisposable
 
     public void Dispose()
     {
-        FB.Account = null;
-        AccessToken.CurrentAccessToken = null;
-    }
-
-    static FB.StandInAccount Account(string name, string token)
-    {
-        return new FB.StandInAccount { Id = "1001", Name = name, Token = token, PictureUrl = "http://127.0.0.1:1/p.png" };
+        GameHarness.SignOutOfFacebook();
     }
 
     static FBLoginAdapter Adapter()
@@ -41,7 +33,7 @@ public class FacebookTests : IDisposable
     public void FacebookButtonSignsInSavesTheAccountAndOpensTheMap()
     {
         GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"7\"}"));
-        FB.Account = Account("Ann", "tok");
+        GameHarness.UseFacebookAccount("Ann", "tok");
 
         GameHarness.Click(Login + "FacebookBtn");
 
@@ -80,7 +72,7 @@ public class FacebookTests : IDisposable
         Assert.Contains("SocialLogin:SDKAuthorizedCancel|", GA_Wrapper.Events);
         Assert.Contains("SocialLogin:Net Check Start|", GA_Wrapper.Events);
         // The request goes out for real; this machine has no network, so it fails.
-        PumpUntil(() => GA_Wrapper.Events.Contains("SocialLogin:Net Check Error|"));
+        GameHarness.PumpUntil(() => GA_Wrapper.Events.Contains("SocialLogin:Net Check Error|"));
         Assert.Contains("SocialLogin:Net Check Error|", UnityEngine.Analytics.AnalyticsEvent.Events);
         Assert.False(DB.HasKey("FBID"));
         Assert.True(UIWindowManager.Singleton.IsVisible<UILogin>());
@@ -90,7 +82,7 @@ public class FacebookTests : IDisposable
     public void LoginWithoutATokenFailsAndANullNameBecomesAnonFbPlayer()
     {
         GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"7\"}"));
-        FB.Account = Account("Ann", null);
+        GameHarness.UseFacebookAccount("Ann", null);
 
         GameHarness.Click(Login + "FacebookBtn");
 
@@ -99,7 +91,7 @@ public class FacebookTests : IDisposable
         Assert.False(DB.HasKey("FBID"));
         Assert.True(UIWindowManager.Singleton.IsVisible<UILogin>());
 
-        FB.Account = Account(null, "tok");
+        GameHarness.UseFacebookAccount(null, "tok");
         GameHarness.Click(Login + "FacebookBtn");
 
         Assert.Equal(SocialLoginState.Success, SocialLoginManager.Instance.CurrentLoginState);
@@ -111,8 +103,7 @@ public class FacebookTests : IDisposable
     public void FriendsReplaceTheListSkipNonObjectsAndDownloadPictures()
     {
         GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"7\"}"));
-        FB.Account = Account("Ann", "tok");
-        FB.Account.Friends.Add(("1002", "Bob"));
+        GameHarness.UseFacebookAccount("Ann", "tok").Friends.Add(("1002", "Bob"));
         GameHarness.Click(Login + "FacebookBtn");
         List<SocialUser> before = SocialDatas.Instance.FriendsInsideGameList;
         List<SocialUser> received = null;
@@ -127,7 +118,7 @@ public class FacebookTests : IDisposable
         Assert.Equal("https://graph.facebook.com/1002/picture", bob.ImgUrl);
 
         // Graph data the stand-in does not make: entries that are not objects, a friend with no picture.
-        int port = FreePort();
+        int port = GameHarness.FreePort();
         HttpListener server = new HttpListener();
         server.Prefixes.Add("http://127.0.0.1:" + port + "/");
         server.Start();
@@ -204,23 +195,5 @@ public class FacebookTests : IDisposable
             GameHarness.Save("{\"StageAvailableCount\":\"7\",\"ClientVersion\":" + lastVersion + ",\"FBID\":\"1001\",\"FBToken\":\"tok\"}")(path);
             GameEnviroment.Instance.CurSkin = SkinName.DessertCrush;
         };
-    }
-
-    static void PumpUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 800 && !done(); i++)
-        {
-            Thread.Sleep(10);
-            Engine.Step();
-        }
-    }
-
-    static int FreePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
     }
 }

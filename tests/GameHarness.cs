@@ -3,7 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +60,72 @@ public static class GameHarness
     {
         Assert.True(Engine.Click(path), "could not click " + path);
         Engine.Step();
+    }
+
+    /// <summary>Starts on the save and leaves the login window for the map with its play button.</summary>
+    public static void StartOnMap(string json)
+    {
+        Start(Save(json));
+        Click("NGUIRootUI/CenterAnchor/UILogin/PlayBtn");
+    }
+
+    public static bool Shown(string path) => GameObject.Find(path) != null;
+
+    public static string Label(string path) => GameObject.Find(path).GetComponent<UILabel>().text;
+
+    /// <summary>
+    /// Steps frames, with real time between them for work on other threads (downloads, requests),
+    /// until the condition holds or about 8 s have passed; the caller asserts the outcome.
+    /// </summary>
+    public static void PumpUntil(Func<bool> condition)
+    {
+        for (int i = 0; i < 800 && !condition(); i++)
+        {
+            System.Threading.Thread.Sleep(10);
+            Engine.Step();
+        }
+    }
+
+    public static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    /// <summary>
+    /// A local server on the port answering its first request with the head of a PNG of the given
+    /// width (the signature and the width's big-endian bytes, enough for the texture stand-in).
+    /// </summary>
+    public static HttpListener ServePng(int port, int width)
+    {
+        byte[] png = new byte[24];
+        new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }.CopyTo(png, 0);
+        for (int i = 0; i < 4; i++)
+        {
+            png[16 + i] = (byte)(width >> (24 - 8 * i));
+        }
+        HttpListener server = new HttpListener();
+        server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        server.Start();
+        server.GetContextAsync().ContinueWith(t => t.Result.Response.Close(png, false));
+        return server;
+    }
+
+    /// <summary>Makes the Facebook stand-in sign in as user 1001 with this name, token and picture (nothing listens on port 1).</summary>
+    public static FB.StandInAccount UseFacebookAccount(string name, string token, string pictureUrl = "http://127.0.0.1:1/p.png")
+    {
+        FB.Account = new FB.StandInAccount { Id = "1001", Name = name, Token = token, PictureUrl = pictureUrl };
+        return FB.Account;
+    }
+
+    /// <summary>The Facebook stand-in's session outlives a test: signed out, with no account.</summary>
+    public static void SignOutOfFacebook()
+    {
+        FB.Account = null;
+        AccessToken.CurrentAccessToken = null;
     }
 
     // One process runs every test: each start puts the game's static fields back as a fresh process has

@@ -1,11 +1,10 @@
 using System;
-using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using GameAnalyticsSDK.Wrapper;
 using UnityEngine.Analytics;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 /// <summary>Issue 4: the HUD and the windows it opens, hearts on the HUD, in-game notices, head display, notification pop-up.</summary>
 public class HudTests
@@ -15,8 +14,6 @@ public class HudTests
     const string HB = Hud + "TopLeft/HeartBoard/";
     const string Notice = Center + "UIInGameNotice/";
 
-    static bool Shown(string path) => GameObject.Find(path) != null;
-    static string Label(string path) => GameObject.Find(path).GetComponent<UILabel>().text;
     static string Sprite(string name) => HudManager.Instance.GetChildComponent<UISprite>(name).spriteName;
     static State CurState => Match3Application.Singleton.mCurGameState;
 
@@ -65,18 +62,15 @@ public class HudTests
     }
 
     [Fact]
-    public void AddHeartFlashesAtFullAndOpensNoMoreHeartsBelow()
+    public void AddHeartAtFullHeartsFlashesAndOpensNothing()
     {
+        // Below full it opens UINoMoreHearts: HudWindowTests.AddHeartBuysAHeartWithCoinsOrOpensTheStore.
         Start(GameHarness.Save("{\"HeartCount\":5}"));
         TweenColor flash = HudManager.Instance.GetChildComponent<TweenColor>("HeartMax");
 
         GameHarness.Click(HB + "AddHeartBtn");
         Assert.True(flash.enabled);
         Assert.Null(CurState.GetPopUpWindow());
-
-        HeartManager.HeartCount = 4;
-        GameHarness.Click(HB + "AddHeartBtn");
-        Assert.IsType<UINoMoreHearts>(CurState.GetPopUpWindow());
     }
 
     [Fact]
@@ -377,24 +371,11 @@ public class HudTests
         Assert.False(head.LoadingImg.gameObject.activeSelf);
 
         // An http head is downloaded (from a local server) and shown as the texture.
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        byte[] png = new byte[24];
-        "\u0089PNG".Select(c => (byte)c).ToArray().CopyTo(png, 0);
-        png[19] = 64;
-        using (HttpListener server = new HttpListener())
+        int port = GameHarness.FreePort();
+        using (HttpListener server = GameHarness.ServePng(port, 64))
         {
-            server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            server.Start();
-            server.GetContextAsync().ContinueWith(t => t.Result.Response.Close(png, false));
             head.TryDisplayHead("http://127.0.0.1:" + port + "/head.png");
-            for (int i = 0; i < 500 && head.Head.mainTexture == null; i++)
-            {
-                System.Threading.Thread.Sleep(10);
-                GameHarness.Frames(1);
-            }
+            GameHarness.PumpUntil(() => head.Head.mainTexture != null);
         }
         Assert.Equal(64, head.Head.mainTexture.width);
         Assert.True(head.Head.gameObject.activeSelf);

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static GameHarness;
 
 /// <summary>Issue 13: the windows the HUD opens (hearts, bag, mission, achievements, help), the subscribe board, free-heart play.</summary>
 public class HudWindowTests
@@ -11,8 +12,6 @@ public class HudWindowTests
     const string AddHeart = Hud + "TopLeft/HeartBoard/AddHeartBtn";
     const string NoHearts = C + "UINoMoreHearts/";
 
-    static string Label(string path) => GameObject.Find(path).GetComponent<UILabel>().text;
-    static bool Shown(string path) => GameObject.Find(path) != null;
     static UIWindow PopUp => Match3Application.Singleton.mCurGameState.GetPopUpWindow();
 
     // Starts on the save and goes on to the map (past the login window beyond stage 1).
@@ -30,6 +29,7 @@ public class HudWindowTests
     {
         Map("{\"HeartCount\":2,\"Coins\":\"30\"}");
         GameHarness.Click(AddHeart);
+        Assert.IsType<UINoMoreHearts>(PopUp);
         Assert.False(Shown(NoHearts + "UseItemBtn"));
         Assert.Equal("20", Label(NoHearts + "BuyBtn/PriceLabel"));
         GameHarness.Click(NoHearts + "BuyBtn");

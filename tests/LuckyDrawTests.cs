@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 /// <summary>Issue 7: the lucky-draw wheel, the daily rewards, items with a time limit.</summary>
 public class LuckyDrawTests
@@ -8,16 +9,6 @@ public class LuckyDrawTests
     const string Center = "NGUIRootUI/CenterAnchor/";
     const string Draw = Center + "UIActivityDraw/";
     const string Daily = Center + "UIDailyRewards/";
-
-    static bool Shown(string path)
-    {
-        return GameObject.Find(path) != null;
-    }
-
-    static string Label(string path)
-    {
-        return GameObject.Find(path).GetComponent<UILabel>().text;
-    }
 
     static bool Enabled(string path)
     {
@@ -33,8 +24,7 @@ public class LuckyDrawTests
     // Starts on the save (at the lucky-draw stage) and leaves the login window for the map.
     static void Enter(string keys)
     {
-        GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"30\"," + keys + "}"));
-        GameHarness.Click(Center + "UILogin/PlayBtn");
+        GameHarness.StartOnMap("{\"StageAvailableCount\":\"30\"," + keys + "}");
         LandeTroADS.Calls.Clear();
     }
 
@@ -98,12 +88,10 @@ public class LuckyDrawTests
     [Fact]
     public void LuckyDrawButtonShowsFromTheOpeningStage()
     {
-        GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"24\"}"));
-        GameHarness.Click(Center + "UILogin/PlayBtn");
+        GameHarness.StartOnMap("{\"StageAvailableCount\":\"24\"}");
         Assert.False(Shown(Center + "UIHud/LeftMenu/LuckyDrawBoard"));
 
-        GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"25\"}"));
-        GameHarness.Click(Center + "UILogin/PlayBtn");
+        GameHarness.StartOnMap("{\"StageAvailableCount\":\"25\"}");
         Assert.True(Shown(Center + "UIHud/LeftMenu/LuckyDrawBoard/LuckyDrawBtn"));
     }
 

@@ -7,10 +7,9 @@ public class MapTests
     const string UI = "NGUIRootUI/CenterAnchor/";
 
     // Starts on a save with stage 38 open and enters the map from the login window.
-    static void StartOnMap(string extra = "")
+    static void StartAtStage38(string extra = "")
     {
-        GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"38\",\"FinishedStageCount\":\"37\"" + extra + "}"));
-        GameHarness.Click(UI + "UILogin/PlayBtn");
+        GameHarness.StartOnMap("{\"StageAvailableCount\":\"38\",\"FinishedStageCount\":\"37\"" + extra + "}");
     }
 
     static void EnterStage(int stage)
@@ -27,9 +26,8 @@ public class MapTests
     [Fact]
     public void MapShowsStageSpritesBlockersAndTheEggOfANewStage()
     {
-        GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"20\",\"FinishedStageCount\":\"20\",\"NeedMoveHeadToNextStage\":1,"
-            + "\"StageStars\":\"3,2,1,3,3,3,3,3,3,3,3,3,3,3,3,3,3,2,3\"}"));
-        GameHarness.Click(UI + "UILogin/PlayBtn");
+        GameHarness.StartOnMap("{\"StageAvailableCount\":\"20\",\"FinishedStageCount\":\"20\",\"NeedMoveHeadToNextStage\":1,"
+            + "\"StageStars\":\"3,2,1,3,3,3,3,3,3,3,3,3,3,3,3,3,3,2,3\"}");
 
         Assert.Equal("MapPointStar3", MapArea().Find("Stage1/Point").GetComponent<MeshAtlas>().spriteName);
         Assert.Equal("MapPointStar2_hard", MapArea().Find("Stage18/Point").GetComponent<MeshAtlas>().spriteName);
@@ -65,7 +63,7 @@ public class MapTests
     [Fact]
     public void EnteringAStageSpendsAHeartAndQuittingBeforeAMoveRefundsIt()
     {
-        StartOnMap();
+        StartAtStage38();
         GameEnviroment.Instance.Develop = true;
         GameHarness.Click("Map/MapArea1/Stage3");
         Assert.Equal("3", GameObject.Find(UI + "UIStageTarget/StageLabel").GetComponent<UILabel>().text);
@@ -107,7 +105,7 @@ public class MapTests
     [Fact]
     public void BoardCollectCountsJellyStoneAndCollectTargetsUntilTheStageIsWon()
     {
-        StartOnMap();
+        StartAtStage38();
         EnterStage(1); // Purple:10; the cell (0,0) is purple, (1,0) green
         GameLogic logic = GameLogic.Singleton;
         GameBlockArea board = logic.m_gameArea;
@@ -149,7 +147,7 @@ public class MapTests
     [Fact]
     public void AWonHardStageShowsItsRewardsAndGrantsThem()
     {
-        StartOnMap(",\"Coins\":\"10\"");
+        StartAtStage38(",\"Coins\":\"10\"");
         EnterStage(38); // Red:15,Cyan:15; the cells (4,0) red, (5,0) cyan
         for (int i = 0; i < 15; i++)
         {
@@ -181,7 +179,7 @@ public class MapTests
     [Fact]
     public void SpecialDropFollowsTheEditorsColourRules()
     {
-        StartOnMap();
+        StartAtStage38();
         EnterStage(1);
         GameArea board = GameLogic.Singleton.m_gameArea;
         var counter = new GameArea.SpecialCounter(board, TSpecialBlock.Bee);
@@ -189,19 +187,17 @@ public class MapTests
         config.relation[TBlockColor.Red] = new SpecialEditorDropConfig.RelationConfig { destoryCount = 2 };
         config.relation[TBlockColor.Green] = new SpecialEditorDropConfig.RelationConfig { leftCount = 14 };
 
-        Assert.False(counter.CheckDrop(2, 3, config)); // not due yet
+        // Not due yet, genLastTime when held back and the drop's resets: StageTests.ABeeIsHeldBackUntilMoreThanFiveRedAreDestroyed.
+        // Here the rules' edges: exactly the rule's count destroyed, and a leftCount rule holding back a met destroy rule.
         board.GetGameCounter(TBlockColor.Red).totalDestoryCount = 2;
         Assert.False(counter.CheckDrop(3, 3, config)); // 2 destroyed is not more than 2
-        Assert.False(counter.genLastTime);
         board.GetGameCounter(TBlockColor.Red).totalDestoryCount = 3;
         board.GetGameCounter(TBlockColor.Green).currentCount = 14;
         Assert.False(counter.CheckDrop(3, 3, config)); // 14 green left, fewer than 14 needed
-        Assert.Equal(3, board.GetGameCounter(TBlockColor.Red).destoryCount);
+        Assert.Equal(3, board.GetGameCounter(TBlockColor.Red).destoryCount); // kept while another rule blocks
         board.GetGameCounter(TBlockColor.Green).currentCount = 13;
         Assert.True(counter.CheckDrop(3, 3, config));
-        Assert.Equal(0, board.GetGameCounter(TBlockColor.Red).destoryCount);
-        Assert.Equal(1, counter.dropDownCount);
-        Assert.Equal(3, counter.lastDropStep);
+        // Without a config a drop is due every `space` steps from the last one (step 3).
         Assert.False(counter.CheckDrop(5, 3, null));
         Assert.True(counter.CheckDrop(6, 3, null));
 

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.Purchasing;
 using Xunit;
+using static GameHarness;
 
 /// <summary>Issue 5: buying, subscriptions and coins (PaymentManager, IAPManager, the store window, the billing stand-in).</summary>
 public class PaymentTests
@@ -29,11 +30,6 @@ public class PaymentTests
         LandeTroADS.Calls.Clear();
     }
 
-    static string Text(string path)
-    {
-        return GameObject.Find(Ui + path).GetComponent<UILabel>().text;
-    }
-
     static bool Visible<T>() where T : UIWindow
     {
         return UIWindowManager.Singleton.IsVisible<T>();
@@ -45,20 +41,20 @@ public class PaymentTests
         Start("{\"Coins\":\"50\"}");
         GameHarness.Click(Ui + "UIHud/TopLeft/CoinsBoard/AddCoinBtn");
         Assert.True(Visible<UIStore>());
-        Assert.Equal("$0.99", Text("UIStore/Pack0/PriceLabel"));
-        Assert.Equal("100", Text("UIStore/Pack0/CoinsLabel"));
-        Assert.Equal("7500", Text("UIStore/Pack5/CoinsLabel"));
+        Assert.Equal("$0.99", Label(Ui + "UIStore/Pack0/PriceLabel"));
+        Assert.Equal("100", Label(Ui + "UIStore/Pack0/CoinsLabel"));
+        Assert.Equal("7500", Label(Ui + "UIStore/Pack5/CoinsLabel"));
         float payScore = LocalUser.Current.PayScore;
 
         GameHarness.Click(Ui + "UIStore/Pack0/BuyBtn");
         Assert.True(Visible<UIWait>());
-        Assert.Equal("Waiting for the payment...", Text("UIWait/Text"));
+        Assert.Equal("Waiting for the payment...", Label(Ui + "UIWait/Text"));
         Assert.Contains(NormetiaAnalysis.Events, e => e.StartsWith("T0D|") && e.Contains("`I:Coins1^]"));
 
         Engine.Run(1);
         Assert.False(Visible<UIWait>());
         Assert.True(Visible<UIMessageBox>());
-        Assert.Equal("The purchase failed.", Text("UIMessageBox/Text"));
+        Assert.Equal("The purchase failed.", Label(Ui + "UIMessageBox/Text"));
         Assert.DoesNotContain(LandeTroADS.Calls, c => c.StartsWith("ShowInterstitial"));
 
         GameHarness.Click(Ui + "UIMessageBox/OKBtn");
@@ -91,7 +87,7 @@ public class PaymentTests
         Assert.True(GlobalVars.Ads.HasBuyRemoveAds);
         Assert.True(LocalUser.Current.GameStatistics.HasPayment);
         Assert.False(Visible<UIWait>());
-        Assert.Equal("Purchase complete! You got 100 coins.", Text("UIMessageBox/Text"));
+        Assert.Equal("Purchase complete! You got 100 coins.", Label(Ui + "UIMessageBox/Text"));
         Assert.Contains(NormetiaAnalysis.Events, e => e.StartsWith("T0E|[U:" + GlobalVars.GetDeviceId()) && e.Contains("`I:Coins1`A:50`"));
         Assert.Contains(NormetiaAnalysis.Events, e => e.StartsWith("logPayment|" + GlobalVars.GetDeviceId() + ",{") && e.EndsWith("," + UnityPurchasing.StandIn.Signature));
         Assert.Contains(GameAnalytics.Events, e => e.StartsWith("NewBusinessEventGooglePlay|USD,99,CoinPack,Coins1,"));
@@ -114,7 +110,7 @@ public class PaymentTests
         Engine.Run(1);
 
         Assert.False(Visible<UIWait>());
-        Assert.Equal("The purchase was cancelled.", Text("UIMessageBox/Text"));
+        Assert.Equal("The purchase was cancelled.", Label(Ui + "UIMessageBox/Text"));
         Assert.Equal(payScore + 1, LocalUser.Current.PayScore);
         Assert.Contains("ShowInterstitial:", LandeTroADS.Calls);
         Assert.Contains("Ads:PurchaseCancel|", AnalyticsEvent.Events);
@@ -126,7 +122,7 @@ public class PaymentTests
         GameHarness.Click(Ui + "UIMessageBox/OKBtn");
         Pay.BuyCoins((int)PayIndex.Coins2);
         Engine.Run(1);
-        Assert.Equal("The purchase failed.", Text("UIMessageBox/Text"));
+        Assert.Equal("The purchase failed.", Label(Ui + "UIMessageBox/Text"));
         GameHarness.Click(Ui + "UIMessageBox/OKBtn");
         Assert.DoesNotContain(LandeTroADS.Calls, c => c.StartsWith("ShowInterstitial"));
     }
@@ -140,7 +136,7 @@ public class PaymentTests
 
         Pay.BuyCoins((int)PayIndex.Coins1);
         Engine.Run(1);
-        Assert.Equal("Payment is not ready yet. Please try again later.", Text("UIMessageBox/Text"));
+        Assert.Equal("Payment is not ready yet. Please try again later.", Label(Ui + "UIMessageBox/Text"));
         Assert.False(Visible<UIWait>());
         Assert.Equal(0, LocalUser.Current.Coins);
         GameHarness.Click(Ui + "UIMessageBox/OKBtn");
@@ -150,7 +146,7 @@ public class PaymentTests
         Assert.True(Pay.InitPaymentSDKResult);
         Pay.BuyCoins((int)PayIndex.Coins1);
         Engine.Run(1);
-        Assert.Equal("The store is not available.", Text("UIMessageBox/Text"));
+        Assert.Equal("The store is not available.", Label(Ui + "UIMessageBox/Text"));
         Assert.Equal(0, LocalUser.Current.Coins);
     }
 

@@ -1,9 +1,9 @@
 using System;
 using System.Net;
-using System.Net.Sockets;
 using Facebook.Unity;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 /// <summary>Issue 14: Facebook after sign-in: the social button and the friends, the player's picture, the token's expiry.</summary>
 public class SocialTests : IDisposable
@@ -15,23 +15,14 @@ public class SocialTests : IDisposable
     // The Facebook stand-in's session outlives a test: each test ends signed out, with no account.
     public void Dispose()
     {
-        FB.Account = null;
-        AccessToken.CurrentAccessToken = null;
+        GameHarness.SignOutOfFacebook();
     }
-
-    static FB.StandInAccount Ann(string pictureUrl)
-    {
-        FB.Account = new FB.StandInAccount { Id = "1001", Name = "Ann", Token = "tok", PictureUrl = pictureUrl };
-        return FB.Account;
-    }
-
-    static bool Shown(string path) => GameObject.Find(path) != null;
 
     [Fact]
     public void SocialButtonAfterTheSignInListsTheFriends()
     {
         GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"7\"}"));
-        Ann("http://127.0.0.1:1/p.png").Friends.AddRange(new[] { ("1002", "Bob"), ("1003", "Cy") });
+        GameHarness.UseFacebookAccount("Ann", "tok").Friends.AddRange(new[] { ("1002", "Bob"), ("1003", "Cy") });
         GameHarness.Click(Center + "UILogin/FacebookBtn");
         GameHarness.Frames(60);
 
@@ -46,18 +37,11 @@ public class SocialTests : IDisposable
     [Fact]
     public void MyInfoShowsTheFacebookPictureOrTheBuiltInHeadWhenItCannotBeHad()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 48, 0, 0, 0, 0 };
+        int port = GameHarness.FreePort();
         GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"7\"}"));
-        Ann("http://127.0.0.1:" + port + "/ann.png");
-        using (HttpListener server = new HttpListener())
+        GameHarness.UseFacebookAccount("Ann", "tok", "http://127.0.0.1:" + port + "/ann.png");
+        using (HttpListener server = GameHarness.ServePng(port, 48))
         {
-            server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            server.Start();
-            server.GetContextAsync().ContinueWith(t => t.Result.Response.Close(png, false));
             GameHarness.Click(Center + "UILogin/FacebookBtn");
         }
 
@@ -69,14 +53,9 @@ public class SocialTests : IDisposable
         Assert.False(Shown(Head + "LoadingImg"));
 
         // A picture URL saved from an earlier sign-in that cannot be downloaded: the built-in head.
-        GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"7\",\"LocalHead\":\"http://127.0.0.1:1/old.png\"}"));
-        GameHarness.Click(Center + "UILogin/PlayBtn");
+        GameHarness.StartOnMap("{\"StageAvailableCount\":\"7\",\"LocalHead\":\"http://127.0.0.1:1/old.png\"}");
         GameHarness.Click(Hud + "TopLeft/MyInfoBtn");
-        for (int i = 0; i < 500 && Shown(Head + "HeadTexture"); i++)
-        {
-            System.Threading.Thread.Sleep(10);
-            GameHarness.Frames(1);
-        }
+        GameHarness.PumpUntil(() => !Shown(Head + "HeadTexture"));
 
         Assert.False(Shown(Head + "HeadTexture"));
         Assert.False(Shown(Head + "LoadingImg"));
@@ -86,7 +65,7 @@ public class SocialTests : IDisposable
     [Fact]
     public void StartWithATimedOutTokenShowsTheLoginWindowAndFacebookSignsInAnew()
     {
-        Ann(null);
+        GameHarness.UseFacebookAccount("Ann", "tok", null);
         string timeOut = DateTime.Now.AddHours(12).Ticks.ToString();
         GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"7\",\"FBID\":\"1001\",\"FBToken\":\"old\",\"FBTokenTimeOutDate\":\"" + timeOut + "\"}"));
 

@@ -13,9 +13,9 @@ public class StageTests
 
     static GameLogic Enter(int stage, bool develop = false)
     {
-        GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"5\",\"FinishedStageCount\":\"4\"}"));
+        GameHarness.StartOnMap("{\"StageAvailableCount\":\"5\",\"FinishedStageCount\":\"4\"}");
+        // Read when the stage starts (the in-game dev tip).
         GameEnviroment.Instance.Develop = develop;
-        GameHarness.Click(UI + "UILogin/PlayBtn");
         GameHarness.Click("Map/MapArea1/Stage" + stage);
         GameHarness.Click(UI + "UIStageTarget/PlayBtn");
         Random.InitState(1);

@@ -29,8 +29,7 @@ public class StartTests
     [Fact]
     public void PauseAndResumeRunBothLevels()
     {
-        GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"30\",\"Coins\":\"120\"}"));
-        GameHarness.Click("NGUIRootUI/CenterAnchor/UILogin/PlayBtn");
+        GameHarness.StartOnMap("{\"StageAvailableCount\":\"30\",\"Coins\":\"120\"}");
         Assert.True(GlobalVars.InitFinished);
         HolaAnalysis.Events.Clear();
         LandeTroADS.Calls.Clear();
