@@ -106,10 +106,9 @@ public class GameEnviroment
 
         foreach (SkinName skin in Enum.GetValues(typeof(SkinName)))
         {
-            m_unityAnalyticsMap[skin] = new Dictionary<Channel, AnalyticsProject>
-            {
-                { Channel.GooglePlay, new AnalyticsProject { Name = skin.ToString(), Id = "" } }
-            };
+            m_unityAnalyticsMap[skin] = new Dictionary<Channel, AnalyticsProject>();
+            foreach (Channel channel in Enum.GetValues(typeof(Channel)))
+                m_unityAnalyticsMap[skin][channel] = new AnalyticsProject { Name = skin.ToString(), Id = "" };
         }
     }
 

@@ -66,9 +66,10 @@ public class GameLogic
     }
 
     /// <summary>
-    /// The stage data has no layout, so every cell gets a plain piece in a pattern with no line of
-    /// three but with moves (colour 1 + (x + y - y / 3) % 6), the same on the trial board, a flower
-    /// background that stays hidden, and a button: a click on it is the player's (OnClickGrid).
+    /// The stage data has no layout, so every cell gets a random plain piece that makes no line of
+    /// three with its left or upper neighbours, the same on the trial board, a flower background
+    /// that stays hidden, and a button: a click on it is the player's (OnClickGrid). With no move
+    /// the board is shuffled.
     /// </summary>
     void CreateBoard()
     {
@@ -85,13 +86,23 @@ public class GameLogic
                 grid.flowerBg.gameObject.SetActive(false);
                 m_gridBackImage[x, y] = grid;
 
-                TBlockColor color = (TBlockColor)(1 + (x + y - y / 3) % 6);
+                TBlockColor color;
+                do
+                {
+                    color = (TBlockColor)Random.Range(1, 7);
+                }
+                while ((x >= 2 && m_gameArea.m_blocks[x - 1, y].color == color && m_gameArea.m_blocks[x - 2, y].color == color)
+                    || (y >= 2 && m_gameArea.m_blocks[x, y - 1].color == color && m_gameArea.m_blocks[x, y - 2].color == color));
                 ((GameBlock)m_gameArea.PlaceBlock(x, y, color)).m_blockSprite = AddSprite(grid.trans, "Block", "");
                 SetColor(m_gameArea, x, y, color);
                 m_aiArea.PlaceBlock(x, y, color);
                 int cellX = x, cellY = y;
                 EventDelegate.Add(grid.trans.gameObject.AddComponent<UIButton>().onClick, () => OnClickGrid(cellX, cellY));
             }
+        }
+        while (!HasMove())
+        {
+            Shuffle();
         }
     }
 

@@ -151,7 +151,7 @@ public class MapController
 
     public virtual void RefreshStageSprites(int stageNum, Transform stageTrans)
     {
-        stageTrans.gameObject.SetActive(true);
+        stageTrans.gameObject.SetActive(stageNum <= LocalUser.Current.StageAvailableCount);
     }
 
     /// <summary>

@@ -18,6 +18,17 @@ public class MapTests
         GameHarness.Click(UI + "UIStageTarget/PlayBtn");
     }
 
+    // A cell of the colour on the live board.
+    static Position CellOf(TBlockColor color)
+    {
+        int i = 0;
+        while (GameLogic.Singleton.m_gameArea.m_blocks[i % 9, i / 9].color != color)
+        {
+            i++;
+        }
+        return new Position(i % 9, i / 9);
+    }
+
     static Transform MapArea()
     {
         return GameObject.Find("Map/MapArea1").transform;
@@ -47,6 +58,7 @@ public class MapTests
         Assert.False(MapArea().Find("Blocker1Passed").gameObject.activeSelf);
         Assert.False(MapArea().Find("Blocker2/Point").gameObject.activeSelf);
         Assert.False(MapArea().Find("Blocker2Passed").gameObject.activeSelf);
+        Assert.False(MapArea().Find("Stage21").gameObject.activeSelf);
 
         // Opening it opens stage 21 and marks the blocker passed.
         GameHarness.Click("Map/MapArea1/Blocker1/Point");
@@ -55,9 +67,10 @@ public class MapTests
         Assert.False(MapArea().Find("Blocker1").gameObject.activeSelf);
         Assert.True(MapArea().Find("Blocker1Passed").gameObject.activeSelf);
         Assert.NotNull(GameObject.Find("Map/EggEffect(Clone)"));
-        // The flash fades out, and its end hides the window.
+        // The flash fades out, and its end hides the window; stage 21 shows.
         Engine.Run(0.6f);
         Assert.Null(GameObject.Find(UI + "UIFlash"));
+        Assert.True(MapArea().Find("Stage21").gameObject.activeSelf);
     }
 
     [Fact]
@@ -106,8 +119,9 @@ public class MapTests
     public void BoardCollectCountsJellyStoneAndCollectTargetsUntilTheStageIsWon()
     {
         StartAtStage38();
-        EnterStage(1); // Purple:10; the cell (0,0) is purple, (1,0) green
+        EnterStage(1); // Purple:10
         GameLogic logic = GameLogic.Singleton;
+        Position purple = CellOf(TBlockColor.Purple), green = CellOf(TBlockColor.Green);
         GameBlockArea board = logic.m_gameArea;
 
         board.Collect(TBlockColor.Jelly, new Position(2, 2));
@@ -118,20 +132,20 @@ public class MapTests
         Assert.Equal(CapsConfig.EatStonePoint, logic.m_progress);
         Assert.NotNull(logic.m_gridBackImage[2, 2].trans.Find("StoneEffect"));
 
-        board.Collect(TBlockColor.Green, new Position(1, 0));
-        board.Collect(TBlockColor.None, new Position(0, 0));
+        board.Collect(TBlockColor.Green, green);
+        board.Collect(TBlockColor.None, purple);
         Assert.Equal(0, logic.m_collectCounts[0]);
-        board.Collect(TBlockColor.Purple, new Position(0, 0));
+        board.Collect(TBlockColor.Purple, purple);
         Assert.Equal(1, logic.m_collectCounts[0]);
-        Assert.Equal("Item1", logic.m_gridBackImage[0, 0].trans.Find("CollectEffect").GetComponent<UISprite>().spriteName);
+        Assert.Equal("Item1", logic.m_gridBackImage[purple.x, purple.y].trans.Find("CollectEffect").GetComponent<UISprite>().spriteName);
 
-        logic.m_aiArea.Collect(TBlockColor.Purple, new Position(0, 0));
-        logic.m_aiArea.Collect(TBlockColor.Green, new Position(1, 0));
+        logic.m_aiArea.Collect(TBlockColor.Purple, purple);
+        logic.m_aiArea.Collect(TBlockColor.Green, green);
         Assert.Equal(1, logic.m_aiCollectCounts[0]);
 
         for (int i = 0; i < 9; i++)
         {
-            board.Collect(TBlockColor.Purple, new Position(0, 0));
+            board.Collect(TBlockColor.Purple, purple);
         }
         Assert.Equal(TGameFlow.EGameState_Win, logic.GetGameFlow());
         Assert.Equal(3, LocalUser.Current.StageStars[0]);
@@ -140,7 +154,7 @@ public class MapTests
         Assert.False(UIWindowManager.Singleton.IsVisible<UIDevilRewards>());
 
         // The trial board stops counting once the stage is over.
-        logic.m_aiArea.Collect(TBlockColor.Purple, new Position(0, 0));
+        logic.m_aiArea.Collect(TBlockColor.Purple, purple);
         Assert.Equal(1, logic.m_aiCollectCounts[0]);
     }
 
@@ -148,11 +162,12 @@ public class MapTests
     public void AWonHardStageShowsItsRewardsAndGrantsThem()
     {
         StartAtStage38(",\"Coins\":\"10\"");
-        EnterStage(38); // Red:15,Cyan:15; the cells (4,0) red, (5,0) cyan
+        EnterStage(38); // Red:15,Cyan:15
+        Position red = CellOf(TBlockColor.Red), cyan = CellOf(TBlockColor.Cyan);
         for (int i = 0; i < 15; i++)
         {
-            GameLogic.Singleton.m_gameArea.Collect(TBlockColor.Red, new Position(4, 0));
-            GameLogic.Singleton.m_gameArea.Collect(TBlockColor.Cyan, new Position(5, 0));
+            GameLogic.Singleton.m_gameArea.Collect(TBlockColor.Red, red);
+            GameLogic.Singleton.m_gameArea.Collect(TBlockColor.Cyan, cyan);
         }
 
         Assert.True(UIWindowManager.Singleton.IsVisible<UIDevilRewards>());

@@ -2,23 +2,23 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 12: moves on a stage's board. The board starts as colour 1 + (x + y - y / 3) % 6, so swapping
-/// (x,1) with (x+1,1) makes a line of colour 1 + (x + 2) % 6 down column x, rows 1 to 3, and swapping
-/// (x,4) with (x+1,4) one of colour 1 + (x + 4) % 6 down rows 4 to 6.
+/// Issue 12: moves on a stage's board, dealt at random from seed 1 (issue 18). Its first row is
+/// Green Yellow Red Green Cyan Red Blue Green Purple and its second Purple Purple Red Red Purple
+/// Red Purple Purple Green, so swapping (8,0) with (8,1) makes a purple line along row 1, x 6 to 8.
 /// </summary>
 public class StageTests
 {
     const string UI = "NGUIRootUI/CenterAnchor/";
     const string Board = UI + "GameArea/Board/";
 
-    static GameLogic Enter(int stage, bool develop = false)
+    static GameLogic Enter(int stage, bool develop = false, int seed = 1)
     {
         GameHarness.StartOnMap("{\"StageAvailableCount\":\"5\",\"FinishedStageCount\":\"4\"}");
         // Read when the stage starts (the in-game dev tip).
         GameEnviroment.Instance.Develop = develop;
         GameHarness.Click("Map/MapArea1/Stage" + stage);
+        Random.InitState(seed);
         GameHarness.Click(UI + "UIStageTarget/PlayBtn");
-        Random.InitState(1);
         return GameLogic.Singleton;
     }
 
@@ -26,6 +26,53 @@ public class StageTests
     {
         GameHarness.Click(Board + "Grid" + x1 + "_" + y1);
         GameHarness.Click(Board + "Grid" + x2 + "_" + y2);
+    }
+
+    static TBlockColor[,] Colours(GameLogic logic)
+    {
+        TBlockColor[,] colours = new TBlockColor[9, 9];
+        foreach (int i in System.Linq.Enumerable.Range(0, colours.Length))
+        {
+            colours[i % 9, i / 9] = logic.m_gameArea.m_blocks[i % 9, i / 9].color;
+        }
+        return colours;
+    }
+
+    static bool HasLine(TBlockColor[,] b, TBlockColor color)
+    {
+        for (int x = 0; x < 9; x++)
+        {
+            for (int y = 0; y < 9; y++)
+            {
+                if ((x < 7 && b[x, y] == color && b[x + 1, y] == color && b[x + 2, y] == color)
+                    || (y < 7 && b[x, y] == color && b[x, y + 1] == color && b[x, y + 2] == color))
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    // Swaps the first pair of neighbours on the live board that makes a line of the colour.
+    static void MoveOf(GameLogic logic, TBlockColor color)
+    {
+        TBlockColor[,] b = Colours(logic);
+        for (int i = 0; i < 2 * b.Length; i++)
+        {
+            int x = i / 2 % 9, y = i / 18, x2 = x + i % 2, y2 = y + 1 - i % 2;
+            if (x2 < 9 && y2 < 9)
+            {
+                (b[x, y], b[x2, y2]) = (b[x2, y2], b[x, y]);
+                if (HasLine(b, color))
+                {
+                    Swap(x, y, x2, y2);
+                    return;
+                }
+                (b[x, y], b[x2, y2]) = (b[x2, y2], b[x, y]);
+            }
+        }
+        Assert.Fail("no move of " + color);
     }
 
     static string Sprite(int x, int y)
@@ -37,20 +84,24 @@ public class StageTests
     public void AMoveCollectsItsLineAndASwapWithoutALineGoesBack()
     {
         GameLogic logic = Enter(1, true); // Purple:10
+        for (TBlockColor color = TBlockColor.Purple; color <= TBlockColor.Cyan; color++)
+        {
+            Assert.False(HasLine(Colours(logic), color));
+        }
         Swap(0, 0, 1, 0);
-        Assert.Equal("Item1", Sprite(0, 0));
-        Assert.Equal("Item2", Sprite(1, 0));
+        Assert.Equal("Item2", Sprite(0, 0));
+        Assert.Equal("Item4", Sprite(1, 0));
         Assert.Equal(0, logic.m_gameArea.RuntimeStatistics.useStep);
 
-        Swap(4, 1, 5, 1); // purple down column 4
+        Swap(8, 0, 8, 1);
         Assert.Equal(1, logic.m_gameArea.RuntimeStatistics.useStep);
         Assert.True(logic.m_collectCounts[0] >= 3);
         GameArea.GameCounter counter = logic.m_gameArea.GetGameCounter(TBlockColor.Purple);
         Assert.Equal(logic.m_collectCounts[0], counter.totalDestoryCount);
         Assert.Equal(counter.totalDestoryCount, counter.destoryCount);
         Assert.True(logic.m_progress >= 30);
-        Assert.Equal("Item6", Sprite(5, 1));
-        Assert.Equal("Item5", Sprite(4, 3)); // the red from the top fell
+        Assert.Equal("Item3", Sprite(6, 1)); // the blue from the top fell
+        Assert.Equal("Item2", Sprite(8, 1)); // and the swapped green
         Assert.Equal("Score " + logic.m_progress + "  Steps 1/20  Purple " + logic.m_collectCounts[0] + "/10",
             GameObject.Find(UI + "GameArea/InfoLabel").GetComponent<UILabel>().text);
         Assert.Equal(counter.totalDestoryCount.ToString(),
@@ -61,6 +112,7 @@ public class StageTests
             onBoard += block.color == TBlockColor.Purple ? 1 : 0;
         }
         Assert.Equal(onBoard, counter.currentCount);
+        Assert.NotEqual(Colours(Enter(1, seed: 2)), Colours(Enter(1)));
     }
 
     [Fact]
@@ -68,7 +120,7 @@ public class StageTests
     {
         GameLogic logic = Enter(1);
         logic.m_collectCounts[0] = 7;
-        Swap(4, 1, 5, 1);
+        Swap(8, 0, 8, 1);
         Assert.Equal(TGameFlow.EGameState_Win, logic.GetGameFlow());
         Assert.Equal(3, LocalUser.Current.StageStars[0]);
         Assert.Equal(3, DB.GetIntArray("StageStars", 0, 1)[0]);
@@ -79,7 +131,7 @@ public class StageTests
 
         logic = Enter(2); // Purple:10,Green:10 in 20 steps
         logic.m_gameArea.RuntimeStatistics.useStep = 19;
-        Swap(4, 1, 5, 1);
+        Swap(8, 0, 8, 1);
         Assert.Equal(TGameFailReason.StepLimit, logic.GetFailReason());
         Assert.Equal(0, LocalUser.Current.StageStars[1]);
         Assert.Equal("Stage Failed", GameObject.Find(UI + "UIRetry/ResultLabel").GetComponent<UILabel>().text);
@@ -94,13 +146,13 @@ public class StageTests
     {
         GameLogic logic = Enter(4); // Red:12,Bee:2; a Bee every 2 steps once more than 5 red are destroyed
         GameArea.SpecialCounter bee = logic.m_specialCounters[0];
-        Swap(4, 1, 5, 1); // purple: step 1, not due
+        Swap(8, 0, 8, 1); // purple: step 1, not due
         Assert.Equal(1, bee.spaceCount);
-        Swap(0, 4, 1, 4); // red down column 0: due, 3 red are not enough
+        MoveOf(logic, TBlockColor.Red); // due, 3 red are not enough
         Assert.Equal(2, bee.spaceCount);
         Assert.False(bee.genLastTime);
         Assert.Equal(3, logic.m_gameArea.GetGameCounter(TBlockColor.Red).destoryCount);
-        Swap(6, 4, 7, 4); // red down column 6: 6 red
+        MoveOf(logic, TBlockColor.Red); // 6 red
         Assert.Equal(1, bee.dropDownCount);
         Assert.Equal(3, bee.lastDropStep);
         Assert.Equal(0, logic.m_gameArea.GetGameCounter(TBlockColor.Red).destoryCount);

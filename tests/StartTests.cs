@@ -9,7 +9,14 @@ public class StartTests
     [Fact]
     public void StartReachesLoginStateWithTheSaveLoaded()
     {
-        GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"7\",\"Coins\":\"250\",\"DisplayName\":\"Ann\",\"LocalHead\":\"9\",\"PetPoint\":\"3\"}"));
+        // On the other channel, Init runs on to its first analytics event.
+        GameHarness.Start(path =>
+        {
+            GameHarness.Save("{\"StageAvailableCount\":\"7\",\"Coins\":\"250\",\"DisplayName\":\"Ann\",\"LocalHead\":\"9\",\"PetPoint\":\"3\"}")(path);
+            GameEnviroment.Instance.EditorChannel = Channel.AppStore;
+            HolaAnalysis.Events.Clear();
+        });
+        Assert.Contains("T01|", HolaAnalysis.Events);
 
         Assert.Equal(100f, Match3Application.LoadingProgress);
         Assert.False(GameObject.Find("NGUIRootUI").transform.Find("LoadingPanel").gameObject.activeSelf);

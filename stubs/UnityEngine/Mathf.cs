@@ -13,7 +13,8 @@ namespace UnityEngine
 
     public sealed class Random
     {
-        static System.Random rng = new System.Random(0);
+        // Seeded from the clock at launch, as the engine does; InitState fixes it.
+        static System.Random rng = new System.Random(Environment.TickCount);
 
         public static void InitState(int seed)
         {
