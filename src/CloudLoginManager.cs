@@ -74,7 +74,7 @@ public class CloudLoginManager
     public void AutoLogin()
     {
         string socialId = SocialLoginManager.Instance.Adapter.GetSocialLoginID();
-        if (string.IsNullOrEmpty(socialId) || Application.internetReachability == NetworkReachability.NotReachable)
+        if (!SocialLoginManager.Instance.HasLogined() || Application.internetReachability == NetworkReachability.NotReachable)
         {
             OffLineMode();
             return;
@@ -143,6 +143,10 @@ public class CloudLoginManager
         {
             target.EndLoadingHead(MyHeadImg);
             return;
+        }
+        if (target != null)
+        {
+            target.StartLoadingHead();
         }
         HTTPManager.SendRequest(url, delegate(HTTPRequest req, HTTPResponse resp)
         {

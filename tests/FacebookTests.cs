@@ -103,7 +103,7 @@ public class FacebookTests : IDisposable
     public void FriendsReplaceTheListSkipNonObjectsAndDownloadPictures()
     {
         GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"7\"}"));
-        GameHarness.UseFacebookAccount("Ann", "tok").Friends.Add(("1002", "Bob"));
+        GameHarness.UseFacebookAccount("Ann", "tok").Friends.Add(("1002", "Bob", null));
         GameHarness.Click(Login + "FacebookBtn");
         List<SocialUser> before = SocialDatas.Instance.FriendsInsideGameList;
         List<SocialUser> received = null;
@@ -115,7 +115,7 @@ public class FacebookTests : IDisposable
         Assert.Empty(before);
         SocialUser bob = Assert.Single(received);
         Assert.Equal("Bob", bob.Name);
-        Assert.Equal("https://graph.facebook.com/1002/picture", bob.ImgUrl);
+        Assert.Null(bob.ImgUrl);
 
         // Graph data the stand-in does not make: entries that are not objects, a friend with no picture.
         int port = GameHarness.FreePort();

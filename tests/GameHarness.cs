@@ -96,7 +96,7 @@ public static class GameHarness
     }
 
     /// <summary>
-    /// A local server on the port answering its first request with the head of a PNG of the given
+    /// A local server on the port answering each request with the head of a PNG of the given
     /// width (the signature and the width's big-endian bytes, enough for the texture stand-in).
     /// </summary>
     public static HttpListener ServePng(int port, int width)
@@ -110,8 +110,20 @@ public static class GameHarness
         HttpListener server = new HttpListener();
         server.Prefixes.Add("http://127.0.0.1:" + port + "/");
         server.Start();
-        server.GetContextAsync().ContinueWith(t => t.Result.Response.Close(png, false));
+        Answer(server, png);
         return server;
+    }
+
+    static void Answer(HttpListener server, byte[] png)
+    {
+        server.GetContextAsync().ContinueWith(t =>
+        {
+            if (t.IsCompletedSuccessfully)
+            {
+                t.Result.Response.Close(png, false);
+                Answer(server, png);
+            }
+        });
     }
 
     /// <summary>Makes the Facebook stand-in sign in as user 1001 with this name, token and picture (nothing listens on port 1).</summary>

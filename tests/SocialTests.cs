@@ -22,15 +22,28 @@ public class SocialTests : IDisposable
     public void SocialButtonAfterTheSignInListsTheFriends()
     {
         GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"7\"}"));
-        GameHarness.UseFacebookAccount("Ann", "tok").Friends.AddRange(new[] { ("1002", "Bob"), ("1003", "Cy") });
+        int port = GameHarness.FreePort();
+        GameHarness.UseFacebookAccount("Ann", "tok").Friends.AddRange(new[] { ("1002", "Bob", "http://127.0.0.1:" + port + "/bob.png"), ("1003", "Cy", null) });
         GameHarness.Click(Center + "UILogin/FacebookBtn");
         GameHarness.Frames(60);
 
-        GameHarness.Click(Hud + "RightMenu/SocialBoard/SocialBtn");
+        string friend = Center + "UISocial/Friends/Friend1/HeadBoard/";
+        using (HttpListener server = GameHarness.ServePng(port, 40))
+        {
+            GameHarness.Click(Hud + "RightMenu/SocialBoard/SocialBtn");
+            // While the picture downloads, the loading image stands in for it.
+            Assert.True(Shown(friend + "LoadingImg"));
+            Assert.False(Shown(friend + "HeadTexture"));
+            GameHarness.PumpUntil(() => Shown(friend + "HeadTexture"));
+        }
 
         Assert.IsType<UISocial>(Match3Application.Singleton.mCurGameState.GetPopUpWindow());
         Assert.Equal("Bob", GameObject.Find(Center + "UISocial/Friends/Friend1/NameTxt").GetComponent<UILabel>().text);
+        Assert.Equal(40, GameObject.Find(friend + "HeadTexture").GetComponent<UITexture>().mainTexture.width);
+        Assert.False(Shown(friend + "LoadingImg"));
         Assert.Equal("Cy", GameObject.Find(Center + "UISocial/Friends/Friend2/NameTxt").GetComponent<UILabel>().text);
+        Assert.Equal("Head1", GameObject.Find(Center + "UISocial/Friends/Friend2/HeadBoard/HeadSprite").GetComponent<UISprite>().spriteName);
+        Assert.False(Shown(Center + "UISocial/Friends/Friend2/HeadBoard/HeadTexture"));
         Assert.False(Shown(Center + "UISocial/Friends/Friend3"));
     }
 
@@ -55,7 +68,7 @@ public class SocialTests : IDisposable
         // A picture URL saved from an earlier sign-in that cannot be downloaded: the built-in head.
         GameHarness.StartOnMap("{\"StageAvailableCount\":\"7\",\"LocalHead\":\"http://127.0.0.1:1/old.png\"}");
         GameHarness.Click(Hud + "TopLeft/MyInfoBtn");
-        GameHarness.PumpUntil(() => !Shown(Head + "HeadTexture"));
+        GameHarness.PumpUntil(() => !Shown(Head + "LoadingImg"));
 
         Assert.False(Shown(Head + "HeadTexture"));
         Assert.False(Shown(Head + "LoadingImg"));
@@ -67,8 +80,13 @@ public class SocialTests : IDisposable
     {
         GameHarness.UseFacebookAccount("Ann", "tok", null);
         string timeOut = DateTime.Now.AddHours(12).Ticks.ToString();
-        GameHarness.Start(GameHarness.Save("{\"StageAvailableCount\":\"7\",\"FBID\":\"1001\",\"FBToken\":\"old\",\"FBTokenTimeOutDate\":\"" + timeOut + "\"}"));
+        string save = "{\"StageAvailableCount\":\"7\",\"FBID\":\"1001\",\"FBToken\":\"old\",\"FBTokenTimeOutDate\":\"" + timeOut + "\"}";
+        // Play instead of signing in again plays offline.
+        GameHarness.StartOnMap(save);
+        Assert.Equal(KiiLoginState.OffLine, CloudLoginManager.Instance.CurrLoginState);
+        Assert.False(Shown(Hud + "RightMenu/SocialBoard"));
 
+        GameHarness.Start(GameHarness.Save(save));
         Assert.False(SocialLoginManager.Instance.HasLogined());
         Assert.True(UIWindowManager.Singleton.IsVisible<UILogin>());
         Assert.False(FB.IsLoggedIn);

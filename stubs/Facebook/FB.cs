@@ -19,7 +19,7 @@ namespace Facebook.Unity
             public string Name;
             public string Token;
             public string PictureUrl;
-            public List<(string Id, string Name)> Friends = new List<(string Id, string Name)>();
+            public List<(string Id, string Name, string PictureUrl)> Friends = new List<(string Id, string Name, string PictureUrl)>();
         }
 
         public static StandInAccount Account;
@@ -95,10 +95,12 @@ namespace Facebook.Unity
             else if (path.StartsWith("me/friends"))
             {
                 List<object> data = new List<object>();
-                foreach ((string Id, string Name) friend in Account.Friends)
+                foreach ((string Id, string Name, string PictureUrl) friend in Account.Friends)
                 {
-                    Dictionary<string, object> picture = new Dictionary<string, object> { { "url", "https://graph.facebook.com/" + friend.Id + "/picture" } };
-                    data.Add(new Dictionary<string, object> { { "id", friend.Id }, { "name", friend.Name }, { "picture", new Dictionary<string, object> { { "data", picture } } } });
+                    Dictionary<string, object> entry = new Dictionary<string, object> { { "id", friend.Id }, { "name", friend.Name } };
+                    if (friend.PictureUrl != null)
+                        entry["picture"] = new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", friend.PictureUrl } } } };
+                    data.Add(entry);
                 }
                 result.RawResult = JsonConvert.SerializeObject(new Dictionary<string, object> { { "data", data } });
             }
@@ -118,7 +120,7 @@ namespace Facebook.Unity
             if (o["Friends"] != null)
             {
                 foreach (JToken friend in o["Friends"])
-                    account.Friends.Add(((string)friend["Id"], (string)friend["Name"]));
+                    account.Friends.Add(((string)friend["Id"], (string)friend["Name"], (string)friend["PictureUrl"]));
             }
             return account;
         }
