@@ -97,9 +97,10 @@ public static class GameHarness
 
     /// <summary>
     /// A local server on the port answering each request with the head of a PNG of the given
-    /// width (the signature and the width's big-endian bytes, enough for the texture stand-in).
+    /// width (the signature and the width's big-endian bytes, enough for the texture stand-in), after
+    /// the delay in milliseconds.
     /// </summary>
-    public static HttpListener ServePng(int port, int width)
+    public static HttpListener ServePng(int port, int width, int delay = 0)
     {
         byte[] png = new byte[24];
         new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }.CopyTo(png, 0);
@@ -110,18 +111,19 @@ public static class GameHarness
         HttpListener server = new HttpListener();
         server.Prefixes.Add("http://127.0.0.1:" + port + "/");
         server.Start();
-        Answer(server, png);
+        Answer(server, png, delay);
         return server;
     }
 
-    static void Answer(HttpListener server, byte[] png)
+    static void Answer(HttpListener server, byte[] png, int delay)
     {
         server.GetContextAsync().ContinueWith(t =>
         {
             if (t.IsCompletedSuccessfully)
             {
+                Answer(server, png, delay);
+                System.Threading.Thread.Sleep(delay);
                 t.Result.Response.Close(png, false);
-                Answer(server, png);
             }
         });
     }

@@ -28,7 +28,7 @@ public class SocialTests : IDisposable
         GameHarness.Frames(60);
 
         string friend = Center + "UISocial/Friends/Friend1/HeadBoard/";
-        using (HttpListener server = GameHarness.ServePng(port, 40))
+        using (HttpListener server = GameHarness.ServePng(port, 40, 500))
         {
             GameHarness.Click(Hud + "RightMenu/SocialBoard/SocialBtn");
             // While the picture downloads, the loading image stands in for it.
