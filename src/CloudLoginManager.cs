@@ -73,13 +73,12 @@ public class CloudLoginManager
     // offline.
     public void AutoLogin()
     {
-        string socialId = SocialLoginManager.Instance.Adapter.GetSocialLoginID();
         if (!SocialLoginManager.Instance.HasLogined() || Application.internetReachability == NetworkReachability.NotReachable)
         {
             OffLineMode();
             return;
         }
-        LoginWithSocial(socialId);
+        LoginWithSocial(SocialLoginManager.Instance.Adapter.GetSocialLoginID());
     }
 
     public void RetryAutoLogin()
