@@ -31,9 +31,12 @@ public class StageTests
     static TBlockColor[,] Colours(GameLogic logic)
     {
         TBlockColor[,] colours = new TBlockColor[9, 9];
-        foreach (int i in System.Linq.Enumerable.Range(0, colours.Length))
+        for (int x = 0; x < 9; x++)
         {
-            colours[i % 9, i / 9] = logic.m_gameArea.m_blocks[i % 9, i / 9].color;
+            for (int y = 0; y < 9; y++)
+            {
+                colours[x, y] = logic.m_gameArea.m_blocks[x, y].color;
+            }
         }
         return colours;
     }
