@@ -144,6 +144,6 @@ public class CustomConfig
         string[] strArray1 = stringValue3.Split(',');
         CapsConfig.MapAreaEndPoszArray = new float[strArray1.Length];
         for (int index = 0; index < CapsConfig.MapAreaEndPoszArray.Length; ++index)
-            CapsConfig.MapAreaEndPoszArray[index] = Convert.ToSingle(strArray1[index]);
+            CapsConfig.MapAreaEndPoszArray[index] = Convert.ToSingle(strArray1[index], System.Globalization.CultureInfo.InvariantCulture);
     }
 }

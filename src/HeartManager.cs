@@ -2,6 +2,7 @@ using UnityEngine;
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 using LitJson;
@@ -244,13 +245,14 @@ public class HeartManager
 
     /// <summary>
     /// Set when EnterStage spends a heart, so ExitStageRecoverHeart refunds only a heart actually
-    /// spent. Nothing shown resets it.
+    /// spent in this stage, and once.
     /// </summary>
     static bool isRedueceHeartTemporary = false;
 
     public static void EnterStage()
     {      
         GlobalVars.ResourceSource = string.Empty;
+        isRedueceHeartTemporary = false;
         // No heart is spent while a free-heart period runs.
         if (!IsFreeHeart())
         {
@@ -264,6 +266,7 @@ public class HeartManager
         GlobalVars.ResourceSource = string.Empty;
         if (isRedueceHeartTemporary)
         {
+            isRedueceHeartTemporary = false;
             AddHeart(1);
         }
     }
@@ -278,7 +281,7 @@ public class HeartManager
         // now; IsFreeHeart drops an end time already passed.
         if (IsFreeHeart())
         {
-            freeHeartEndTime = DateTime.Parse(DB.GetString("FreeHeartEndTime"));
+            freeHeartEndTime = DateTime.Parse(DB.GetString("FreeHeartEndTime"), CultureInfo.InvariantCulture);
             freeHeartEndTime = freeHeartEndTime.AddMinutes(lastMinute);
         }
         else
@@ -286,9 +289,9 @@ public class HeartManager
             freeHeartEndTime = GlobalVars.TimeUtcNow.AddMinutes(lastMinute);
         }
 
-        // Assigns the count in memory only; the "HeartCount" DB key is left as it was.
         HeartCount = MaxHeartCount;
-        DB.SetString("FreeHeartEndTime", freeHeartEndTime.ToString());
+        DB.SetInt("HeartCount", HeartCount);
+        DB.SetString("FreeHeartEndTime", freeHeartEndTime.ToString(CultureInfo.InvariantCulture));
     }
 
     /// <summary>
@@ -298,7 +301,7 @@ public class HeartManager
     {
         if (IsFreeHeart())
         {
-            freeHeartEndTime = DateTime.Parse(DB.GetString("FreeHeartEndTime"));
+            freeHeartEndTime = DateTime.Parse(DB.GetString("FreeHeartEndTime"), CultureInfo.InvariantCulture);
             freeHeartEndTime = freeHeartEndTime.AddHours(lastHours);
         }
         else
@@ -307,7 +310,8 @@ public class HeartManager
         }
 
         HeartCount = MaxHeartCount;
-        DB.SetString("FreeHeartEndTime", freeHeartEndTime.ToString());
+        DB.SetInt("HeartCount", HeartCount);
+        DB.SetString("FreeHeartEndTime", freeHeartEndTime.ToString(CultureInfo.InvariantCulture));
     }
 
     public static bool IsFreeHeart()
@@ -318,7 +322,7 @@ public class HeartManager
         {
             if (DB.HasKey("FreeHeartEndTime"))
             {
-                freeHeartEndTime = DateTime.Parse(DB.GetString("FreeHeartEndTime"));
+                freeHeartEndTime = DateTime.Parse(DB.GetString("FreeHeartEndTime"), CultureInfo.InvariantCulture);
                 isFreeHeartEndTimeLoaded = true;
             }
         }

@@ -583,6 +583,7 @@ public class HudManager
 	void RefreshMissionBtn()
 	{
 		bool missionCollectable = false;
+		TweenScale remindTween = null;
 		
 		// 新手期间不显示任务
 		if (LocalUser.Current.StageAvailableCount < CapsConfig.Instance.OpenMissionStageNum)
@@ -607,10 +608,9 @@ public class HudManager
 					// 点击过任务按钮的日期与当前日期相差两天及以上，开启动效
 					if(Mathf.Abs(m_lastClickMissionBtnDay - DateTime.Now.DayOfYear) >= 2)
 					{
-						// Assumes MissionBoard carries a TweenScale. SetHudButtonState below then
-						// resets and disables it, because missionCollectable is false.
-						TweenScale tw = m_missionBoard.GetComponent<TweenScale>();
-						tw.enabled = true;
+						// Assumes MissionBoard carries a TweenScale. It is started after
+						// SetHudButtonState below, which rewinds and stops it while not collectable.
+						remindTween = m_missionBoard.GetComponent<TweenScale>();
 					}
 
 					missionCollectable = false;
@@ -626,6 +626,10 @@ public class HudManager
 			}
 			
 			SetHudButtonState(m_missionBoard, 0, missionCollectable);
+			if (remindTween != null)
+			{
+				remindTween.enabled = true;
+			}
 		}
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -45,7 +46,7 @@ public class ItemTimeLimitManager : BaseManager
         if (!DB.HasKey(Key_Limit_Start_Time + item))
             return false;
         var limitTime = DB.GetInt(Key_Item_Limit_Time + item, 0);
-        var startTime = Convert.ToDateTime(DB.GetString(Key_Limit_Start_Time + item, Convert.ToString(DateTime.MinValue)));
+        var startTime = Convert.ToDateTime(DB.GetString(Key_Limit_Start_Time + item, Convert.ToString(DateTime.MinValue, CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
         if ((GlobalVars.TimeUtcNow - startTime).TotalMinutes < limitTime)
         {
             return true;
@@ -68,13 +69,13 @@ public class ItemTimeLimitManager : BaseManager
         {
             /*如果還在進行中的話，就把剩餘時間累加至新道具上*/
             var limitTime = DB.GetInt(Key_Item_Limit_Time + item, 0);
-            var startTime = Convert.ToDateTime(DB.GetString(Key_Limit_Start_Time + item, Convert.ToString(DateTime.MinValue)));
+            var startTime = Convert.ToDateTime(DB.GetString(Key_Limit_Start_Time + item, Convert.ToString(DateTime.MinValue, CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
             var existedTime = (GlobalVars.TimeUtcNow - startTime);
             // Remaining minutes are added to the new limit. E.g. 60-minute limit, 45 minutes used,
             // new 30 gives 45 from now.
             Limit += limitTime - (int)existedTime.TotalMinutes;
         }
-        DB.SetString(Key_Limit_Start_Time + item, Convert.ToString(GlobalVars.TimeUtcNow));
+        DB.SetString(Key_Limit_Start_Time + item, Convert.ToString(GlobalVars.TimeUtcNow, CultureInfo.InvariantCulture));
         DB.SetInt(Key_Item_Limit_Time + item,Limit);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -1151,11 +1152,11 @@ public class Match3Application : BaseApplication
         }
         else if (LocalUser.Current.StageAvailableCount > 640 && LocalUser.Current.StageAvailableCount <= 680)
         {
-            GameAnalyticsSDK.Wrapper.GA_Wrapper.SetCustomDimension03("Stage641-720");
+            GameAnalyticsSDK.Wrapper.GA_Wrapper.SetCustomDimension03("Stage641-680");
         }
         else if (LocalUser.Current.StageAvailableCount > 680 && LocalUser.Current.StageAvailableCount <= 720)
         {
-            GameAnalyticsSDK.Wrapper.GA_Wrapper.SetCustomDimension03("Stage721-760");
+            GameAnalyticsSDK.Wrapper.GA_Wrapper.SetCustomDimension03("Stage681-720");
         }
         else if (LocalUser.Current.StageAvailableCount > 720 && LocalUser.Current.StageAvailableCount <= 760)
         {
@@ -1293,7 +1294,7 @@ public class Match3Application : BaseApplication
             // effect level 1.
             if (!DB.HasKey("PlayTime"))
             {
-                DB.SetString("StartDate", Convert.ToString(DateTime.Now));
+                DB.SetString("StartDate", Convert.ToString(DateTime.Now, CultureInfo.InvariantCulture));
                 UnityEngine.Debug.Log("Shader Level = " + SystemInfo.graphicsShaderLevel);
                 var shaderLevel = SystemInfo.graphicsShaderLevel;
 
@@ -1314,7 +1315,7 @@ public class Match3Application : BaseApplication
             else if (DB.HasKey("StartDate"))
             {
                 string startDate = DB.GetString("StartDate");
-                DateTime date = Convert.ToDateTime(startDate);
+                DateTime date = Convert.ToDateTime(startDate, CultureInfo.InvariantCulture);
                 // Duration() makes the result non-negative, so a clock set back still gives a
                 // positive day count.
                 TimeSpan playTimeSpan = DateTime.Now.Subtract(date).Duration();
@@ -1479,7 +1480,7 @@ public class Match3Application : BaseApplication
     protected void LoadServerLocalization()
     {
         string content;
-        if (CloudLoginManager.Instance.GetConfigString(Localization.language, out content))
+        if (!GameEnviroment.Instance.FastEnter && CloudLoginManager.Instance.GetConfigString(Localization.language, out content))
         {
             byte[] bytes = Encoding.UTF8.GetBytes(content);
             Localization.Set(Localization.language, bytes);

@@ -389,7 +389,7 @@ public class UIDailyRewards : UIWindow
 
                 m_doubleBtn.transform.LocalPositionX(0f);
                 bool isdownType = false;
-                if (m_doubleBtn.gameObject.activeSelf)
+                if (m_doubleBtn.isEnabled)
                 {
                     NormetiaAnalysis.Instance.trackString("T0O", "[I:Daily`R:1`S:1^]");
                 }

@@ -116,7 +116,6 @@ public class UIDevelopControl : UIWindow
                 var score = input.value.ToInt();
                 LocalUser.Current.HardScore = score;
                 DB.SetFloat("HardScore", LocalUser.Current.HardScore);
-                PetManager.Singleton.AddPetPoint(score);
                 input.value = string.Empty;
             });
         AddChildComponentMouseClick("OKBtn6",
@@ -125,7 +124,6 @@ public class UIDevelopControl : UIWindow
                 var input = GetChildComponent<UIInput>("AdSpaceTxt");
                 if (string.IsNullOrEmpty(input.value)) return;
                 GlobalVars.ShowFullScreenADInterval = input.value.ToInt();
-                PetManager.Singleton.AddPetPoint(input.value.ToInt());
                 input.value = string.Empty;
             });
 

@@ -51,6 +51,7 @@ public class UIDevilRewards : UIWindow
     public override void OnShow()
     {
         base.OnShow();
+        m_hasWatchVideo = false;
         m_nextLevelBtn.isEnabled = true;
         // The close button stays hidden until the ad offer appears.
         m_closeBtn.gameObject.SetActive(false);
@@ -153,6 +154,8 @@ public class UIDevilRewards : UIWindow
     void GetRewards(GameRewards reward)
     {
         GlobalVars.ResourceSource = "HardLevel";
+        m_goldWhenGetReward = 0;
+        m_CPWhenGetReward = 0;
         foreach (var item in reward.Items)
         {
             // The loop variable is copied so each delayed lambda credits its own reward's value.
@@ -207,7 +210,7 @@ public class UIDevilRewards : UIWindow
                 {
                     // The flag is set before the second grant. When RefreshVideoBtn runs
                     // afterwards, it goes straight to the retry screen, so the ad can be claimed
-                    // only once.
+                    // only once each time the window shows.
                     m_hasWatchVideo = true;
                     GetReward();
                 }, videoId);

@@ -189,7 +189,7 @@ public class DevelopTests
         Assert.Equal(40f, LocalUser.Current.HardScore);
         Assert.Equal(40f, DB.GetFloat("HardScore", 0));
         Assert.Equal(6, GlobalVars.ShowFullScreenADInterval);
-        Assert.Equal(46, LocalUser.Current.PetPoint);
+        Assert.Equal(0, LocalUser.Current.PetPoint);
         Assert.Equal(2, DB.GetInt("CurMission"));
         Assert.Equal(10, MissionManager.Instance.GetCurMissionTargetProgress());
 
@@ -307,6 +307,9 @@ public class DevelopTests
         Assert.Equal(new[] { 1, 2 }, CustomConfig.CoinBase);
         Assert.Equal(new[] { 3 }, CustomConfig.CoinExtra);
         Assert.Equal(new[] { 10f, 20f }, CapsConfig.MapAreaEndPoszArray);
+        // Decimals read the same whatever the device's language.
+        GameHarness.InCulture("de-DE", () => CustomConfig.InitBuildConfig(new ConfigOperator("MapAreaEndPosZ=12.5,20")));
+        Assert.Equal(new[] { 12.5f, 20f }, CapsConfig.MapAreaEndPoszArray);
     }
 
     [Fact]

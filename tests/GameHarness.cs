@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.IO;
 using System.Net;
@@ -83,6 +84,21 @@ public static class GameHarness
         {
             System.Threading.Thread.Sleep(10);
             Engine.Step();
+        }
+    }
+
+    /// <summary>Runs the action with the device's language set to the culture, then puts it back.</summary>
+    public static void InCulture(string name, Action action)
+    {
+        CultureInfo saved = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo(name);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = saved;
         }
     }
 

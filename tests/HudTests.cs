@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net;
 using GameAnalyticsSDK.Wrapper;
 using UnityEngine.Analytics;
@@ -30,7 +31,7 @@ public class HudTests
         GameHarness.Frames(2);
     }
 
-    static int Particles()
+    internal static int Particles()
     {
         int count = 0;
         foreach (Transform child in GameObject.Find("NGUIRootUI/CenterAnchor").transform)
@@ -88,12 +89,14 @@ public class HudTests
         Assert.Equal(restarted, HeartManager.GetHeartTime);
         Assert.Equal(3, HeartManager.HeartCount);
 
-        // Unlimited hearts for 30 min, twice: the second stacks on the first.
+        // Unlimited hearts for 30 min, twice: the second stacks on the first, though the device's
+        // language changed between them (Thai counts years from 543 BC).
         GameUserItemManager.Instance.AddItem(PurchasedItem.Item_InfiniteHeart, 1, 30);
         DateTime firstEnd = HeartManager.freeHeartEndTime;
-        GameUserItemManager.Instance.AddItem(PurchasedItem.Item_InfiniteHeart, 1, 30);
+        GameHarness.InCulture("th-TH", () => GameUserItemManager.Instance.AddItem(PurchasedItem.Item_InfiniteHeart, 1, 30));
         Assert.Equal(firstEnd.AddMinutes(30).ToString(), HeartManager.freeHeartEndTime.ToString());
         Assert.Equal(5, HeartManager.HeartCount);
+        Assert.Equal(5, DB.GetInt("HeartCount"));
         Assert.True(HeartManager.IsFreeHeart());
 
         // No heart is spent while free.
@@ -114,6 +117,14 @@ public class HudTests
         GameUserItemManager.Instance.AddItem(PurchasedItem.Item_InfiniteHeart, 1, 2);
         Assert.True(HeartManager.IsFreeHeart());
         Assert.True(HeartManager.freeHeartEndTime > GlobalVars.TimeUtcNow.AddMinutes(119));
+
+        // A stage entered while free, after a paid one, refunds nothing.
+        GlobalVars.TimeOffset += TimeSpan.FromHours(3);
+        HeartManager.EnterStage();
+        DB.SetString("FreeHeartEndTime", GlobalVars.TimeUtcNow.AddHours(1).ToString(CultureInfo.InvariantCulture));
+        HeartManager.EnterStage();
+        HeartManager.ExitStageRecoverHeart();
+        Assert.Equal(4, HeartManager.HeartCount);
     }
 
     [Fact]

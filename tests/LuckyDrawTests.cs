@@ -318,9 +318,9 @@ public class LuckyDrawTests
         Assert.True(items.UseItem(rainbow, 5));
         Assert.Equal(2, DB.GetInt("Item" + rainbow));
 
-        // 20 minutes in, two more hours are added to the 10 minutes left.
+        // 20 minutes in, two more hours are added to the 10 minutes left, though the device's language changed.
         GlobalVars.TimeOffset = TimeSpan.FromMinutes(20);
-        items.AddItem(rainbow, 1, 2);
+        GameHarness.InCulture("th-TH", () => items.AddItem(rainbow, 1, 2));
         GlobalVars.TimeOffset = TimeSpan.FromMinutes(20 + 129);
         Assert.True(ItemTimeLimitManager.Instance.IsItemLimitActive(rainbow));
         GlobalVars.TimeOffset = TimeSpan.FromMinutes(20 + 131);

@@ -162,13 +162,8 @@ public class MapTests
     public void AWonHardStageShowsItsRewardsAndGrantsThem()
     {
         StartAtStage38(",\"Coins\":\"10\"");
-        EnterStage(38); // Red:15,Cyan:15
-        Position red = CellOf(TBlockColor.Red), cyan = CellOf(TBlockColor.Cyan);
-        for (int i = 0; i < 15; i++)
-        {
-            GameLogic.Singleton.m_gameArea.Collect(TBlockColor.Red, red);
-            GameLogic.Singleton.m_gameArea.Collect(TBlockColor.Cyan, cyan);
-        }
+        EnterStage(38);
+        WinStage38();
 
         Assert.True(UIWindowManager.Singleton.IsVisible<UIDevilRewards>());
         Assert.Equal(39, LocalUser.Current.StageAvailableCount);
@@ -189,6 +184,33 @@ public class MapTests
         Assert.NotNull(GameObject.Find(UI + "UIDevilRewards/DoubleBtn"));
         GameHarness.Click(UI + "UIDevilRewards/CloseBtn");
         Assert.Equal("Stage Clear!", GameObject.Find(UI + "UIRetry/ResultLabel").GetComponent<UILabel>().text);
+
+        // Played again: each claim flies its own 100 coins (50 particles) and the item, the ad's double too.
+        for (int show = 0; show < 2; show++)
+        {
+            GameHarness.Click(UI + "UIRetry/RetryBtn");
+            GameHarness.Click(UI + "UIStageTarget/PlayBtn");
+            WinStage38();
+            Engine.Run(4f);
+            GameHarness.Click(UI + "UIDevilRewards/NextLevelBtn");
+            Assert.Equal(51, HudTests.Particles());
+            Engine.Run(4f);
+            GameHarness.Click(UI + "UIDevilRewards/DoubleBtn");
+            GameHarness.Click(UI + "UIADVideoTip/OKBtn");
+            Assert.Equal(51, HudTests.Particles());
+            Engine.Run(4f);
+        }
+        Assert.Equal(510, LocalUser.Current.Coins);
+    }
+
+    static void WinStage38() // Red:15,Cyan:15
+    {
+        Position red = CellOf(TBlockColor.Red), cyan = CellOf(TBlockColor.Cyan);
+        for (int i = 0; i < 15; i++)
+        {
+            GameLogic.Singleton.m_gameArea.Collect(TBlockColor.Red, red);
+            GameLogic.Singleton.m_gameArea.Collect(TBlockColor.Cyan, cyan);
+        }
     }
 
     [Fact]
