@@ -87,6 +87,15 @@ public static class GameHarness
         }
     }
 
+    /// <summary>The fly-effect particles on the UI's centre anchor.</summary>
+    public static int Particles()
+    {
+        int count = 0;
+        foreach (Transform child in GameObject.Find("NGUIRootUI/CenterAnchor").transform)
+            count += child.name == "FlyEffect" ? 1 : 0;
+        return count;
+    }
+
     /// <summary>Runs the action with the device's language set to the culture, then puts it back.</summary>
     public static void InCulture(string name, Action action)
     {

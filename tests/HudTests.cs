@@ -31,14 +31,6 @@ public class HudTests
         GameHarness.Frames(2);
     }
 
-    internal static int Particles()
-    {
-        int count = 0;
-        foreach (Transform child in GameObject.Find("NGUIRootUI/CenterAnchor").transform)
-            count += child.name == "FlyEffect" ? 1 : 0;
-        return count;
-    }
-
     [Fact]
     public void HudShowsCoinsAndHeartsRefilledAsTimePasses()
     {

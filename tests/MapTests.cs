@@ -193,11 +193,11 @@ public class MapTests
             WinStage38();
             Engine.Run(4f);
             GameHarness.Click(UI + "UIDevilRewards/NextLevelBtn");
-            Assert.Equal(51, HudTests.Particles());
+            Assert.Equal(51, GameHarness.Particles());
             Engine.Run(4f);
             GameHarness.Click(UI + "UIDevilRewards/DoubleBtn");
             GameHarness.Click(UI + "UIADVideoTip/OKBtn");
-            Assert.Equal(51, HudTests.Particles());
+            Assert.Equal(51, GameHarness.Particles());
             Engine.Run(4f);
         }
         Assert.Equal(510, LocalUser.Current.Coins);
