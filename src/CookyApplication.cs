@@ -228,7 +228,7 @@ public class CookyApplication : Match3Application
                 AudioController.StopMusic();
             }
 
-            if (CloudLoginManager.Instance.CurrLoginState == KiiLoginState.LoginSuccess)
+            if (CloudLoginManager.Instance != null && CloudLoginManager.Instance.CurrLoginState == KiiLoginState.LoginSuccess)
             {
                 // The T0F payload separates fields with backticks inside "[...^]". Logged-out
                 // users send U:0.

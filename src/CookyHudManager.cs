@@ -41,7 +41,7 @@ public class CookyHudManager : HudManager
     // The subscribe board (when the offer is open): the buy button, or while subscribed the time left.
     void RefreshSubscribe()
     {
-        GetChildComponent<Transform>("SubscribeBoard").gameObject.SetActive(GameEnviroment.Instance.OpenSubscribe && SubscribeManager.Instance.ServerOpenFlag);
+        GetChildComponent<Transform>("SubscribeBoard").gameObject.SetActive(GameEnviroment.Instance.OpenSubscribe && SubscribeManager.Instance != null && SubscribeManager.Instance.ServerOpenFlag);
         long left = PaymentManager.GetInstance().SubscribeLeftTime((int)PayIndex.Vip);
         GetChildComponent<Transform>("SubscribeBtn").gameObject.SetActive(left < 0);
         GetChildComponent<UILabel>("LeftTime").gameObject.SetActive(left >= 0);

@@ -436,12 +436,12 @@ public class HudManager
 			if (m_toShowMapBtn)
 			{
 				PlayForward(m_tweenMap);
-				if (CloudLoginManager.Instance.CurrLoginState == KiiLoginState.LoginSuccess)
+				if (CloudLoginManager.Instance != null && CloudLoginManager.Instance.CurrLoginState == KiiLoginState.LoginSuccess)
 				{
 					PlayForward(m_tweenSocial);
 				}
 				PlayForward(m_tweenTree);
-				if (GameEnviroment.Instance.OpenSubscribe && SubscribeManager.Instance.ServerOpenFlag && m_tweenSubscribe != null)
+				if (GameEnviroment.Instance.OpenSubscribe && SubscribeManager.Instance != null && SubscribeManager.Instance.ServerOpenFlag && m_tweenSubscribe != null)
 				{
 					PlayForward(m_tweenSubscribe);
 				}
@@ -451,7 +451,7 @@ public class HudManager
 				PlayReverse(m_tweenMap);
 				PlayReverse(m_tweenSocial);
 				PlayReverse(m_tweenTree);
-				if (GameEnviroment.Instance.OpenSubscribe && SubscribeManager.Instance.ServerOpenFlag && m_tweenSubscribe != null)
+				if (GameEnviroment.Instance.OpenSubscribe && SubscribeManager.Instance != null && SubscribeManager.Instance.ServerOpenFlag && m_tweenSubscribe != null)
 				{
 					PlayReverse(m_tweenSubscribe);
 				}
@@ -516,7 +516,7 @@ public class HudManager
 	}
 	private void RefreshSocialBtn()
 	{
-		if (CloudLoginManager.Instance.CurrLoginState != KiiLoginState.OffLine)
+		if (CloudLoginManager.Instance != null && CloudLoginManager.Instance.CurrLoginState != KiiLoginState.OffLine)
 		{
 			m_socialBoard.gameObject.SetActive(true);
 		}
@@ -594,7 +594,7 @@ public class HudManager
 		{
 			m_missionBoard.gameObject.SetActive(true);
 			
-			if (CloudLoginManager.Instance.CurrLoginState == KiiLoginState.LoginSuccess ||
+			if (CloudLoginManager.Instance != null && CloudLoginManager.Instance.CurrLoginState == KiiLoginState.LoginSuccess ||
 				GameEnviroment.Instance.OffLineMode)
 			{
 				if (MissionManager.Instance.MissionAvailable() &&
@@ -636,7 +636,7 @@ public class HudManager
 	void RefreshChallengeBtn()
 	{
 		// 打开关卡挑战界面的按钮
-		if (CloudLoginManager.Instance.CurrLoginState != KiiLoginState.OffLine)
+		if (CloudLoginManager.Instance != null && CloudLoginManager.Instance.CurrLoginState != KiiLoginState.OffLine)
 		{
 			// A value of 0 means no challenge is open. The badge shows the player's challenge item
 			// count.
@@ -756,7 +756,7 @@ public class HudManager
 		m_tweenSubscribe = GetChildComponent<TweenPosition>("SubscribeBoard");
 		// The subscribe board is hidden unless it is enabled both locally and by the server.
 		// UpdateItems checks the same two flags before tweening it.
-		if (!GameEnviroment.Instance.OpenSubscribe || !SubscribeManager.Instance.ServerOpenFlag)
+		if (!GameEnviroment.Instance.OpenSubscribe || SubscribeManager.Instance == null || !SubscribeManager.Instance.ServerOpenFlag)
 		{
 			if (m_tweenSubscribe != null)
 			{

@@ -231,7 +231,10 @@ public class Match3Application : BaseApplication
             GameUserItemManager.Instance.SubmitDataToAnalytics();
             PaymentManager.GetInstance().SubmitDataToAnalytics();
             HeartManager.SubmitDataToAnalytics();
-            PetManager.Singleton.SubmitDataToAnalytics();
+            if (PetManager.Singleton != null)
+            {
+                PetManager.Singleton.SubmitDataToAnalytics();
+            }
         }
     }
 
@@ -937,7 +940,7 @@ public class Match3Application : BaseApplication
         // in, is on a low-effect device, or has useLoginUI turned off. Only this path sets
         // InitFinished here. On the other path, the pause and quit handlers stay inert until
         // InitFinished is set somewhere else.
-        if (LocalUser.Current.StageAvailableCount == 1 || SocialLoginManager.Instance.HasLogined()
+        if (LocalUser.Current.StageAvailableCount == 1 || (SocialLoginManager.Instance != null && SocialLoginManager.Instance.HasLogined())
             || GameEnviroment.Instance.EffectLevel == 0
             || !GameEnviroment.Instance.useLoginUI)
         {

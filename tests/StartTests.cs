@@ -34,6 +34,25 @@ public class StartTests
     }
 
     [Fact]
+    public void FastEnterStartSkipsTheCloudAndSocialManagersAndReachesTheMap()
+    {
+        // Loading finishes (the harness asserts it) with no cloud, social, subscribe or pet manager.
+        GameHarness.Start(path =>
+        {
+            GameHarness.Save("{\"StageAvailableCount\":\"7\",\"Coins\":\"250\"}")(path);
+            GameEnviroment.Instance.FastEnter = true;
+        });
+        Assert.Null(CloudLoginManager.Instance);
+        Assert.True(UIWindowManager.Singleton.IsVisible<UILogin>());
+
+        GameHarness.Click("NGUIRootUI/CenterAnchor/UILogin/PlayBtn");
+        Assert.True(GameHarness.Shown("Map/MapArea1/Stage7"));
+        HolaAnalysis.Events.Clear();
+        Engine.Pause(true);
+        Assert.Contains("T0F|[U:0`A:250`C:7`D:0`E:0^]", HolaAnalysis.Events);
+    }
+
+    [Fact]
     public void PauseAndResumeRunBothLevels()
     {
         GameHarness.StartOnMap("{\"StageAvailableCount\":\"30\",\"Coins\":\"120\"}");
