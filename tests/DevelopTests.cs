@@ -4,7 +4,7 @@ using KiiCloudStandIn;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 8: the developer panel, the version and config values, the crash reporter and attribution bridges.</summary>
+/// <summary>The developer panel, the version and config values, the crash reporter and attribution bridges.</summary>
 public class DevelopTests
 {
     const string Ui = "NGUIRootUI/CenterAnchor/";

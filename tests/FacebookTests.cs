@@ -7,7 +7,7 @@ using GameAnalyticsSDK.Wrapper;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: Facebook login, logout, friends and the token's expiry.</summary>
+/// <summary>Facebook login, logout, friends and the token's expiry.</summary>
 public class FacebookTests : IDisposable
 {
     const string Login = "NGUIRootUI/CenterAnchor/UILogin/";

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using static GameHarness;
 
-/// <summary>Issue 4: the HUD and the windows it opens, hearts on the HUD, in-game notices, head display, notification pop-up.</summary>
+/// <summary>The HUD and the windows it opens, hearts on the HUD, in-game notices, head display, notification pop-up.</summary>
 public class HudTests
 {
     const string Center = "NGUIRootUI/CenterAnchor/";

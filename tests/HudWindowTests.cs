@@ -4,7 +4,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 using static GameHarness;
 
-/// <summary>Issue 13: the windows the HUD opens (hearts, bag, mission, achievements, help), the subscribe board, free-heart play.</summary>
+/// <summary>The windows the HUD opens (hearts, bag, mission, achievements, help), the subscribe board, free-heart play.</summary>
 public class HudWindowTests
 {
     const string C = "NGUIRootUI/CenterAnchor/";

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameHarness;
 
-/// <summary>Issue 7: the lucky-draw wheel, the daily rewards, items with a time limit.</summary>
+/// <summary>The lucky-draw wheel, the daily rewards, items with a time limit.</summary>
 public class LuckyDrawTests
 {
     const string Center = "NGUIRootUI/CenterAnchor/";

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 3: the map, entering and leaving a stage, the board's collect rules, hard-stage rewards.</summary>
+/// <summary>The map, entering and leaving a stage, the board's collect rules, hard-stage rewards.</summary>
 public class MapTests
 {
     const string UI = "NGUIRootUI/CenterAnchor/";

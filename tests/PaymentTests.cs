@@ -9,7 +9,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 using static GameHarness;
 
-/// <summary>Issue 5: buying, subscriptions and coins (PaymentManager, IAPManager, the store window, the billing stand-in).</summary>
+/// <summary>Buying, subscriptions and coins (PaymentManager, IAPManager, the store window, the billing stand-in).</summary>
 public class PaymentTests
 {
     const string Ui = "NGUIRootUI/CenterAnchor/";

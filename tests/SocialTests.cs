@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static GameHarness;
 
-/// <summary>Issue 14: Facebook after sign-in: the social button and the friends, the player's picture, the token's expiry.</summary>
+/// <summary>Facebook after sign-in: the social button and the friends, the player's picture, the token's expiry.</summary>
 public class SocialTests : IDisposable
 {
     const string Center = "NGUIRootUI/CenterAnchor/";

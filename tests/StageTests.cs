@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 12: moves on a stage's board, dealt at random from seed 1 (issue 18). Its first row is
+/// Moves on a stage's board, dealt at random from seed 1. Its first row is
 /// Green Yellow Red Green Cyan Red Blue Green Purple and its second Purple Purple Red Red Purple
 /// Red Purple Purple Green, so swapping (8,0) with (8,1) makes a purple line along row 1, x 6 to 8.
 /// </summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using Xunit;
 
-/// <summary>Issue 2: the start from CookyAppLaucher, pause and resume, quit.</summary>
+/// <summary>The start from CookyAppLaucher, pause and resume, quit.</summary>
 public class StartTests
 {
     [Fact]
