@@ -118,32 +118,32 @@ public class CustomConfig
     }
 
     public static void InitBuildConfig(ConfigOperator config) {
-        string stringValue1 = config.GetStringValue("CoinBase");
+        string coinBase = config.GetStringValue("CoinBase");
         // An empty or missing CoinBase leaves the existing array as it is, so it can stay null.
-        if (!string.IsNullOrEmpty(stringValue1)) {
+        if (!string.IsNullOrEmpty(coinBase)) {
             // The values are separated by commas, e.g. "10,20,30" gives {10, 20, 30}.
-            string[] strArray = stringValue1.Split(',');
+            string[] strArray = coinBase.Split(',');
             CustomConfig.CoinBase = new int[strArray.Length];
             for (int index = 0; index < CustomConfig.CoinBase.Length; ++index)
                 CustomConfig.CoinBase[index] = strArray[index].ToInt();
         }
 
-        string stringValue2 = config.GetStringValue("CoinExtra");
-        if (!string.IsNullOrEmpty(stringValue2)) {
-            string[] strArray = stringValue2.Split(',');
+        string coinExtra = config.GetStringValue("CoinExtra");
+        if (!string.IsNullOrEmpty(coinExtra)) {
+            string[] strArray = coinExtra.Split(',');
             CustomConfig.CoinExtra = new int[strArray.Length];
             for (int index = 0; index < CustomConfig.CoinExtra.Length; ++index)
                 CustomConfig.CoinExtra[index] = strArray[index].ToInt();
         }
 
-        string stringValue3 = config.GetStringValue("MapAreaEndPosZ");
+        string mapAreaEndPosZ = config.GetStringValue("MapAreaEndPosZ");
         // With no MapAreaEndPosZ, the method returns early and CapsConfig keeps its existing
         // array.
-        if (string.IsNullOrEmpty(stringValue3))
+        if (string.IsNullOrEmpty(mapAreaEndPosZ))
             return;
-        string[] strArray1 = stringValue3.Split(',');
-        CapsConfig.MapAreaEndPoszArray = new float[strArray1.Length];
+        string[] posZArray = mapAreaEndPosZ.Split(',');
+        CapsConfig.MapAreaEndPoszArray = new float[posZArray.Length];
         for (int index = 0; index < CapsConfig.MapAreaEndPoszArray.Length; ++index)
-            CapsConfig.MapAreaEndPoszArray[index] = Convert.ToSingle(strArray1[index], System.Globalization.CultureInfo.InvariantCulture);
+            CapsConfig.MapAreaEndPoszArray[index] = Convert.ToSingle(posZArray[index], System.Globalization.CultureInfo.InvariantCulture);
     }
 }

@@ -95,7 +95,7 @@ public class GameUserItemManager
                 }
                 else
                 {
-                    HeartManager.StartFreeHeart1(timeLimit * count);
+                    HeartManager.StartFreeHeartHours(timeLimit * count);
                 }
             }
             else

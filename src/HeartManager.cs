@@ -297,7 +297,7 @@ public class HeartManager
     /// <summary>
     /// Same as StartFreeHeart but the length is in hours.
     /// </summary>
-    public static void StartFreeHeart1(int lastHours)
+    public static void StartFreeHeartHours(int lastHours)
     {
         if (IsFreeHeart())
         {

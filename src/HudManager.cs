@@ -647,9 +647,9 @@ public class HudManager
 			else
 			{
 				m_challengeBoard.gameObject.SetActive(true);
-				int castBaseCount = GameUserItemManager.Instance.GetItemCount(PurchasedItem.Item_Challenge);
+				int challengeItemCount = GameUserItemManager.Instance.GetItemCount(PurchasedItem.Item_Challenge);
 				
-				SetHudButtonState(m_challengeBoard, castBaseCount, false);
+				SetHudButtonState(m_challengeBoard, challengeItemCount, false);
 			}
 		}
 		else

@@ -50,7 +50,7 @@ public class UIActivityDraw : UIWindow
     private float m_endTime;
     private int m_rewardIndex = 0;
 
-    private float a;
+    private float accelerate;
     private float startSpeed;
     private int m_drawTotalCount;
     private bool m_luckyDraw;
@@ -293,19 +293,19 @@ public class UIActivityDraw : UIWindow
 
     /// <summary>
     /// Plans the whole spin up front. The wheel turns at startSpeed until m_beginAccelerateTime,
-    /// then follows constant acceleration a so that it stops exactly at m_endRotate.
+    /// then changes speed at the constant rate accelerate so that it stops exactly at m_endRotate.
     /// </summary>
     void StartDraw(int rewardIndex)
     {
-        // Each past spin changes a by 30, up to five spins. After five, a fixed 300 is used
-        // instead.
+        // Each past spin changes accelerate by 30, up to five spins. After five, a fixed 300 is
+        // used instead.
         if (m_drawTotalCount <= 5)
         {
-            a = CustomConfig.LuckyDrawAccelerate - m_drawTotalCount * 30f;
+            accelerate = CustomConfig.LuckyDrawAccelerate - m_drawTotalCount * 30f;
         }
         else
         {
-            a = CustomConfig.LuckyDrawAccelerate - 300f;
+            accelerate = CustomConfig.LuckyDrawAccelerate - 300f;
         }
         m_curTime = 0;
         m_curSpeed = startSpeed;
@@ -315,10 +315,11 @@ public class UIActivityDraw : UIWindow
         // Three full turns minus the offset to the chosen sector. For index 3, 1080 - 9*30 = 810
         // degrees.
         m_endRotate = 1080 - (12 - m_rewardIndex) * 30;
-        // This is the time for the speed to reach zero. When a is negative, tempRotate equals
-        // startSpeed²/(2|a|). For example, startSpeed 720 and a -360 give 2 s and 720 degrees.
-        float tempTime = Mathf.Abs(startSpeed / a);
-        float tempRotate = startSpeed * tempTime + 0.5f * a * tempTime * tempTime;
+        // This is the time for the speed to reach zero. When accelerate is negative, tempRotate
+        // equals startSpeed²/(2|accelerate|). For example, startSpeed 720 and accelerate -360 give
+        // 2 s and 720 degrees.
+        float tempTime = Mathf.Abs(startSpeed / accelerate);
+        float tempRotate = startSpeed * tempTime + 0.5f * accelerate * tempTime * tempTime;
         // The braking distance is subtracted, so the constant-speed phase covers the rest. With
         // the numbers above and index 3, that is 810 - 720 = 90 degrees, lasting 90/720 = 0.125 s.
         m_accelerateRotate = m_endRotate - tempRotate;
@@ -338,7 +339,7 @@ public class UIActivityDraw : UIWindow
         m_bgAnim.Play("lucklightrotate");
 
         // The total is saved before the spin ends and advances by the multiplier. The next spin's
-        // a is computed from this new value.
+        // accelerate is computed from this new value.
         m_drawTotalCount += m_drawMultipleTime;
         DB.SetInt("LukyDrawWithTotalCount", m_drawTotalCount);
     }
@@ -373,7 +374,7 @@ public class UIActivityDraw : UIWindow
                 // The braking phase is evaluated from elapsed time rather than integrated. This
                 // lands on the exact end angle regardless of frame rate.
                 float tempTime = m_curTime + Time.deltaTime - m_beginAccelerateTime;
-                float tempRotate = startSpeed * tempTime + 0.5f * a * tempTime * tempTime;
+                float tempRotate = startSpeed * tempTime + 0.5f * accelerate * tempTime * tempTime;
                 m_curRotate = m_accelerateRotate + tempRotate;
             }
             else if (m_curTime + Time.deltaTime > m_beginAccelerateTime)
@@ -589,10 +590,10 @@ public class UIActivityDraw : UIWindow
             }
             // The first coin spins follow a fixed sequence, indexed by the coin spin count before
             // it is incremented. After the sequence runs out, spins are random.
-            int[] tempArray = ActivityManager.Singleton.LuckyDrawRandSec[0].sec;
-            if (LocalUser.Current.LukyDrawWithGoldCount < tempArray.Length)
+            int[] fixedSequence = ActivityManager.Singleton.LuckyDrawRandSec[0].sec;
+            if (LocalUser.Current.LukyDrawWithGoldCount < fixedSequence.Length)
             {
-                StartDraw(tempArray[LocalUser.Current.LukyDrawWithGoldCount]);
+                StartDraw(fixedSequence[LocalUser.Current.LukyDrawWithGoldCount]);
             }
             else if (PaymentManager.PurchaseInTotal > 0)
             {
@@ -780,14 +781,12 @@ public class UIActivityDraw : UIWindow
         bool expire = false;
         if (DB.HasKey(KEY_LUCKY_DRAW))
         {
-            long temp = DB.GetLong(KEY_LUCKY_DRAW);
-            // There are 10,000,000 ticks per second, so 3600 s is 36,000,000,000 ticks. v is the
-            // number of ticks left.
-            long v = temp + WatchVideoTime * 10000000L - System.DateTime.Now.Ticks;
-            // Dividing by 600,000,000 gives minutes, and seconds are taken mod 60. For example, 90
-            // s left shows "01:30".
-            timeStr = string.Format("{0:D2}:{1:D2}", v / 600000000L, (v / 10000000L) % 60);
-            if (v <= 0)
+            long startTicks = DB.GetLong(KEY_LUCKY_DRAW);
+            // leftTicks is what is left of the WatchVideoTime cooldown, in ticks.
+            long leftTicks = startTicks + WatchVideoTime * System.TimeSpan.TicksPerSecond - System.DateTime.Now.Ticks;
+            // Whole minutes, and seconds taken mod 60. For example, 90 s left shows "01:30".
+            timeStr = string.Format("{0:D2}:{1:D2}", leftTicks / System.TimeSpan.TicksPerMinute, (leftTicks / System.TimeSpan.TicksPerSecond) % 60);
+            if (leftTicks <= 0)
             {
                 expire = true;
             }

@@ -104,8 +104,8 @@ public class UIDevelopControl : UIWindow
             {
                 var input = GetChildComponent<UIInput>("PetPointTxt");
                 if (string.IsNullOrEmpty(input.value)) return;
-                var goldNumer = input.value.ToInt();
-                PetManager.Singleton.AddPetPoint(goldNumer);
+                var petPoint = input.value.ToInt();
+                PetManager.Singleton.AddPetPoint(petPoint);
                 input.value = string.Empty;
             });
         AddChildComponentMouseClick("OKBtn5",
