@@ -183,7 +183,7 @@ public class CookyApplication : Match3Application
     {
         // The head moves linearly with LoadingProgress (0 to 100). At 50 it sits at loadingStartX
         // plus half of loadingBarLength.
-        UI_Extensions.LocalPositionX(m_loadingHead.transform, loadingStartX + Match3Application.LoadingProgress / (float)100 * loadingBarLength);
+        m_loadingHead.transform.LocalPositionX(loadingStartX + LoadingProgress / 100f * loadingBarLength);
     }
 
     protected override void DoUpdate()

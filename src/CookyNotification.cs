@@ -13,6 +13,6 @@ public class CookyNotification : NotificationManager
         UINoticeAlert uiWindow =
             UIWindowManager.Singleton.GetUIWindow<UINoticeAlert>();
         uiWindow.SetPushItem(item);
-        MapPopManager.SetPopWindowInMap((UIWindow) uiWindow, 5);
+        MapPopManager.SetPopWindowInMap(uiWindow, 5);
     }
 }

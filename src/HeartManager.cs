@@ -74,8 +74,7 @@ public class HeartManager
 
     public static TimeSpan GetNextHeartSpan()
     {
-        TimeSpan timeSpan = GlobalVars.TimeUtcNow - GetHeartTime;
-        return timeSpan;
+        return GlobalVars.TimeUtcNow - GetHeartTime;
     }
 
     public static void RefreshHeart()
@@ -353,7 +352,6 @@ public class HeartManager
     public static string GetFreeHeartRestTimeStr()
     {
         TimeSpan restTime = freeHeartEndTime - GlobalVars.TimeUtcNow;
-        string restTimeStr = string.Format("{0:D2}:{1:D2}:{2:D2}", restTime.Hours, restTime.Minutes, restTime.Seconds);
-        return restTimeStr;
+        return string.Format("{0:D2}:{1:D2}:{2:D2}", restTime.Hours, restTime.Minutes, restTime.Seconds);
     }
 }

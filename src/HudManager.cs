@@ -186,8 +186,7 @@ public class HudManager
 	
 	public T GetChildComponent<T>(string componentName) where T : Component
 	{
-		T component = UIToolkits.FindComponent<T>(mUIObject.transform, componentName);
-		return component;
+		return UIToolkits.FindComponent<T>(mUIObject.transform, componentName);
 	}
 	
 	public bool AddChildComponentMouseClick(string componentName, EventDelegate.Callback callback)
@@ -1365,7 +1364,7 @@ public class HudManager
 	public float PlayFlyEffect(HudFlyEffect effect, Transform from, int addnum)
 	{
 		Camera cam = GlobalVars.cameraUI.GetComponent<Camera>();
-		Vector2 FromPos = (Vector2)UIToolkits.GetUIObjectScreenPos (from, cam);
+		Vector2 FromPos = UIToolkits.GetUIObjectScreenPos (from, cam);
 		int lenth = 0;
 		UISprite UITarget = null;
 		
@@ -1375,7 +1374,7 @@ public class HudManager
 		{
 		case HudFlyEffect.Gold:
 			
-			ToPos = (Vector2)UIToolkits.GetUIObjectScreenPos (Gold.transform, cam);
+			ToPos = UIToolkits.GetUIObjectScreenPos (Gold.transform, cam);
 			UITarget = Gold;
 			// Gold particle count: above 100 it is a tenth of the amount, capped at 20, so 150
 			// gives 15 and 1000 gives 20. Otherwise it is half, so 100 gives 50, more than 150
@@ -1390,12 +1389,12 @@ public class HudManager
 			}
 			break;
 		case HudFlyEffect.Heart:
-			ToPos = (Vector2)UIToolkits.GetUIObjectScreenPos (Heart.transform, cam);
+			ToPos = UIToolkits.GetUIObjectScreenPos (Heart.transform, cam);
 			UITarget = Heart;
 			lenth = addnum;
 			break;
 		case HudFlyEffect.PetPoint:
-			ToPos = (Vector2)UIToolkits.GetUIObjectScreenPos (PetPoint.transform, cam);
+			ToPos = UIToolkits.GetUIObjectScreenPos (PetPoint.transform, cam);
 			UITarget = PetPoint;
 			// Pet points use half the amount above 100, capped at 20, so 120 gives 20.
 			if (addnum > 100)

@@ -349,7 +349,7 @@ public class IAPManager : IStoreListener, PayImplement
 
     public bool CheckSubscribe(string productID)
     {
-        return DB.GetInt("Subscription_" + productID, 0) > 0 ? true : false;
+        return DB.GetInt("Subscription_" + productID, 0) > 0;
     }
 
     public TimeSpan GetSubcribeLeftTime(string productId)

@@ -62,15 +62,9 @@ public class Match3Application : BaseApplication
         switch ((StateEnum)statEnum)
         {
             case StateEnum.Login:
-                {
-                    State state = new LoginStateDefaultImpl();
-                    return state;
-                }
+                return new LoginStateDefaultImpl();
             case StateEnum.Game:
-                {
-                    State state = new GameStateDefaultImpl();
-                    return state;
-                }
+                return new GameStateDefaultImpl();
         }
 
         return null;
@@ -131,7 +125,7 @@ public class Match3Application : BaseApplication
         clipUIRoot.maximumHeight = gameAreaUIRoot.maximumHeight;
         clipUIRoot.minimumHeight = gameAreaUIRoot.minimumHeight;
 
-        var obj = Instantiate(Resources.Load("StartObjects/AudioController"));
+        Instantiate(Resources.Load("StartObjects/AudioController"));
 
 
     }
@@ -581,7 +575,7 @@ public class Match3Application : BaseApplication
         }
 
         loadLocalDataStep = 10;
-        GameEnviroment.Instance.UseShaderEffects = DB.GetInt("MoreEffect") > 0 ? true : false;
+        GameEnviroment.Instance.UseShaderEffects = DB.GetInt("MoreEffect") > 0;
         ChallengeManager.CanGetChallengeRewardLevelToday = DB.GetIntArray("CanGetChallengeRewardLevelToday", 0, 5);
 
         GlobalVars.CurStageNum = LocalUser.Current.StageAvailableCount;
@@ -888,8 +882,7 @@ public class Match3Application : BaseApplication
                 &&
                 (!CloudStore.isInitFinished
                 || !ArchivementManager.isInitFinished
-                || !FilterWord.isInitFinished
-                || false)))
+                || !FilterWord.isInitFinished)))
         {
             if (FtueManager.Instance != null)
             {
@@ -1398,7 +1391,7 @@ public class Match3Application : BaseApplication
     protected void SetLoadingProgress(float progress)
     {
         LoadingProgress = progress;
-        m_loadingBar.fillAmount = (float)progress / 100;
+        m_loadingBar.fillAmount = progress / 100;
         if (m_loadingHead != null)
         {
             float pos = m_loadingBar.transform.localPosition.x;

@@ -765,8 +765,6 @@ public class PaymentManager
 	public void OnPurchased(string productID, string receipt = "")
     {
 		Debug.Log("payment productID:" + productID);
-        PaymentSubItem psi = GetPaymentItemProductID(productID);
-
 
         GlobalVars.Ads.SetResumeAdOff(false);
         if (!m_purchaseSucceedList.ContainsKey(productID))
@@ -1013,16 +1011,13 @@ public class PaymentManager
             {
                 Debug.Log("receipt received");
                 Newtonsoft.Json.Linq.JObject jo = Newtonsoft.Json.Linq.JObject.Parse(receipt);
-                Newtonsoft.Json.Linq.JObject o = null;
-
-                o = Newtonsoft.Json.Linq.JObject.Parse(jo["Payload"].ToString());
+                Newtonsoft.Json.Linq.JObject o = Newtonsoft.Json.Linq.JObject.Parse(jo["Payload"].ToString());
                 if (GameEnviroment.Instance.CurSkin == SkinName.FarmCrush || 
                     GameEnviroment.Instance.CurSkin == SkinName.JellyJam ||
                    GameEnviroment.Instance.CurSkin == SkinName.JewelTemple ||
                    GameEnviroment.Instance.CurSkin == SkinName.DessertCrush ||
                    GameEnviroment.Instance.CurSkin == SkinName.JewelCrush)
                 {
-                    var type = m_currentPayingItem.isSubscription ? "subs" : "inapp";
                     Adsforce.AdsforceApi.googlePayWithProductPrice(m_currentPayingSubItem.Price.ToString(), GameEnviroment.Instance.Currency, GameEnviroment.Instance.base64Str, o["signature"].ToString(), o["json"].ToString());
                 }
                 if (SocialLoginManager.Instance.CurrentLoginState == SocialLoginState.Success)

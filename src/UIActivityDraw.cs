@@ -815,7 +815,6 @@ public class UIActivityDraw : UIWindow
     {
         m_drawCoin.text = (CustomConfig.DrawCoin * m_drawMultipleTime).ToString();
         List<ActivityManager.ActivityLuckyDrawReward> rewards = ActivityManager.Singleton.GetLuckyDrawRewardData();
-        Transform transRewardFan = m_wheel.Find("Fan");
         for (int i = 0; i < 12; i++)
         {
             if (rewards[i].rewards.Items[0].TimeLimit > 0)

@@ -125,10 +125,9 @@ public class UIDevilRewards : UIWindow
             {
                 NormetiaAnalysis.Instance.trackString("T0O", "[I:Daily`R:0`S:0^]");
             }
-            var isNewAds = false;
             // A positive "rewarded_type" in the ad data selects the download wording. A missing
             // value defaults to 0, which gives "FREE".
-            isNewAds = GlobalVars.Ads.GetAdData<int>(videoId, 0, "rewarded_type") > 0;
+            var isNewAds = GlobalVars.Ads.GetAdData<int>(videoId, 0, "rewarded_type") > 0;
             var label = UIToolkits.FindComponent<UILabel>(m_doubleBtn.transform);
             // Localization is turned off so it does not overwrite the text set below.
             var local = label.GetComponent<UILocalize>();
