@@ -1362,7 +1362,7 @@ public class Match3Application : BaseApplication
             return m_gameArea;
         }
         GameObject gameAreaObject = Instantiate(Resources.Load("StartObjects/GameArea")) as GameObject;
-        gameAreaObject.transform.parent = UIWindowManager.Singleton.GameAnchorObject[1].transform;
+        gameAreaObject.transform.parent = UIWindowManager.Singleton.GameAnchorObject[(int)UIWindowManager.Anchor.Center].transform;
         gameAreaObject.name = "GameArea";
         gameAreaObject.SetActive(true);
         gameAreaObject.transform.localPosition = Vector3.zero;

@@ -83,12 +83,12 @@ public class UIDevelopControl : UIWindow
                 if (string.IsNullOrEmpty(input.value)) return;
                 var usrInput = input.value.ToInt();
                 if (usrInput <= 1) usrInput = 1;
-                // Map areas hold 40 stages each; input is clamped from 1 to TotalStageCount / 40,
-                // and area 2 starts at stage 41.
-                var maxInput = CapsConfig.TotalStageCount / 40;
+                // Map areas hold StagesPerArea (40) stages each; input is clamped from 1 to
+                // TotalStageCount / StagesPerArea, and area 2 starts at stage 41.
+                var maxInput = CapsConfig.TotalStageCount / MapController.StagesPerArea;
                 if (maxInput < usrInput) usrInput = maxInput;
                 MapController.Instance.ChangeMapArea(usrInput - 1, true);
-                MapController.Instance.MoveToStage((usrInput - 1) * 40 + 1, null);
+                MapController.Instance.MoveToStage((usrInput - 1) * MapController.StagesPerArea + 1, null);
             });
         AddChildComponentMouseClick("OKBtn2",
             () =>
