@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class SocialHeadTexture : MonoBehaviour
 {
-    public UITexture Head; // 用于显示头像的图​
+    public UITexture Head; // 用于显示头像的图
     public UISprite LoadingImg;
     public UISprite BeforeLoadingImg;
 
