@@ -17,17 +17,17 @@ public partial class GameArea
             bool gen = true;
             foreach(KeyValuePair<TBlockColor, SpecialEditorDropConfig.RelationConfig> element in editorConfig.relation)
             {
-                int de = element.Value.destoryCount;
-                int cu = element.Value.leftCount;
-                int gamede = m_gameArea.GetGameCounter(element.Key).destoryCount;
-                int gamecu = m_gameArea.GetGameCounter(element.Key).currentCount;
-                if(de > 0 && gamede <= de )
+                int ruleDestoryCount = element.Value.destoryCount;
+                int ruleLeftCount = element.Value.leftCount;
+                int gameDestoryCount = m_gameArea.GetGameCounter(element.Key).destoryCount;
+                int gameCurrentCount = m_gameArea.GetGameCounter(element.Key).currentCount;
+                if(ruleDestoryCount > 0 && gameDestoryCount <= ruleDestoryCount )
                 {
                     gen = false;
                     break;
 
                 }
-                if( cu > 0 && gamecu >= cu)
+                if( ruleLeftCount > 0 && gameCurrentCount >= ruleLeftCount)
                 {
                     gen = false;
                     break;
@@ -71,7 +71,7 @@ public partial class GameArea
     {
         public int currentCount;
         public int destoryCount;
-        int m_tc;
+        int m_totalDestoryCount;
         public GameCounter()
         {
             
@@ -83,15 +83,15 @@ public partial class GameArea
         public int totalDestoryCount {
             get
             {
-                return m_tc; 
+                return m_totalDestoryCount; 
             }
             set
             {
-                int pre = m_tc;
-                m_tc = value;
-                if (m_tc > pre)
+                int pre = m_totalDestoryCount;
+                m_totalDestoryCount = value;
+                if (m_totalDestoryCount > pre)
                 {
-                    destoryCount += (m_tc - pre);
+                    destoryCount += (m_totalDestoryCount - pre);
                 }
             }
         }

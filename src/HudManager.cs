@@ -1365,7 +1365,7 @@ public class HudManager
 	{
 		Camera cam = GlobalVars.cameraUI.GetComponent<Camera>();
 		Vector2 FromPos = UIToolkits.GetUIObjectScreenPos (from, cam);
-		int lenth = 0;
+		int flyCount = 0;
 		UISprite UITarget = null;
 		
 		Vector2 ToPos = Vector2.zero;
@@ -1381,17 +1381,17 @@ public class HudManager
 			// gets, and 1 gives 0 particles.
 			if (addnum > 100)
 			{
-				lenth = Math.Min(addnum / 10, 20);
+				flyCount = Math.Min(addnum / 10, 20);
 			}
 			else
 			{
-				lenth = addnum / 2;
+				flyCount = addnum / 2;
 			}
 			break;
 		case HudFlyEffect.Heart:
 			ToPos = UIToolkits.GetUIObjectScreenPos (Heart.transform, cam);
 			UITarget = Heart;
-			lenth = addnum;
+			flyCount = addnum;
 			break;
 		case HudFlyEffect.PetPoint:
 			ToPos = UIToolkits.GetUIObjectScreenPos (PetPoint.transform, cam);
@@ -1399,11 +1399,11 @@ public class HudManager
 			// Pet points use half the amount above 100, capped at 20, so 120 gives 20.
 			if (addnum > 100)
 			{
-				lenth = Math.Min(addnum / 2, 20);
+				flyCount = Math.Min(addnum / 2, 20);
 			}
 			else
 			{
-				lenth = addnum / 2;
+				flyCount = addnum / 2;
 			}
 			break;
 		}
@@ -1411,7 +1411,7 @@ public class HudManager
 		// An effect value not handled above leaves UITarget null, and this line then throws.
 		string spriteName = UITarget.spriteName;
 
-		return PlayFlyEffect(spriteName, EffectSprite.UIBoardSpriteOnUI, UITarget, FromPos, ToPos, lenth);
+		return PlayFlyEffect(spriteName, EffectSprite.UIBoardSpriteOnUI, UITarget, FromPos, ToPos, flyCount);
 	}
 	
 	public float PlayFlyEffect(string spriteName, EffectSprite flyEffectCase, UISprite effectTarget, Vector2 frompos, Vector2 topos, int flyCount)
